@@ -1,0 +1,12 @@
+using System.ComponentModel;
+using System.Windows.Input;
+using Bootstrapper.UI.Core;
+
+namespace Bootstrapper.UI.VROC {
+    public interface IWarningViewModel: INotifyPropertyChanged {
+        ICommand NextPage  {get;}
+        ICommand PreviousPage {get;}
+        IWizardStep Step {get;}
+        string Warning{get;}
+    }
+}
