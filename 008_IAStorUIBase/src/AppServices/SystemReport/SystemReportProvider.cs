@@ -7,7 +7,7 @@ using System.Reflection;
 using System.Text;
 using System.Threading.Tasks;
 using IxraDor.DataConverters;
-using L10N.CultureSupport;
+using static L10N.CultureSupport;
 using SSI_Managed;
 using Array = SSI_Managed.Array;
 

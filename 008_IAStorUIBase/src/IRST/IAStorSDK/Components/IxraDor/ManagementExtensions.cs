@@ -42,7 +42,7 @@ namespace IxraDor
             return management.Drives.Values.Where(drive => IsMemberDrive(drive, volume));
         }
 
-        public static bool IsControllerMember(SSI_Managed.Guid controllerId, StorageManagementBase management, Controller controller)
+        public static bool IsControllerMember(this SSI_Managed.Guid controllerId, StorageManagementBase management, Controller controller)
         {
             return management.ControllerGuidToDeviceId[controllerId] == controller.DeviceId || controllerId.Equals(controller.Id);
         }

@@ -1,0 +1,50 @@
+namespace IxraDor
+{
+    /// <summary>
+    /// The type of a <see cref="StorageEvent"/>; the value is kept in the notifications file.
+    /// </summary>
+    public enum EventType
+    {
+        None = 0,
+        StartedEventManager,
+        DriveAdded,
+        DriveFailed,
+        DriveMissing,
+        DriveRemoved,
+        DriveSmart,
+        JournalingDriveFailed,
+        VolumeCreated,
+        VolumeDegraded,
+        VolumeDeleted,
+        VolumeFailed,
+        VolumeInitializeComplete,
+        VolumeInitializeStarted,
+        VolumeMigrationComplete,
+        VolumeMigrationStarted,
+        VolumeRebuildComplete,
+        VolumeRebuildStarted,
+        VolumeVerifyAndFixStarted,
+        VolumeVerifyAndFixStop,
+        VolumeVerifyStarted,
+        VolumeVerifyStop,
+        HealthStateDegraded,
+        HealthStateMissing,
+        UnlockKeyCleared,
+        LocatingDrive,
+        StateDegraded,
+        StateFailed,
+        StateLocked,
+        StateNew,
+        StateNormal,
+        StateRebuilding,
+        StateUnknown,
+        StateVerifyInProgress,
+        StateVerifying,
+        StateBuildVolumeInProgress,
+        StateBuildVolume,
+        StateInitializing,
+        StateServiceNotRunning,
+        SelectLocation,
+        ViewNvmeSipInformation,
+    }
+}
