@@ -58,15 +58,6 @@ namespace SSI_Managed
         private string stateText;
         private List<XElement> controllerUpdates, arrayUpdates, volumeUpdates, driveUpdates;
 
-        public StorageManagementBase()
-        {
-            UpdateAllControllers();
-            UpdateAllArrays();
-            UpdateAllVolumes();
-            UpdateAllDrives();
-            SynchronizeStorageData();
-        }
-
         public ObservableDictionary<ushort, Controller> Controllers { get; } = new ObservableDictionary<ushort, Controller>();
 
         public ObservableDictionary<Guid, Array> Arrays { get; } = new ObservableDictionary<Guid, Array>();
@@ -94,6 +85,30 @@ namespace SSI_Managed
         public void UpdateAllVolumes() => volumeUpdates = ReadState(typeof(Volume));
 
         public void UpdateAllDrives() => driveUpdates = ReadState(typeof(Drive));
+
+        public void SetAllControllersInfo()
+        {
+            UpdateAllControllers();
+            SynchronizeStorageData();
+        }
+
+        public void SetAllArraysInfo()
+        {
+            UpdateAllArrays();
+            SynchronizeStorageData();
+        }
+
+        public void SetAllVolumesInfo()
+        {
+            UpdateAllVolumes();
+            SynchronizeStorageData();
+        }
+
+        public void SetAllDrivesInfo()
+        {
+            UpdateAllDrives();
+            SynchronizeStorageData();
+        }
 
         public void SynchronizeStorageData()
         {

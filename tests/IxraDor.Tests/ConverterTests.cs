@@ -18,7 +18,7 @@ namespace IxraDor.Tests
         public void PortAndLinkRateFollowTheDriveType()
         {
             state.Change(xml => StandInState.Element(xml, NvmeId).SetAttributeValue("NegotiatedLinkWidth", "0"));
-            var management = new StorageManagementBase();
+            var management = StandInState.Management();
             var nvme = Drive(management, NvmeId);
             var sata = Drive(management, SataId);
 
@@ -33,7 +33,7 @@ namespace IxraDor.Tests
         public void DriveOfAnotherControllerHasNoPort()
         {
             state.Change(xml => StandInState.Element(xml, SataId).SetAttributeValue("Status", "SSI_DRIVE_STATUS_MEMBER_OTHER_CONTROLLER"));
-            var management = new StorageManagementBase();
+            var management = StandInState.Management();
             Assert.Equal("Intel(R) Virtual RAID on CPU SATA Controller Unknown, Port Unknown", Drive(management, SataId).GetLocationDisplay(management, EnglishCulture));
             Assert.Equal("Member of another controller", Drive(management, SataId).GetDriveStatusDisplay(EnglishCulture));
         }
@@ -41,7 +41,7 @@ namespace IxraDor.Tests
         [Fact]
         public void DriveEventMessagesNameTypeAndUsageAndUnknownTypesThrow()
         {
-            var management = new StorageManagementBase();
+            var management = StandInState.Management();
             var removed = StorageEvent.CreateRemovedDriveEvent(Drive(management, SataId));
             Assert.Equal("A disk (available) was removed.", removed.GetMessage(EnglishCulture));
             var unhandled = new StorageEvent(EventSeverity.Warning, EventType.DriveAdded, SSI_Managed.Guid.Empty, "1");

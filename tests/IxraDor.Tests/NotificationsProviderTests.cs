@@ -13,7 +13,7 @@ namespace IxraDor.Tests
 
         public NotificationsProviderTests()
         {
-            management = new StorageManagementBase();
+            management = StandInState.Management();
         }
 
         [Fact]

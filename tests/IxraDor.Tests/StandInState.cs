@@ -30,6 +30,16 @@ namespace IxraDor.Tests
             state.Save(Path);
         }
 
+        public static StorageManagementBase Management()
+        {
+            var management = new StorageManagementBase();
+            management.SetAllControllersInfo();
+            management.SetAllArraysInfo();
+            management.SetAllVolumesInfo();
+            management.SetAllDrivesInfo();
+            return management;
+        }
+
         public static XElement Element(XElement state, string id) =>
             state.Elements().Single(element => (string)element.Attribute("Id") == id);
     }

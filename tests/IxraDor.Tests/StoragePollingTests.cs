@@ -18,7 +18,7 @@ namespace IxraDor.Tests
 
         public StoragePollingTests()
         {
-            var management = new StorageManagementBase();
+            var management = StandInState.Management();
             polling = new StoragePolling(ref management, TimeSpan.FromMilliseconds(20));
             foreach (var drive in management.Drives.Values)
             {

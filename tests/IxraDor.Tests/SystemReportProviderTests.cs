@@ -1,5 +1,6 @@
 using System.Globalization;
 using System.Linq;
+using System.Threading.Tasks;
 using SSI_Managed;
 using Xunit;
 
@@ -10,10 +11,10 @@ namespace IxraDor.Tests
         private readonly StandInState state = new StandInState();
 
         [Fact]
-        public void ReportListsTheControllersArraysVolumesAndDrives()
+        public async Task ReportListsTheControllersArraysVolumesAndDrives()
         {
-            var management = new StorageManagementBase();
-            var reports = new SystemReportProvider(management).GatherSystemReport(L10N.CultureSupport.EnglishCulture, insertHeader: true).GetAwaiter().GetResult();
+            var management = StandInState.Management();
+            var reports = await new SystemReportProvider(management).GatherSystemReport(L10N.CultureSupport.EnglishCulture, insertHeader: true);
 
             Assert.Equal(3, reports.Length);
             Assert.StartsWith("System Report\n\nSystem Information", reports[0].ToString());
@@ -40,10 +41,10 @@ namespace IxraDor.Tests
         }
 
         [Fact]
-        public void ReportWithoutControllersHasNoHardwarePart()
+        public async Task ReportWithoutControllersHasNoHardwarePart()
         {
             state.Change(xml => xml.RemoveNodes());
-            var reports = new SystemReportProvider(new StorageManagementBase()).GatherSystemReport(CultureInfo.InvariantCulture).GetAwaiter().GetResult();
+            var reports = await new SystemReportProvider(StandInState.Management()).GatherSystemReport(CultureInfo.InvariantCulture);
             Assert.Equal(string.Empty, reports[2].ToString());
         }
     }
