@@ -8,6 +8,14 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Xml.Linq;
 
+namespace Components.Interfaces
+{
+    public interface IVolume
+    {
+        SSI_Managed.ssi_volume_state State { get; }
+    }
+}
+
 namespace SSI_Managed
 {
     public struct Guid : IEquatable<Guid>
@@ -132,6 +140,8 @@ namespace SSI_Managed
         public string OsDriverVersion => Get<string>();
 
         public string PreosDriverVersion => Get<string>();
+
+        public Dictionary<ssi_raid_level, RaidLevelDescriptor> RaidLevelDescriptors => RaidLevelDescriptor.For((int)MaxDrivesPerController);
     }
 
     public class VmdController : Controller
@@ -156,7 +166,7 @@ namespace SSI_Managed
         public bool WriteCacheEnabled => Get<bool>();
     }
 
-    public class Volume : StorageObject
+    public class Volume : StorageObject, Components.Interfaces.IVolume
     {
         public Guid ArrayId => Get<Guid>();
 
@@ -274,7 +284,15 @@ namespace SSI_Managed
         }
     }
 
-    public class NativeSsiException : NativeException
+    public class NativeVrocException : NativeException
+    {
+        public NativeVrocException(string message)
+            : base(message)
+        {
+        }
+    }
+
+    public class NativeSsiException : NativeVrocException
     {
         public NativeSsiException(ssi_status status, string message)
             : base(message)

@@ -55,7 +55,7 @@ namespace IAStorUI.Model
             }
             else
             {
-                return VolumeNameValidation.OK;
+                return VolumeNameValidation.Ok;
             }
         }
 

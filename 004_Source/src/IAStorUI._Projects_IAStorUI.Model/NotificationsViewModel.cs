@@ -1,7 +1,6 @@
 using DynamicData;
 using IxraDor;
 using IxraDor.DataConverters;
-using IxraDor.Logging;
 using L10N;
 using ReactiveUI;
 using System;

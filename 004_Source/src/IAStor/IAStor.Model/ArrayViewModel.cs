@@ -13,8 +13,6 @@ using DynamicData.Binding;
 using IxraDor;
 using IxraDor.DataConverters;
 using IxraDor.Interfaces;
-using IxraDor.Tools;
-using IxraDor.ViewModels;
 using L10N;
 using MahApps.Metro.Controls;
 using MahApps.Metro.Controls.Dialogs;

@@ -1,4 +1,5 @@
 using System.Windows.Input;
+using IAStorUI.Model;
 
 namespace IAStorUI
 {

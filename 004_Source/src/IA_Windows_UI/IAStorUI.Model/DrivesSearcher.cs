@@ -5,8 +5,7 @@ using System.Linq;
 using System.Reactive.Linq;
 using DynamicData;
 using DynamicData.Binding;
-using IAStorUI.Model.Helpers;
-using IAStorUI.Pages.ViewModels;
+using IAStorUI.Model;
 using ReactiveUI;
 
 namespace IAStorUI

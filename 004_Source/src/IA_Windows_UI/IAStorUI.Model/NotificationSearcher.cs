@@ -6,9 +6,7 @@ using System.Reactive.Linq;
 using DynamicData;
 using DynamicData.Binding;
 using IxraDor;
-using IAStorUI.Data;
-using IAStorUI.Model.Helpers;
-using IAStorUI.Pages.ViewModels;
+using IAStorUI.Model;
 using ReactiveUI;
 
 namespace IAStorUI

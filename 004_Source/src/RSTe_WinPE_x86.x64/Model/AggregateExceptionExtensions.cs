@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using SSI_Managed;
 
 namespace IAStorUI.Model
 {

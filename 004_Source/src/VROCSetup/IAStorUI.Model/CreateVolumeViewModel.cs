@@ -13,12 +13,9 @@ namespace IAStorUI.Model
     using System.Windows;
     using DynamicData;
     using DynamicData.Binding;
-    using IAStorUI.Model.Infrastructure;
     using L10N;
-    using Storage;
     using ReactiveUI;
     using SSI_Managed;
-    using VROC.CrossCutting;
     using IxraDor.DataConverters;
     using Guid = SSI_Managed.Guid;
 
@@ -648,7 +645,7 @@ namespace IAStorUI.Model
                     return false;
                 }
 
-                if (this.DataModel.HelperViewModel.IsVolumeNameCorrect(this.VolumeName) != VolumeValidation.VolumeNameValidation.VolumeOk)
+                if (this.DataModel.HelperViewModel.IsVolumeNameCorrect(this.VolumeName) != VolumeNameValidation.Ok)
                 {
                     return false;
                 }

@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading.Tasks;
 using IxraDor;
-using IxraDor.Logging;
 using ReactiveUI;
 
 namespace IAStorUI.Model

@@ -13,7 +13,6 @@ using DynamicData.Binding;
 using IxraDor;
 using IxraDor.DataConverters;
 using IxraDor.Interfaces;
-using IxraDor.Logging;
 using L10N;
 using ReactiveUI;
 using SSI_Managed;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using IAStorUI.Shared.DependencyServices;
 using ReactiveUI;
 
 #endregion

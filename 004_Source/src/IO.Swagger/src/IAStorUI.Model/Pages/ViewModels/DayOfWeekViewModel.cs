@@ -1,7 +1,7 @@
 using ReactiveUI;
 using System;
 
-namespace IAStorUI.Pages.ViewModels
+namespace IAStorUI.Model
 {
 	public class DayOfWeekViewModel : ReactiveObject
 	{
