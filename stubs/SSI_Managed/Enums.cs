@@ -160,15 +160,16 @@ namespace SSI_Managed
         Raid10 = SSI_RAID_LEVEL_RAID10,
     }
 
+    // A strip size value is half the size in KB, as the strip size view model displays it.
     public enum ssi_strip_size
     {
         SSI_STRIP_SIZE_Unknown = 0,
-        SSI_STRIP_SIZE_4 = 4,
-        SSI_STRIP_SIZE_8 = 8,
-        SSI_STRIP_SIZE_16 = 16,
-        SSI_STRIP_SIZE_32 = 32,
-        SSI_STRIP_SIZE_64 = 64,
-        SSI_STRIP_SIZE_128 = 128,
+        SSI_STRIP_SIZE_4 = 2,
+        SSI_STRIP_SIZE_8 = 4,
+        SSI_STRIP_SIZE_16 = 8,
+        SSI_STRIP_SIZE_32 = 16,
+        SSI_STRIP_SIZE_64 = 32,
+        SSI_STRIP_SIZE_128 = 64,
     }
 
     public enum ssi_volume_cache_policy

@@ -240,6 +240,10 @@ namespace SSI_Managed
         public uint PhysicalBlockSize => Get<uint>();
 
         public uint LogicalBlockSize => Get<uint>();
+
+        public ssi_encryption_ability EncryptionAbility => Get<ssi_encryption_ability>();
+
+        public ssi_encryption_status EncryptionStatus => Get<ssi_encryption_status>();
     }
 
     public class SataDrive : Drive

@@ -15,6 +15,11 @@ namespace L10N
         public static CultureInfo EnglishCulture { get; } = new CultureInfo("en-US");
 
         /// <summary>
+        /// Gets the resource manager of the help strings.
+        /// </summary>
+        public static ResourceManager ResourceManagerHelp => IAStorHelp.ResourceManager;
+
+        /// <summary>
         /// Gets the resource manager of the user interface strings.
         /// </summary>
         public static ResourceManager ResourceManagerUI => IAStorUI.ResourceManager;

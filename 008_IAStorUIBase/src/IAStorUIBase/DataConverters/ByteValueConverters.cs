@@ -20,7 +20,7 @@ namespace IxraDor.DataConverters
         /// </summary>
         /// <param name="bytes">The bytes value to convert.</param>
         /// <returns>The mebibytes value of the bytes, rounded to two decimal places.</returns>
-        public static ulong ConvertBytesToMebiBytes(ulong bytes) =>
+        public static ulong ConvertBytesToMebiBytes(this ulong bytes) =>
             (ulong)Math.Round(bytes / 1048576d, 2, MidpointRounding.AwayFromZero);
     }
 }

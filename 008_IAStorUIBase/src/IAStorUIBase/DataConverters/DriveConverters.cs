@@ -68,12 +68,72 @@ namespace IxraDor.DataConverters
         /// <param name="isWriteCacheEnabled">Bool indicating if the write cache is enabled for the drive.</param>
         /// <param name="culture">The culture to display in.</param>
         /// <returns>The drive data cache display string.</returns>
-        public static string GetDriveDataCacheDisplay(bool isWriteCacheEnabled, CultureInfo culture = null)
+        public static string GetDriveDataCacheDisplay(this bool isWriteCacheEnabled, CultureInfo culture = null)
         {
             culture = culture ?? CultureInfo.CurrentCulture;
             return !isWriteCacheEnabled
                        ? ResourceManagerUI.GetString("UT_3_0_38", culture)
                        : ResourceManagerUI.GetString("UT_1_0_99", culture);
+        }
+
+        /// <summary>
+        /// Gets the encryption ability display of the given <see cref="Drive"/>.
+        /// </summary>
+        /// <param name="drive">The <see cref="Drive"/> to use.</param>
+        /// <param name="culture">The culture to display in.</param>
+        /// <returns>The encryption ability display string.</returns>
+        public static string GetDriveEncryptionAbilityDisplay(this Drive drive, CultureInfo culture = null)
+        {
+            return drive.EncryptionAbility.GetDriveEncryptionAbilityDisplay(culture);
+        }
+
+        /// <summary>
+        /// Gets the encryption ability display.
+        /// </summary>
+        /// <param name="ability">The <see cref="ssi_encryption_ability"/> to use.</param>
+        /// <param name="culture">The culture to display in.</param>
+        /// <returns>The encryption ability display string.</returns>
+        public static string GetDriveEncryptionAbilityDisplay(this ssi_encryption_ability ability, CultureInfo culture = null)
+        {
+            switch (ability)
+            {
+                case ssi_encryption_ability.SSI_ENCRYPTION_ABILITY_NONE:
+                    return ResourceManagerUI.GetString("UT_2_0_10", culture);
+                case ssi_encryption_ability.SSI_ENCRYPTION_ABILITY_SED:
+                    return ResourceManagerUI.GetString("UT_2_0_11", culture);
+                default:
+                    return ResourceManagerUI.GetString("UT_2_0_12", culture);
+            }
+        }
+
+        /// <summary>
+        /// Gets the encryption status display of the given <see cref="Drive"/>.
+        /// </summary>
+        /// <param name="drive">The <see cref="Drive"/> to use.</param>
+        /// <param name="culture">The culture to display in.</param>
+        /// <returns>The encryption status display string.</returns>
+        public static string GetDriveEncryptionStatusDisplay(this Drive drive, CultureInfo culture = null)
+        {
+            return drive.EncryptionStatus.GetDriveEncryptionStatusDisplay(culture);
+        }
+
+        /// <summary>
+        /// Gets the encryption status display.
+        /// </summary>
+        /// <param name="status">The <see cref="ssi_encryption_status"/> to use.</param>
+        /// <param name="culture">The culture to display in.</param>
+        /// <returns>The encryption status display string.</returns>
+        public static string GetDriveEncryptionStatusDisplay(this ssi_encryption_status status, CultureInfo culture = null)
+        {
+            switch (status)
+            {
+                case ssi_encryption_status.SSI_ENCRYPTION_STATUS_LOCKED:
+                    return ResourceManagerUI.GetString("UT_2_0_13", culture);
+                case ssi_encryption_status.SSI_ENCRYPTION_STATUS_UNLOCKED:
+                    return ResourceManagerUI.GetString("UT_2_0_14", culture);
+                default:
+                    return ResourceManagerUI.GetString("UT_2_0_15", culture);
+            }
         }
 
         /// <summary>
@@ -319,7 +379,7 @@ namespace IxraDor.DataConverters
         /// <param name="blockSize">The block size.</param>
         /// <param name="culture">The culture to display in.</param>
         /// <returns>The logical sector size display string.</returns>
-        public static string GetSectorSizeDisplay(uint blockSize, CultureInfo culture = null)
+        public static string GetSectorSizeDisplay(this uint blockSize, CultureInfo culture = null)
         {
             culture = culture ?? CultureInfo.CurrentCulture;
             return string.Format(

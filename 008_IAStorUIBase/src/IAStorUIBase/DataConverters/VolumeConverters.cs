@@ -17,7 +17,29 @@ namespace IxraDor.DataConverters
         /// <returns>The total size display string.</returns>
         public static string GetDisplayTotalSize(this Volume volume, CultureInfo culture = null)
         {
-            return DriveConverters.GetDisplaySizeInGibiBytes(volume.TotalSize, culture);
+            return volume.TotalSize.GetDisplayTotalSize(culture);
+        }
+
+        /// <summary>
+        /// Gets the total size display of a volume of the given size.
+        /// </summary>
+        /// <param name="size">The size in bytes.</param>
+        /// <param name="culture">The culture to display in.</param>
+        /// <returns>The total size display string.</returns>
+        public static string GetDisplayTotalSize(this ulong size, CultureInfo culture = null)
+        {
+            return DriveConverters.GetDisplaySizeInGibiBytes(size, culture);
+        }
+
+        /// <summary>
+        /// Gets the display of the share of the available space that a new volume takes.
+        /// </summary>
+        /// <param name="percentage">The share in percent.</param>
+        /// <param name="culture">The culture to display in.</param>
+        /// <returns>The percentage display string.</returns>
+        public static string GetDisplayVolumePercentage(this double percentage, CultureInfo culture = null)
+        {
+            return string.Format(culture ?? CultureInfo.CurrentCulture, ResourceManagerUI.GetString("UT_2_0_9", culture), percentage);
         }
 
         /// <summary>
@@ -50,8 +72,19 @@ namespace IxraDor.DataConverters
         /// <returns>The strip size display string.</returns>
         public static string GetStripSizeVolumeDisplay(this Volume volume, CultureInfo culture = null)
         {
+            return volume.StripSize.GetStripSizeVolumeDisplay(culture);
+        }
+
+        /// <summary>
+        /// Gets the display of the given strip size.
+        /// </summary>
+        /// <param name="stripSize">The strip size.</param>
+        /// <param name="culture">The culture to display in.</param>
+        /// <returns>The strip size display string.</returns>
+        public static string GetStripSizeVolumeDisplay(this ssi_strip_size stripSize, CultureInfo culture = null)
+        {
             culture = culture ?? CultureInfo.CurrentCulture;
-            return string.Format(culture, ResourceManagerUI.GetString("UT_2_0_1", culture), (int)volume.StripSize);
+            return string.Format(culture, ResourceManagerUI.GetString("UT_2_0_1", culture), (int)stripSize * 2);
         }
 
         /// <summary>
@@ -62,7 +95,18 @@ namespace IxraDor.DataConverters
         /// <returns>The system volume display string.</returns>
         public static string GetSystemVolumeDisplay(this Volume volume, CultureInfo culture = null)
         {
-            return DriveConverters.GetSystemDriveDisplay(volume.SystemVolume, culture);
+            return volume.SystemVolume.GetSystemVolumeDisplay(culture);
+        }
+
+        /// <summary>
+        /// Gets the system volume display.
+        /// </summary>
+        /// <param name="isSystemVolume">Bool indicating if the volume is a system volume.</param>
+        /// <param name="culture">The culture to display in.</param>
+        /// <returns>The system volume display string.</returns>
+        public static string GetSystemVolumeDisplay(this bool isSystemVolume, CultureInfo culture = null)
+        {
+            return DriveConverters.GetSystemDriveDisplay(isSystemVolume, culture);
         }
 
         /// <summary>
@@ -73,7 +117,18 @@ namespace IxraDor.DataConverters
         /// <returns>The cache policy display string.</returns>
         public static string GetVolumeCacheDisplay(this Volume volume, CultureInfo culture = null)
         {
-            return ArrayConverters.GetWriteCacheDisplay(volume.CachePolicy != ssi_volume_cache_policy.Disabled, culture);
+            return volume.CachePolicy.GetVolumeCacheDisplay(culture);
+        }
+
+        /// <summary>
+        /// Gets the display of the given cache policy.
+        /// </summary>
+        /// <param name="cachePolicy">The cache policy.</param>
+        /// <param name="culture">The culture to display in.</param>
+        /// <returns>The cache policy display string.</returns>
+        public static string GetVolumeCacheDisplay(this ssi_volume_cache_policy cachePolicy, CultureInfo culture = null)
+        {
+            return ArrayConverters.GetWriteCacheDisplay(cachePolicy != ssi_volume_cache_policy.Disabled, culture);
         }
 
         /// <summary>
@@ -94,7 +149,18 @@ namespace IxraDor.DataConverters
         /// <returns>The RAID level display string.</returns>
         public static string GetVolumeRaidLevelDisplay(this Volume volume, CultureInfo culture = null)
         {
-            switch (volume.RaidLevel)
+            return volume.RaidLevel.GetVolumeRaidLevelDisplay(culture);
+        }
+
+        /// <summary>
+        /// Gets the display of the given RAID level.
+        /// </summary>
+        /// <param name="raidLevel">The RAID level.</param>
+        /// <param name="culture">The culture to display in.</param>
+        /// <returns>The RAID level display string.</returns>
+        public static string GetVolumeRaidLevelDisplay(this ssi_raid_level raidLevel, CultureInfo culture = null)
+        {
+            switch (raidLevel)
             {
                 case ssi_raid_level.SSI_RAID_LEVEL_RAID0:
                     return ResourceManagerUI.GetString("UH_1_0_6", culture);
@@ -158,7 +224,18 @@ namespace IxraDor.DataConverters
         /// <returns>The RAID write hole policy display string.</returns>
         public static string RaidWriteHoleDisplay(this Volume volume, CultureInfo culture = null)
         {
-            return volume.RwhPolicy == ssi_rwh_policy.SSI_RWH_OFF
+            return volume.RwhPolicy.RaidWriteHoleDisplay(culture);
+        }
+
+        /// <summary>
+        /// Gets the display of the given RAID write hole policy.
+        /// </summary>
+        /// <param name="rwhPolicy">The RAID write hole policy.</param>
+        /// <param name="culture">The culture to display in.</param>
+        /// <returns>The RAID write hole policy display string.</returns>
+        public static string RaidWriteHoleDisplay(this ssi_rwh_policy rwhPolicy, CultureInfo culture = null)
+        {
+            return rwhPolicy == ssi_rwh_policy.SSI_RWH_OFF
                        ? ResourceManagerUI.GetString("UT_1_0_83", culture)
                        : ResourceManagerUI.GetString("UT_2_0_8", culture);
         }
