@@ -48,7 +48,7 @@ namespace SSI_Managed
         }
     }
 
-    public class StorageManagementBase
+    public partial class StorageManagementBase
     {
         public const string StateVariable = "SSI_STANDIN_STATE";
 

@@ -88,6 +88,8 @@ namespace SSI_Managed
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
         }
 
+        internal void Set(string name, string text) => Set(name, Parse(GetType().GetProperty(name).PropertyType, text));
+
         internal void Read(XElement element)
         {
             foreach (var property in GetType().GetProperties().Where(property => element.Attribute(property.Name) != null))
@@ -102,6 +104,7 @@ namespace SSI_Managed
 
         private static object Parse(Type type, string text)
         {
+            type = Nullable.GetUnderlyingType(type) ?? type;
             if (type.IsEnum)
             {
                 return Enum.Parse(type, text);
@@ -141,6 +144,10 @@ namespace SSI_Managed
 
         public string PreosDriverVersion => Get<string>();
 
+        public bool ReadPatrolEnabled => Get<bool>();
+
+        public int MaxVolumesPerArray => Get<int>();
+
         public Dictionary<ssi_raid_level, RaidLevelDescriptor> RaidLevelDescriptors => RaidLevelDescriptor.For((int)MaxDrivesPerController);
     }
 
@@ -151,6 +158,8 @@ namespace SSI_Managed
         public ssi_trial_state TrialState => Get<ssi_trial_state>();
 
         public ushort RemainingTrialDays => Get<ushort>();
+
+        public bool NonProduction => Get<bool>();
     }
 
     public class Array : StorageObject
@@ -180,7 +189,17 @@ namespace SSI_Managed
 
         public ssi_raid_level RaidLevel => Get<ssi_raid_level>();
 
-        public ulong TotalSize => Get<ulong>();
+        public const int MaxNameLength = 16;
+
+        public ulong Size => Get<ulong>();
+
+        public uint NumberOfDrives => Get<uint>();
+
+        public bool Migrating => Get<bool>();
+
+        public uint? MigrationProgress => Get<uint?>();
+
+        public Guid JournalingDriveId => Get<Guid>();
 
         public ssi_strip_size StripSize => Get<ssi_strip_size>();
 
@@ -244,6 +263,18 @@ namespace SSI_Managed
         public ssi_encryption_ability EncryptionAbility => Get<ssi_encryption_ability>();
 
         public ssi_encryption_status EncryptionStatus => Get<ssi_encryption_status>();
+
+        public string ServiceLabel => Get<string>();
+
+        public bool LedActive => Get<bool>();
+
+        public bool ActivateLedSupport => Get<bool>();
+
+        public bool PreBootVisible => Get<bool>();
+
+        public bool ContainsPartition => Get<bool>();
+
+        public byte VolumeLocation0 => Get<byte>();
     }
 
     public class SataDrive : Drive
@@ -265,6 +296,8 @@ namespace SSI_Managed
 
     public class VmdDrive : NvmeDrive
     {
+        public ushort VendorId => Get<ushort>();
+
         public ssi_pci_link_rate NegotiatedLinkRate => Get<ssi_pci_link_rate>();
 
         public byte NegotiatedLinkWidth => Get<byte>();

@@ -18,6 +18,8 @@ namespace IAStorUI.Model
 
         Task ShowErrorDialogAsync(string title, Exception exception);
 
+        Task<bool> ShowChangeArrayCacheBaseMessageDialog(bool enable);
+
         Task<bool> ShowChangeVolumeCacheBaseMessageDialog(bool enable);
 
         Task<bool> ShowClearDriveMetadataBaseMessageDialog();

@@ -133,7 +133,7 @@ namespace IAStorUI.Model
 
     public static class DataExtensions
     {
-        public static int BitPackBooleans(params bool[] source)
+        public static int BitPackBooleans(this bool[] source)
         {
             var num1 = 0;
             var num2 = 32 - source.Length;
@@ -149,7 +149,7 @@ namespace IAStorUI.Model
             return num1;
         }
 
-        public static bool[] BitUnpackBooleans(int value)
+        public static bool[] BitUnpackBooleans(this int value)
         {
             var flagArray = new bool[32];
             for (var index = 0; index < 32; ++index)

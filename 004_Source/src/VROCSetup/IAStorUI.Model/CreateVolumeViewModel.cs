@@ -3,6 +3,7 @@ namespace IAStorUI.Model
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
+    using System.Reactive.Disposables;
     using System.ComponentModel;
     using System.Globalization;
     using System.Linq;

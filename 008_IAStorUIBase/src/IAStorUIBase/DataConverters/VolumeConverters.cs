@@ -17,7 +17,7 @@ namespace IxraDor.DataConverters
         /// <returns>The total size display string.</returns>
         public static string GetDisplayTotalSize(this Volume volume, CultureInfo culture = null)
         {
-            return volume.TotalSize.GetDisplayTotalSize(culture);
+            return volume.Size.GetDisplayTotalSize(culture);
         }
 
         /// <summary>

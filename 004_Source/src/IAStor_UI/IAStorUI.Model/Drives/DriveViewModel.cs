@@ -100,7 +100,7 @@ public abstract class DriveViewModel : BaseViewModel, IDriveViewModel
 			.Select(arrayId => DataModel.ArraysSource.Items.FirstOrDefault(array => array.Model.Id.Equals(arrayId)))
 			.BindTo(this, property => property.ArrayOnDrive));
 
-		CleanUp.Add(DataModel.VolumesSource.Connect(includeInitialChanges: true)
+		CleanUp.Add(DataModel.VolumesSource.Connect()
 			.AutoRefreshOnObservable(OnDrivePropertyChanged)
 			.AutoRefresh(volume => volume.Model.ArrayId).AutoRefresh(volume => volume.Model.JournalingDriveId)
 			.Filter(volume =>

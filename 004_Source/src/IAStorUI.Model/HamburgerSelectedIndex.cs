@@ -1,4 +1,4 @@
-namespace IAStorUI.Model.Layouts.Hamburger
+namespace IAStorUI.Model
 {
     /// <summary>
     /// The entries of the hamburger menu, in their order.
