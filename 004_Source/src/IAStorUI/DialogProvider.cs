@@ -1,0 +1,174 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+using IAStorUI.Model;
+using SSI_Managed;
+using Guid = SSI_Managed.Guid;
+
+namespace IAStorUI
+{
+    /// <summary>
+    /// The window's dialogs, as plain message boxes and input windows; each returns what the user chose.
+    /// </summary>
+    public class DialogProvider : IDialogProvider
+    {
+        public SystemDataViewModel DataModel { get; set; }
+
+        public Task ShowErrorDialogAsync(string title, string message)
+        {
+            MessageBox.Show(Application.Current?.MainWindow, message, title, MessageBoxButton.OK, MessageBoxImage.Error);
+            return Task.CompletedTask;
+        }
+
+        public Task ShowErrorDialogAsync(string title, Exception exception) =>
+            ShowErrorDialogAsync(title, exception is NativeSsiException ssi ? ssi.Status.ToPrintableMessage() : exception is AggregateException aggregate ? aggregate.ToPrintableMessage() : exception.Message);
+
+        public Task<bool> ShowChangeArrayCacheBaseMessageDialog(bool enable) => Confirm(enable ? "Enable the write cache of the array?" : "Disable the write cache of the array?");
+
+        public Task<bool> ShowChangeVolumeCacheBaseMessageDialog(bool enable) => Confirm(enable ? "Enable the write-back cache of the volume?" : "Disable the write-back cache of the volume?");
+
+        public Task<bool> ShowClearDriveMetadataBaseMessageDialog() => Confirm("Clear the metadata of the selected drives? Their RAID data will be lost.");
+
+        public Task<bool> ShowDeleteBaseMessageDialog() => Confirm("Delete the volume? All its data will be lost.");
+
+        public Task<bool> ShowEjectDriveBaseMessageDialog() => Confirm("Eject the selected drive?");
+
+        public Task<bool> ShowHideNotificationAreaBaseMessageDialog() => Confirm("Hide the notification area icon?");
+
+        public Task<bool> ShowIncreaseSizeBaseMessageDialog(Guid arrayId, string volumeName, string raidLevel) =>
+            Confirm($"Increase the size of {raidLevel} volume {volumeName} to use the free space of its array?");
+
+        public Task<bool> ShowInitializeBaseMessageDialog(bool initializeBeforeVerify) =>
+            Confirm(initializeBeforeVerify ? "The volume must be initialized before it can be verified. Initialize it now?" : "Initialize the volume?");
+
+        public Task<bool> ShowMarkDriveAsSpareBaseMessageDialog() => Confirm("Mark the selected drives as spares? Their data will be lost.");
+
+        public Task<bool> ShowReadPatrolBaseMessageDialog(bool enable) => Confirm(enable ? "Enable patrol read?" : "Disable patrol read?");
+
+        public Task<bool> ShowResetVolumeToNormalBaseMessageDialog() => Confirm("Reset the volume to normal? Its data may be damaged.");
+
+        public Task<bool> ShowRohiBaseMessageDialog(bool enable) => Confirm(enable ? "Enable the RAID option ROM?" : "Disable the RAID option ROM?");
+
+        public Task<(IEnumerable<Guid> Drives, ssi_strip_size? StripSize)> ShowAddDrivesDialog()
+        {
+            var volume = DataModel.CurrentVolume;
+            var candidates = AvailableDrives().Where(drive =>
+            {
+                DialogHelpers.UpdateDriveDisabledStatus(DataModel, drive, volume.Model.RaidLevel);
+                return drive.IsDriveEnabled;
+            });
+            var dialog = new ChoiceWindow(L10N.IAStorUI.U_1_0_438, L10N.IAStorUI.U_1_0_438, candidates.Select(DriveChoice), multiple: true);
+            return Task.FromResult(dialog.ShowDialog() == true
+                ? (dialog.Chosen<Choice<DriveViewModel>>().Select(choice => choice.Value.Model.Id), (ssi_strip_size?)volume.Model.StripSize)
+                : (Enumerable.Empty<Guid>(), null));
+        }
+
+        public Task<(ssi_rwh_policy? Policy, Guid JournalingDrive)> ShowChangeRwhModeDialog()
+        {
+            var modes = Enum.GetValues(typeof(ssi_rwh_policy)).Cast<ssi_rwh_policy>().Distinct().Select(mode => new RaidWriteHoleViewModel(mode));
+            var mode = new ChoiceWindow(L10N.IAStorUI.U_5_0_4, L10N.IAStorUI.U_5_0_4, modes.Select(model => new Choice<RaidWriteHoleViewModel>(model, model.Name)));
+            if (mode.ShowDialog() != true || mode.Chosen<Choice<RaidWriteHoleViewModel>>().FirstOrDefault() is not { } chosen)
+            {
+                return Task.FromResult<(ssi_rwh_policy?, Guid)>((null, Guid.Empty));
+            }
+
+            var policy = chosen.Value.RwhPolicy;
+            if (policy != ssi_rwh_policy.DistributedJournaling)
+            {
+                return Task.FromResult<(ssi_rwh_policy?, Guid)>((policy, Guid.Empty));
+            }
+
+            var drive = ChooseDrive(L10N.IAStorUI.U_5_0_4, DataModel.AvailableDrives.Where(StorageQueries.IsAvailableForJournaling));
+            return Task.FromResult<(ssi_rwh_policy?, Guid)>((policy, drive?.Model.Id ?? Guid.Empty));
+        }
+
+        public Task<(ssi_raid_level? RaidLevel, IEnumerable<Guid> AdditionalDrives, ssi_strip_size? StripSize, string VolumeName)> ShowChangeTypeDialog()
+        {
+            var volume = DataModel.CurrentVolume;
+            var levels = new ChoiceWindow(L10N.IAStorUI.U_1_0_434, L10N.IAStorUI.U_1_0_434,
+                volume.GetRaidLevelsSupportedForMigration(DataModel).Select(level => new Choice<RaidLevelViewModel>(level, level.FullName)), initialText: volume.Model.Name);
+            if (levels.ShowDialog() != true || levels.Chosen<Choice<RaidLevelViewModel>>().FirstOrDefault() is not { } level ||
+                DataModel.HelperViewModel.IsVolumeNameCorrect(levels.Text) is var validation && validation != VolumeNameValidation.Ok && levels.Text != volume.Model.Name)
+            {
+                return Task.FromResult<(ssi_raid_level?, IEnumerable<Guid>, ssi_strip_size?, string)>((null, Enumerable.Empty<Guid>(), null, null));
+            }
+
+            var drives = new ChoiceWindow(L10N.IAStorUI.U_1_0_438, L10N.IAStorUI.U_1_0_438, AvailableDrives().Select(DriveChoice), multiple: true);
+            var additional = drives.ShowDialog() == true ? drives.Chosen<Choice<DriveViewModel>>().Select(choice => choice.Value.Model.Id).ToList() : new List<Guid>();
+            return Task.FromResult<(ssi_raid_level?, IEnumerable<Guid>, ssi_strip_size?, string)>((level.Value.RaidLevel, additional, level.Value.DefaultStripSize, levels.Text));
+        }
+
+        public Task<(string VolumeName, ssi_raid_level RaidLevel, ssi_strip_size StripSize)> ShowCreateAdditionalVolumeDialog()
+        {
+            var dialog = new ChoiceWindow(L10N.IAStorUI.U_1_0_450, L10N.IAStorUI.U_1_0_450,
+                DataModel.CurrentController.SupportedRaidLevels.Select(level => new Choice<RaidLevelViewModel>(level, level.FullName)), initialText: string.Empty);
+            if (dialog.ShowDialog() != true || dialog.Chosen<Choice<RaidLevelViewModel>>().FirstOrDefault() is not { } level ||
+                DataModel.HelperViewModel.IsVolumeNameCorrect(dialog.Text) is var validation && validation != VolumeNameValidation.Ok)
+            {
+                return Task.FromResult((string.Empty, ssi_raid_level.SSI_RAID_LEVEL_Unknown, ssi_strip_size.SSI_STRIP_SIZE_Unknown));
+            }
+
+            return Task.FromResult((dialog.Text, level.Value.RaidLevel, ssi_strip_size.SSI_STRIP_SIZE_Unknown));
+        }
+
+        public Task<Guid> ShowRebuildDialog() =>
+            Task.FromResult(ChooseDrive(L10N.IAStorUI.U_1_0_430, AvailableDrives())?.Model.Id ?? Guid.Empty);
+
+        public Task<DriveViewModel> ShowSelectDriveToKeepDataDialog() =>
+            Task.FromResult(ChooseDrive(L10N.IAStorUI.U_8_0_115, DataModel.SelectedDrivesToCreateVolume));
+
+        public Task<(bool PerformAction, bool Repair)> ShowVerifyRepairDialog()
+        {
+            var answer = MessageBox.Show(Application.Current?.MainWindow, "Repair the errors that the verification finds?", L10N.IAStorUI.U_1_0_443, MessageBoxButton.YesNoCancel);
+            return Task.FromResult((answer != MessageBoxResult.Cancel, answer == MessageBoxResult.Yes));
+        }
+
+        public Task<string> ShowVolumeRenameDialog(string volumeName)
+        {
+            var dialog = new ChoiceWindow(L10N.IAStorUI.U_1_0_432, L10N.IAStorUI.U_1_0_432, Enumerable.Empty<object>(), initialText: volumeName);
+            if (dialog.ShowDialog() != true)
+            {
+                return Task.FromResult(string.Empty);
+            }
+
+            var validation = DataModel.HelperViewModel.IsVolumeNameCorrect(dialog.Text);
+            if (validation != VolumeNameValidation.Ok)
+            {
+                ShowErrorDialogAsync(L10N.IAStorUI.U_8_0_160, validation.VolumeNameValidationToString());
+                return Task.FromResult(string.Empty);
+            }
+
+            return Task.FromResult(dialog.Text);
+        }
+
+        private static Task<bool> Confirm(string message) =>
+            Task.FromResult(MessageBox.Show(Application.Current?.MainWindow, message, "Intel(R) Virtual RAID on CPU", MessageBoxButton.OKCancel, MessageBoxImage.Question) == MessageBoxResult.OK);
+
+        private static object DriveChoice(DriveViewModel drive) => new Choice<DriveViewModel>(drive, $"{drive.Model.ModelNumber} {drive.Model.SerialNumber} ({drive.Location})");
+
+        private IEnumerable<DriveViewModel> AvailableDrives() => DataModel.AvailableDrives.Where(StorageQueries.IsAvailableForAction);
+
+        private static DriveViewModel ChooseDrive(string title, IEnumerable<DriveViewModel> drives)
+        {
+            var dialog = new ChoiceWindow(title, title, drives.Select(DriveChoice));
+            return dialog.ShowDialog() == true ? dialog.Chosen<Choice<DriveViewModel>>().FirstOrDefault()?.Value : null;
+        }
+
+        private sealed class Choice<T>
+        {
+            public Choice(T value, string text)
+            {
+                Value = value;
+                Text = text;
+            }
+
+            public T Value { get; }
+
+            public string Text { get; }
+
+            public override string ToString() => Text;
+        }
+    }
+}

@@ -1,0 +1,102 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Data;
+using IAStorUI.Model;
+using MahApps.Metro.Controls;
+
+namespace IAStorUI
+{
+    /// <summary>
+    /// The main window: the hamburger menu, back and next, the breadcrumb, help, the status and trial banners and the
+    /// current page.
+    /// </summary>
+    public class MainWindow : MetroWindow
+    {
+        private readonly WindowViewModel model;
+
+        public MainWindow(WindowViewModel model)
+        {
+            this.model = model;
+            DataContext = model;
+            Title = "Intel(R) Virtual RAID on CPU";
+            Width = 1024;
+            Height = 720;
+
+            var menu = new ListBox();
+            foreach (var (index, page) in new[]
+                     {
+                         (HamburgerSelectedIndex.Home, model.Home), (HamburgerSelectedIndex.Drives, model.Drives),
+                         (HamburgerSelectedIndex.CreateVolume, model.CreateVolume), (HamburgerSelectedIndex.Notifications, model.Notifications),
+                         (HamburgerSelectedIndex.Preferences, model.Preferences), (HamburgerSelectedIndex.Scheduler, model.Scheduler),
+                         (HamburgerSelectedIndex.SystemReport, model.SystemReport), (HamburgerSelectedIndex.About, model.About),
+                     })
+            {
+                var item = new ListBoxItem { Content = index.ToString() };
+                item.Selected += (sender, e) => model.ChangeHamburgerPageIndex((int)index, page);
+                menu.Items.Add(item);
+            }
+
+            menu.SetBinding(Selector.SelectedIndexProperty, new Binding(nameof(WindowViewModel.SelectedPageIndexForHamburger)) { Mode = BindingMode.OneWay });
+
+            var back = new Button { Content = "<" };
+            back.SetBinding(IsEnabledProperty, nameof(WindowViewModel.IsBackButtonEnabled));
+            back.Click += (sender, e) => Navigate(-1);
+            var next = new Button { Content = ">" };
+            next.SetBinding(IsEnabledProperty, nameof(WindowViewModel.IsNextButtonEnabled));
+            next.Click += (sender, e) => Navigate(1);
+
+            var breadcrumb = new ItemsControl { ItemsPanel = new ItemsPanelTemplate(new FrameworkElementFactory(typeof(StackPanel))) };
+            breadcrumb.ItemsPanel.VisualTree.SetValue(StackPanel.OrientationProperty, Orientation.Horizontal);
+            breadcrumb.SetBinding(ItemsControl.ItemsSourceProperty, "SystemData.BreadCrumbItems");
+            var crumb = new FrameworkElementFactory(typeof(Button));
+            crumb.SetBinding(ContentControl.ContentProperty, new Binding(nameof(BreadCrumbViewModel.DisplayName)));
+            crumb.SetBinding(Button.CommandProperty, new Binding(nameof(BreadCrumbViewModel.ChangePageCommand)));
+            crumb.SetBinding(Button.CommandParameterProperty, new Binding(nameof(BreadCrumbViewModel.ParentPage)));
+            breadcrumb.ItemTemplate = new DataTemplate { VisualTree = crumb };
+
+            var help = new Button { Content = "?" };
+            help.SetBinding(Button.CommandProperty, "SystemData.HelpButtonClickCommand");
+
+            var status = new TextBlock();
+            status.SetBinding(TextBlock.TextProperty, "SystemData.SystemStatusSummary");
+            var trial = new TextBlock();
+            trial.SetBinding(TextBlock.TextProperty, "SystemData.TrialWarningMessage");
+            trial.SetBinding(VisibilityProperty, new Binding("SystemData.DisplayTrialState") { Converter = new BooleanToVisibilityConverter() });
+
+            var bar = new StackPanel { Orientation = Orientation.Horizontal };
+            foreach (var element in new UIElement[] { back, next, breadcrumb, help })
+            {
+                bar.Children.Add(element);
+            }
+
+            var currentPage = new ContentControl();
+            currentPage.SetBinding(ContentProperty, nameof(WindowViewModel.CurrentPage));
+
+            var layout = new DockPanel();
+            DockPanel.SetDock(menu, Dock.Left);
+            DockPanel.SetDock(bar, Dock.Top);
+            DockPanel.SetDock(status, Dock.Top);
+            DockPanel.SetDock(trial, Dock.Top);
+            foreach (var element in new UIElement[] { menu, bar, status, trial, currentPage })
+            {
+                layout.Children.Add(element);
+            }
+
+            Content = layout;
+        }
+
+        private void Navigate(int step)
+        {
+            var index = model.CurrentPageListIndex + step;
+            if (index < 0 || index >= model.PagesPath.Count)
+            {
+                return;
+            }
+
+            model.CurrentPageListIndex = index;
+            var target = model.PagesPath[index].PageViewModel;
+            model.ChangeHamburgerPageIndex(model.SelectedPageIndexForHamburger ?? 0, target, fromNavigationButton: true, nextButtonUsed: step > 0);
+        }
+    }
+}
