@@ -139,6 +139,7 @@ namespace SSI_Managed
         MIGRATE = VOLUME_STATE_MIGRATING,
     }
 
+    // The RL family names RAID 5 "RTP" and RAID 10 "RAID5", as the RAID level view model's size estimate shows.
     public enum ssi_raid_level
     {
         SSI_RAID_LEVEL_Unknown = -1,
@@ -152,11 +153,11 @@ namespace SSI_Managed
         Raid1 = SSI_RAID_LEVEL_RAID1,
         SSI_RAID_LEVEL_RAID5 = 5,
         SSI_RAID_LEVEL_5 = SSI_RAID_LEVEL_RAID5,
-        SSI_RL_RAID5 = SSI_RAID_LEVEL_RAID5,
+        SSI_RL_RTP = SSI_RAID_LEVEL_RAID5,
         SSI_LVL_POR = SSI_RAID_LEVEL_RAID5,
         Raid5 = SSI_RAID_LEVEL_RAID5,
         SSI_RAID_LEVEL_RAID10 = 10,
-        SSI_RL_RTP = SSI_RAID_LEVEL_RAID10,
+        SSI_RL_RAID5 = SSI_RAID_LEVEL_RAID10,
         Raid10 = SSI_RAID_LEVEL_RAID10,
     }
 

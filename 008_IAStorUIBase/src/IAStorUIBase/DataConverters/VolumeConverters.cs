@@ -166,9 +166,9 @@ namespace IxraDor.DataConverters
                     return ResourceManagerUI.GetString("UH_1_0_6", culture);
                 case ssi_raid_level.SSI_RAID_LEVEL_RAID1:
                     return ResourceManagerUI.GetString("UH_1_0_7", culture);
-                case ssi_raid_level.SSI_RAID_LEVEL_RAID10:
-                    return ResourceManagerUI.GetString("UH_1_0_8", culture);
                 case ssi_raid_level.SSI_RAID_LEVEL_RAID5:
+                    return ResourceManagerUI.GetString("UH_1_0_8", culture);
+                case ssi_raid_level.SSI_RAID_LEVEL_RAID10:
                     return ResourceManagerUI.GetString("UH_1_0_9", culture);
                 default:
                     return ResourceManagerUI.GetString("UT_1_0_58", culture);
