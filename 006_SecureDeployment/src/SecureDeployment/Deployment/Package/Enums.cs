@@ -55,6 +55,27 @@ namespace Intel.Deployment.Package
         ///     Defined from Microsoft LaunchAction.Help
         /// </summary>
         Help = (int)LaunchAction.Help | ((int)BundleActionBehavior.HelpBehavior << 4) | (0x7FFF << 16),
+
+        /// <summary>
+        ///     Defined from Microsoft LaunchAction.Layout
+        /// </summary>
+        Layout = (int)LaunchAction.Layout | ((int)BundleActionBehavior.SystemChanges << 4) | (4 << 16),
+
+        /// <summary>
+        ///     The action when none is asked for: install, or modify what is installed
+        /// </summary>
+        Default = Install,
+
+        /// <summary>
+        ///     Displays the version of the Bundle
+        /// </summary>
+        Version = About,
+
+        Extraction = Extract,
+
+        ExtractionInf = ExtractInf,
+
+        ExtractionMup = ExtractMup,
     }
 
     // 
@@ -92,6 +113,14 @@ namespace Intel.Deployment.Package
         /// </summary>
         InteractiveUIRequired = 0x80,
         SidegradeAction = 0x100,
+        /// <summary>
+        /// Refuses to install the version that is installed already
+        /// </summary>
+        RejectSameVersion = 0x200,
+        DetectPhaseRequired = Detect,
+        PlanPhaseRequired = Plan,
+        ApplyPhaseRequired = Apply,
+        ExtractPhaseRequired = Extract,
         SystemChanges = Detect | Plan | Apply,
         InstallBehavior = Detect | Plan | Apply | ConfirmCompletion,
         ModifyBehavior = Detect | Plan | Apply | ConfirmCompletion | UIRequired | InteractiveUIRequired | SidegradeAction,
