@@ -6,7 +6,6 @@ namespace Bootstrapper.Core
 
     using Intel.Deployment.Framework;
     using Intel.Deployment.Package;
-    using Intel.Deployment.Utilities;
 
     using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 
@@ -427,7 +426,7 @@ namespace Bootstrapper.Core
         /// <param name="message">
         /// The message to log.
         /// </param>
-        public void Log(LogLevel logLevel, string message)
+        public void Log(Microsoft.Tools.WindowsInstallerXml.Bootstrapper.LogLevel logLevel, string message)
         {
             System.Log.WriteLine(logLevel, message);
         }
@@ -444,7 +443,7 @@ namespace Bootstrapper.Core
         /// <param name="args">
         /// An <see cref="object"/> array containing zero or more objects to format.
         /// </param>
-        public void Log(LogLevel logLevel, string format, params object[] args)
+        public void Log(Microsoft.Tools.WindowsInstallerXml.Bootstrapper.LogLevel logLevel, string format, params object[] args)
         {
             System.Log.WriteLine(logLevel, format, args);
         }
