@@ -29,6 +29,10 @@ namespace System
 
         public static void WriteLine(string format, params object[] args) => Write(string.Format(Globalization.CultureInfo.InvariantCulture, format, args), LogLevel.Verbose);
 
+        public static void WriteLine(Microsoft.Tools.WindowsInstallerXml.Bootstrapper.LogLevel level, string format, params object[] args) =>
+            Write(args.Length == 0 ? format : string.Format(Globalization.CultureInfo.InvariantCulture, format, args),
+                level == Microsoft.Tools.WindowsInstallerXml.Bootstrapper.LogLevel.Error ? LogLevel.Error : LogLevel.Verbose);
+
         public static void WriteException(string message) => Write(message, LogLevel.Error);
 
         public static void WriteException(string format, params object[] args) => Write(string.Format(Globalization.CultureInfo.InvariantCulture, format, args), LogLevel.Error);

@@ -19,11 +19,11 @@ namespace Bootstrapper.Core
             }
 
             field = value;
-            OnPropertyChanged(propertyName);
+            RaisePropertyChanged(propertyName);
             return true;
         }
 
-        protected void OnPropertyChanged([CallerMemberName] string propertyName = null) =>
+        protected void RaisePropertyChanged([CallerMemberName] string propertyName = null) =>
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
     }
 }

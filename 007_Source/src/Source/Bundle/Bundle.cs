@@ -953,7 +953,7 @@ namespace Bootstrapper.Core
             args.Result = IsCanceled ? Result.Cancel : Result.Ok;
 
             var package = Packages.LastOrDefault(p => p.Execute != ActionState.None);
-            if (package != null && package.Id == args.PackageId && args.MessageType == InstallMessage.ActionStart &&
+            if (package != null && package.Id == args.PackageId && args.MessageType == Microsoft.Tools.WindowsInstallerXml.Bootstrapper.InstallMessage.ActionStart &&
                 args.Data.Count > 0 && args.Data[0] == "InstallFinalize")
             {
                 // InstallFinalize is special event that indicates that all installation stages in the package have been completed.

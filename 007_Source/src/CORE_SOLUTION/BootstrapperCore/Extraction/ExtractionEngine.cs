@@ -1,5 +1,6 @@
 using Intel.Deployment.Package;
 using Intel.Deployment.WindowsInstaller;
+using FileRow = Intel.Deployment.WindowsInstaller.FileRow;
 using Microsoft.Deployment.Compression;
 using Microsoft.Deployment.WindowsInstaller;
 using Microsoft.Tools.WindowsInstallerXml;

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Windows.Input;
-using Bootstrapper.UI.Core;
 
 namespace Bootstrapper.UI.VROC {
     public interface IWarningViewModel: INotifyPropertyChanged {

@@ -1,0 +1,58 @@
+using System.Windows.Input;
+using Bootstrapper.Core;
+using Intel.Deployment.Package;
+using Prism.Events;
+
+namespace Bootstrapper.UI
+{
+    /// <summary>
+    /// The base of the wizard's page models: the bundle, the texts and the commands that move through the wizard.
+    /// </summary>
+    public class BaseViewModel : NotifyBase
+    {
+        public BaseViewModel(IBundle bundle, IEventAggregator eventAggregator, IResources resources, IWizard wizard)
+        {
+            Bundle = bundle;
+            EventAggregator = eventAggregator;
+            Resources = resources;
+            Wizard = wizard;
+            NextPage = new Command(() => eventAggregator.GetEvent<NextPageEvent>().Publish());
+            PreviousPage = new Command(() => eventAggregator.GetEvent<PreviousPageEvent>().Publish());
+            Cancel = new Command(() => eventAggregator.GetEvent<CancelEvent>().Publish());
+        }
+
+        public IBundle Bundle { get; }
+
+        public IEventAggregator EventAggregator { get; }
+
+        public IResources Resources { get; }
+
+        public IWizard Wizard { get; }
+
+        public ICommand NextPage { get; }
+
+        public ICommand PreviousPage { get; }
+
+        public ICommand Cancel { get; }
+
+        private sealed class Command : ICommand
+        {
+            private readonly System.Action execute;
+
+            public Command(System.Action execute)
+            {
+                this.execute = execute;
+            }
+
+            public event System.EventHandler CanExecuteChanged
+            {
+                add { }
+                remove { }
+            }
+
+            public bool CanExecute(object parameter) => true;
+
+            public void Execute(object parameter) => execute();
+        }
+    }
+}

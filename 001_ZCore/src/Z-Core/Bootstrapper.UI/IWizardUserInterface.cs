@@ -1,0 +1,9 @@
+namespace Intel.Deployment.Package
+{
+    /// <summary>
+    /// A window that can stand as the wizard's user interface.
+    /// </summary>
+    public interface IWizardUserInterface
+    {
+    }
+}
