@@ -160,7 +160,13 @@ namespace SSI_Managed
             {
                 try
                 {
-                    var text = File.ReadAllText(StatePath);
+                    // Another program may be writing the file: share it, and skip this poll if it is half written.
+                    string text;
+                    using (var reader = new StreamReader(new FileStream(StatePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete)))
+                    {
+                        text = reader.ReadToEnd();
+                    }
+
                     if (text != stateText)
                     {
                         state = XElement.Parse(text);
