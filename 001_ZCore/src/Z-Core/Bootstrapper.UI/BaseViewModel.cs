@@ -18,7 +18,16 @@ namespace Bootstrapper.UI
             Wizard = wizard;
             NextPage = new Command(() => eventAggregator.GetEvent<NextPageEvent>().Publish());
             PreviousPage = new Command(() => eventAggregator.GetEvent<PreviousPageEvent>().Publish());
-            Cancel = new Command(() => eventAggregator.GetEvent<CancelEvent>().Publish());
+            Cancel = new Command(() =>
+            {
+                // Burn cancels what it applies; before that, cancelling ends the setup as the user's exit.
+                eventAggregator.GetEvent<CancelInstallEvent>().Publish();
+                if (!(wizard.CurrentPage is ProgressView))
+                {
+                    bundle.Status ??= ErrorCodes.ERROR_INSTALL_USEREXIT;
+                    wizard.UserInterface?.Close();
+                }
+            });
         }
 
         public IBundle Bundle { get; }

@@ -131,7 +131,7 @@ namespace Bootstrapper.UI
     public class WarningView : PageView
     {
         public WarningView(WarningViewModel model)
-            : base(model, model.Resources["Warning"], nameof(WarningViewModel.Warning), ("Back", "PreviousPage"), ("Next", "NextPage"))
+            : base(model, model.Resources["WarningView_BannerSubtitle"], nameof(WarningViewModel.Warning), ("Back", "PreviousPage"), ("Next", "NextPage"))
         {
         }
     }
@@ -139,7 +139,7 @@ namespace Bootstrapper.UI
     public class AHCIUninstallWarningView : PageView
     {
         public AHCIUninstallWarningView(AHCIUninstallWarningViewModel model)
-            : base(model, model.Resources["AHCIUninstallWarning"], "Resources[AHCIUninstallWarning_Text]", ("Back", "PreviousPage"), ("Next", "NextPage"))
+            : base(model, model.Resources["WarningView_BannerSubtitle"], "Resources[Warning_Install_AHCI_Removal]", ("Back", "PreviousPage"), ("Next", "NextPage"))
         {
         }
     }
@@ -147,7 +147,7 @@ namespace Bootstrapper.UI
     public class RemoveUWPAppView : PageView
     {
         public RemoveUWPAppView(RemoveUWPAppViewModel model)
-            : base(model, model.Resources["RemoveUWPApp"], "Resources[RemoveUWPApp_Text]", ("Back", "PreviousPage"), ("Store", nameof(RemoveUWPAppViewModel.OpenStoreCommand)), ("Next", "NextPage"))
+            : base(model, model.Resources["RemoveUWPAppView_BannerSubtitle"], "Resources[RemoveUWPAppView_Message]", ("Back", "PreviousPage"), (model.Resources["RemoveUWPAppView_StoreLink"], nameof(RemoveUWPAppViewModel.OpenStoreCommand)), ("Next", "NextPage"))
         {
         }
     }
