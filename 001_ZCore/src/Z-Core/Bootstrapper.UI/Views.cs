@@ -120,11 +120,24 @@ namespace Bootstrapper.UI
         }
     }
 
-    public class AboutView : FinishView
+    public class AboutView : PageView
     {
         public AboutView(BaseViewModel model)
-            : base(model)
+            : base(model, model.Resources["ProductName"], "Bundle.Version")
         {
+        }
+    }
+
+    public class HelpView : PageView
+    {
+        public HelpView(BaseViewModel model)
+            : base(model, model.Resources["ProductName"], null)
+        {
+            var text = (TextBlock)((DockPanel)Content).Children[2];
+            foreach (var name in new[] { "NoDrv", "NoGui", "AutomaticRestart", "Extract" })
+            {
+                text.Text += "/" + model.Resources["SwitchName_" + name].Trim() + "  " + model.Resources["SwitchText_" + name] + "\n";
+            }
         }
     }
 

@@ -117,6 +117,17 @@ namespace Bootstrapper.UI
             {
                 Pages.Add(typeof(AboutView));
             }
+            else if (Bundle.IsExtractPhaseRequired)
+            {
+                // The bundle moves on once when extraction starts and once when it ends.
+                Pages.Add(typeof(ProgressView));
+                Pages.Add(typeof(ProgressView));
+                Pages.Add(typeof(FinishView));
+            }
+            else if (Bundle.Action == BundleAction.Help)
+            {
+                Pages.Add(typeof(HelpView));
+            }
             else
             {
                 LoadInstallFlow();
