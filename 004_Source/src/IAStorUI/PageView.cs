@@ -1,21 +1,40 @@
+using System;
+using System.Collections;
+using System.Linq;
+using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
+using System.Windows.Input;
 using IAStorUI.Model;
 using Page = IAStorUI.Model.Page;
 
 namespace IAStorUI
 {
     /// <summary>
-    /// A page of the window: it shows its part of the window model.
+    /// A page of the window in its plainest form: the properties of its view model as text, check boxes and text boxes,
+    /// its lists, and a button for each of its commands.
     /// </summary>
     public class PageView : ContentControl, IPageViewFor<CreateVolumeViewModel>
     {
         private readonly Page page;
 
-        public PageView(Page page, object viewModel)
+        public PageView(Page page, object source, string path, Type modelType)
         {
             this.page = page;
-            DataContext = viewModel;
-            Content = new TextBlock { Text = page.ToString(), FontSize = 18 };
+            SetBinding(DataContextProperty, new Binding(path) { Source = source });
+
+            var panel = new StackPanel { Margin = new Thickness(12) };
+            panel.Children.Add(new TextBlock { Text = page.ToString(), FontSize = 18 });
+            foreach (var property in modelType.GetProperties().Where(property => property.GetIndexParameters().Length == 0).OrderBy(property => property.Name))
+            {
+                var element = CreateElement(property.Name, property.PropertyType, property.CanWrite && property.SetMethod.IsPublic);
+                if (element != null)
+                {
+                    panel.Children.Add(element);
+                }
+            }
+
+            Content = new ScrollViewer { Content = panel };
         }
 
         public bool IsActivated { get; set; }
@@ -37,20 +56,63 @@ namespace IAStorUI
         public static void CreatePages(WindowViewModel window)
         {
             var data = window.SystemData;
-            window.Home = new PageView(Page.Home, data);
-            window.ControllerInformation = new PageView(Page.ControllerInformation, data);
-            window.ArrayInformation = new PageView(Page.ArrayInformation, data);
-            window.VolumeInformation = new PageView(Page.VolumeInformation, data);
-            window.Drives = new PageView(Page.Drives, data);
-            window.CreateVolume = new PageView(Page.CreateVolume, data.CreateVolume);
-            window.SelectDrivesToCreateVolume = new PageView(Page.SelectDrivesToCreateVolume, data.CreateVolume);
-            window.Advanced = new PageView(Page.Advanced, data.CreateVolume);
-            window.ConfirmVolumeCreation = new PageView(Page.ConfirmVolumeCreation, data.CreateVolume);
-            window.Notifications = new PageView(Page.Notifications, data);
-            window.Preferences = new PageView(Page.Preferences, data);
-            window.Scheduler = new PageView(Page.Scheduler, data);
-            window.SystemReport = new PageView(Page.SystemReport, data);
-            window.About = new PageView(Page.About, data);
+            window.Home = new PageView(Page.Home, data, ".", typeof(SystemDataViewModel));
+            window.ControllerInformation = new PageView(Page.ControllerInformation, data, nameof(data.CurrentController), typeof(ControllerViewModel));
+            window.ArrayInformation = new PageView(Page.ArrayInformation, data, nameof(data.CurrentArray), typeof(ArrayViewModel));
+            window.VolumeInformation = new PageView(Page.VolumeInformation, data, nameof(data.CurrentVolume), typeof(VolumeViewModel));
+            window.Drives = new PageView(Page.Drives, data, nameof(data.DriveActions), typeof(DriveActions));
+            window.CreateVolume = new PageView(Page.CreateVolume, data, nameof(data.CreateVolume), typeof(CreateVolumeViewModel));
+            window.SelectDrivesToCreateVolume = new PageView(Page.SelectDrivesToCreateVolume, data, nameof(data.CreateVolume), typeof(CreateVolumeViewModel));
+            window.Advanced = new PageView(Page.Advanced, data, nameof(data.CreateVolume), typeof(CreateVolumeViewModel));
+            window.ConfirmVolumeCreation = new PageView(Page.ConfirmVolumeCreation, data, nameof(data.CreateVolume), typeof(CreateVolumeViewModel));
+            window.Notifications = new PageView(Page.Notifications, data, nameof(data.NotificationsData), typeof(NotificationsViewModel));
+            window.Preferences = new PageView(Page.Preferences, data, nameof(data.Preferences), typeof(PreferencesViewModel));
+            window.Scheduler = new PageView(Page.Scheduler, data, nameof(data.Scheduler), typeof(SchedulerViewModel));
+            window.SystemReport = new PageView(Page.SystemReport, data, nameof(data.SystemReport), typeof(SystemReportViewModel));
+            window.About = new PageView(Page.About, data, ".", typeof(SystemDataViewModel));
+        }
+
+        private static FrameworkElement CreateElement(string name, Type type, bool writable)
+        {
+            if (typeof(ICommand).IsAssignableFrom(type))
+            {
+                var button = new Button { Content = name, HorizontalAlignment = HorizontalAlignment.Left };
+                button.SetBinding(Button.CommandProperty, name);
+                return button;
+            }
+
+            if (type == typeof(bool) && writable)
+            {
+                var check = new CheckBox { Content = name };
+                check.SetBinding(System.Windows.Controls.Primitives.ToggleButton.IsCheckedProperty, name);
+                return check;
+            }
+
+            if (type == typeof(string) && writable)
+            {
+                var row = new DockPanel();
+                row.Children.Add(new TextBlock { Text = name + ": ", MinWidth = 200 });
+                var box = new TextBox();
+                box.SetBinding(TextBox.TextProperty, new Binding(name) { UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
+                row.Children.Add(box);
+                return row;
+            }
+
+            if (type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(DateTime))
+            {
+                var text = new TextBlock();
+                text.SetBinding(TextBlock.TextProperty, new Binding(name) { StringFormat = name + ": {0}", Mode = BindingMode.OneWay });
+                return text;
+            }
+
+            if (typeof(IEnumerable).IsAssignableFrom(type))
+            {
+                var list = new ListBox { MaxHeight = 200 };
+                list.SetBinding(ItemsControl.ItemsSourceProperty, new Binding(name) { Mode = BindingMode.OneWay });
+                return new Expander { Header = name, Content = list };
+            }
+
+            return null;
         }
     }
 }
