@@ -1,11 +1,10 @@
 // Stand-in for Prism's event aggregator: one event object per event type; a subscriber is called on the publisher's
-// thread, or with ThreadOption.UIThread through the SynchronizationContext that the aggregator was created on, or on
-// the thread pool with ThreadOption.BackgroundThread. A filter decides per payload.
+// thread, or with ThreadOption.UIThread through the SynchronizationContext that the aggregator was created on.
+// A filter decides per payload.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using System.Threading.Tasks;
 
 namespace Prism.Events
 {
@@ -13,7 +12,6 @@ namespace Prism.Events
     {
         PublisherThread,
         UIThread,
-        BackgroundThread,
     }
 
     public interface IEventAggregator
@@ -53,14 +51,6 @@ namespace Prism.Events
 
         public SynchronizationContext SynchronizationContext { get; set; }
 
-        public void Unsubscribe(SubscriptionToken token)
-        {
-            lock (subscriptions)
-            {
-                subscriptions.RemoveAll(subscription => subscription.Token == token);
-            }
-        }
-
         protected SubscriptionToken InternalSubscribe(ThreadOption option, Action<object> action)
         {
             var token = new SubscriptionToken();
@@ -86,9 +76,6 @@ namespace Prism.Events
                 {
                     case ThreadOption.UIThread when SynchronizationContext != null && SynchronizationContext.Current != SynchronizationContext:
                         SynchronizationContext.Post(_ => action(payload), null);
-                        break;
-                    case ThreadOption.BackgroundThread:
-                        Task.Run(() => action(payload));
                         break;
                     default:
                         action(payload);
@@ -116,8 +103,6 @@ namespace Prism.Events
 
         public SubscriptionToken Subscribe(Action<TPayload> action, bool keepSubscriberReferenceAlive) =>
             Subscribe(action, ThreadOption.PublisherThread, keepSubscriberReferenceAlive, null);
-
-        public SubscriptionToken Subscribe(Action<TPayload> action, ThreadOption threadOption) => Subscribe(action, threadOption, false, null);
 
         public virtual SubscriptionToken Subscribe(Action<TPayload> action, ThreadOption threadOption, bool keepSubscriberReferenceAlive, Predicate<TPayload> filter) =>
             InternalSubscribe(threadOption, payload =>

@@ -18,15 +18,9 @@ namespace SSI_Managed
 
         public event NotifyCollectionChangedEventHandler CollectionChanged;
 
-        public int Count => items.Count;
-
         public IEnumerable<TKey> Keys => items.Keys;
 
         public IEnumerable<TValue> Values => items.Values;
-
-        public TValue this[TKey key] => items[key];
-
-        public bool ContainsKey(TKey key) => items.ContainsKey(key);
 
         public bool TryGetValue(TKey key, out TValue value) => items.TryGetValue(key, out value);
 
