@@ -1,0 +1,18 @@
+using System.Windows;
+
+namespace Bootstrapper.UI
+{
+    public partial class FinishView
+    {
+        private readonly BaseViewModel model;
+
+        public FinishView(BaseViewModel model)
+        {
+            InitializeComponent();
+            this.model = model;
+            DataContext = model;
+        }
+
+        private void Close(object sender, RoutedEventArgs e) => Window.GetWindow(this)?.Close();
+    }
+}
