@@ -60,9 +60,15 @@ namespace IAStorUI
                 return drive.IsDriveEnabled;
             });
             var dialog = new ChoiceWindow(L10N.IAStorUI.U_1_0_438, L10N.IAStorUI.U_1_0_438, candidates.Select(DriveChoice), multiple: true);
-            return Task.FromResult(dialog.ShowDialog() == true
-                ? (dialog.Chosen<Choice<DriveViewModel>>().Select(choice => choice.Value.Model.Id), (ssi_strip_size?)volume.Model.StripSize)
-                : (Enumerable.Empty<Guid>(), null));
+            var chosen = dialog.ShowDialog() == true ? dialog.Chosen<Choice<DriveViewModel>>().Select(choice => choice.Value).ToList() : new List<DriveViewModel>();
+            if (chosen.Count == 0 ||
+                (WarningHelpers.WillVolumeBeMixedSizes(volume.AvailableDrivesForVolume, chosen) || WarningHelpers.WillVolumeBeMixedType(volume.AvailableDrivesForVolume, chosen)) &&
+                !Confirm("The volume will have drives of different sizes or types. Add the drives anyway?").Result)
+            {
+                return Task.FromResult<(IEnumerable<Guid>, ssi_strip_size?)>((Enumerable.Empty<Guid>(), null));
+            }
+
+            return Task.FromResult<(IEnumerable<Guid>, ssi_strip_size?)>((chosen.Select(drive => drive.Model.Id), volume.Model.StripSize));
         }
 
         public Task<(ssi_rwh_policy? Policy, Guid JournalingDrive)> ShowChangeRwhModeDialog()

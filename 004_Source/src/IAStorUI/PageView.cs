@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Linq;
+using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -17,21 +18,19 @@ namespace IAStorUI
     public class PageView : ContentControl, IPageViewFor<CreateVolumeViewModel>
     {
         private readonly Page page;
+        private readonly WindowViewModel window;
 
-        public PageView(Page page, object source, string path, Type modelType)
+        public PageView(Page page, object source, string path, Type modelType, WindowViewModel window = null, string actionsPath = null, Type actionsType = null)
         {
+            this.window = window;
             this.page = page;
-            SetBinding(DataContextProperty, new Binding(path) { Source = source });
 
             var panel = new StackPanel { Margin = new Thickness(12) };
             panel.Children.Add(new TextBlock { Text = page.ToString(), FontSize = 18 });
-            foreach (var property in modelType.GetProperties().Where(property => property.GetIndexParameters().Length == 0).OrderBy(property => property.Name))
+            panel.Children.Add(CreateSection(source, path, modelType));
+            if (actionsPath != null)
             {
-                var element = CreateElement(property.Name, property.PropertyType, property.CanWrite && property.SetMethod.IsPublic);
-                if (element != null)
-                {
-                    panel.Children.Add(element);
-                }
+                panel.Children.Add(CreateSection(source, actionsPath, actionsType));
             }
 
             Content = new ScrollViewer { Content = panel };
@@ -56,23 +55,72 @@ namespace IAStorUI
         public static void CreatePages(WindowViewModel window)
         {
             var data = window.SystemData;
-            window.Home = new PageView(Page.Home, data, ".", typeof(SystemDataViewModel));
-            window.ControllerInformation = new PageView(Page.ControllerInformation, data, nameof(data.CurrentController), typeof(ControllerViewModel));
-            window.ArrayInformation = new PageView(Page.ArrayInformation, data, nameof(data.CurrentArray), typeof(ArrayViewModel));
+            window.Home = new PageView(Page.Home, data, ".", typeof(SystemDataViewModel), window);
+            window.ControllerInformation = new PageView(Page.ControllerInformation, data, nameof(data.CurrentController), typeof(ControllerViewModel), window);
+            window.ArrayInformation = new PageView(Page.ArrayInformation, data, nameof(data.CurrentArray), typeof(ArrayViewModel), window);
             window.VolumeInformation = new PageView(Page.VolumeInformation, data, nameof(data.CurrentVolume), typeof(VolumeViewModel));
-            window.Drives = new PageView(Page.Drives, data, nameof(data.DriveActions), typeof(DriveActions));
+            window.Drives = new PageView(Page.Drives, data, nameof(data.DrivesSearcher), typeof(DrivesSearcher), window, nameof(data.DriveActions), typeof(DriveActions));
             window.CreateVolume = new PageView(Page.CreateVolume, data, nameof(data.CreateVolume), typeof(CreateVolumeViewModel));
             window.SelectDrivesToCreateVolume = new PageView(Page.SelectDrivesToCreateVolume, data, nameof(data.CreateVolume), typeof(CreateVolumeViewModel));
             window.Advanced = new PageView(Page.Advanced, data, nameof(data.CreateVolume), typeof(CreateVolumeViewModel));
             window.ConfirmVolumeCreation = new PageView(Page.ConfirmVolumeCreation, data, nameof(data.CreateVolume), typeof(CreateVolumeViewModel));
-            window.Notifications = new PageView(Page.Notifications, data, nameof(data.NotificationsData), typeof(NotificationsViewModel));
+            window.Notifications = new PageView(Page.Notifications, data, nameof(data.NotificationsSearcher), typeof(NotificationSearcher), window, nameof(data.NotificationsData), typeof(NotificationsViewModel));
             window.Preferences = new PageView(Page.Preferences, data, nameof(data.Preferences), typeof(PreferencesViewModel));
             window.Scheduler = new PageView(Page.Scheduler, data, nameof(data.Scheduler), typeof(SchedulerViewModel));
             window.SystemReport = new PageView(Page.SystemReport, data, nameof(data.SystemReport), typeof(SystemReportViewModel));
             window.About = new PageView(Page.About, data, ".", typeof(SystemDataViewModel));
         }
 
-        private static FrameworkElement CreateElement(string name, Type type, bool writable)
+        private StackPanel CreateSection(object source, string path, Type modelType)
+        {
+            var section = new StackPanel();
+            section.SetBinding(DataContextProperty, new Binding(path) { Source = source });
+            foreach (var property in modelType.GetProperties().Where(property => property.GetIndexParameters().Length == 0).OrderBy(property => property.Name))
+            {
+                var element = CreateElement(property.Name, property.PropertyType, property.CanWrite && property.SetMethod.IsPublic, Select);
+                if (element != null)
+                {
+                    section.Children.Add(element);
+                }
+            }
+
+            // The model's own actions that have no command, such as exporting a list or saving the report.
+            foreach (var method in modelType.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
+                         .Where(method => !method.IsSpecialName && method.GetParameters().Length == 0 && modelType.GetProperty(method.Name.Replace("Async", string.Empty) + "Command") == null))
+            {
+                var button = new Button { Content = method.Name, HorizontalAlignment = HorizontalAlignment.Left };
+                button.Click += (sender, e) => method.Invoke(section.DataContext, null);
+                section.Children.Add(button);
+            }
+
+            return section;
+        }
+
+        // Choosing a controller, array or volume in a list opens its page; choosing a drive selects it for the drive actions.
+        private void Select(object item)
+        {
+            var data = window?.SystemData;
+            switch (item)
+            {
+                case ControllerViewModel controller when data != null:
+                    data.CurrentController = controller;
+                    window.ChangeHamburgerPageIndex((int)HamburgerSelectedIndex.Home, window.ControllerInformation);
+                    break;
+                case ArrayViewModel array when data != null:
+                    data.CurrentArray = array;
+                    window.ChangeHamburgerPageIndex((int)HamburgerSelectedIndex.Home, window.ArrayInformation);
+                    break;
+                case VolumeViewModel volume when data != null:
+                    volume.SetCurrent();
+                    window.ChangeHamburgerPageIndex((int)HamburgerSelectedIndex.Home, window.VolumeInformation);
+                    break;
+                case DriveViewModel drive:
+                    drive.IsDriveSelected = !drive.IsDriveSelected;
+                    break;
+            }
+        }
+
+        private static FrameworkElement CreateElement(string name, Type type, bool writable, Action<object> select)
         {
             if (typeof(ICommand).IsAssignableFrom(type))
             {
@@ -109,6 +157,7 @@ namespace IAStorUI
             {
                 var list = new ListBox { MaxHeight = 200 };
                 list.SetBinding(ItemsControl.ItemsSourceProperty, new Binding(name) { Mode = BindingMode.OneWay });
+                list.MouseDoubleClick += (sender, e) => select(list.SelectedItem);
                 return new Expander { Header = name, Content = list };
             }
 
