@@ -17,8 +17,20 @@ namespace IAStorUI
     /// </summary>
     public class PageView : ContentControl, IPageViewFor<CreateVolumeViewModel>
     {
+        // The preferences' checks of the mail settings.
+        private static readonly System.Collections.Generic.Dictionary<string, ValidationRule> ValidationRules = new()
+        {
+            [nameof(PreferencesViewModel.SmtpHost)] = new SmtpHostValidationRule(),
+            [nameof(PreferencesViewModel.Port)] = new PortValidationRule(),
+            [nameof(PreferencesViewModel.SenderAddress)] = new EmailAddressValidationRule(),
+            [nameof(PreferencesViewModel.RecipientAddress1)] = new EmailAddressValidationRule(),
+            [nameof(PreferencesViewModel.RecipientAddress2)] = new EmailAddressValidationRule { CanAddressBeEmpty = true },
+            [nameof(PreferencesViewModel.RecipientAddress3)] = new EmailAddressValidationRule { CanAddressBeEmpty = true },
+        };
+
         private readonly Page page;
         private readonly WindowViewModel window;
+        private readonly TextBlock note = new TextBlock { TextWrapping = TextWrapping.Wrap };
 
         public PageView(Page page, object source, string path, Type modelType, WindowViewModel window = null, string actionsPath = null, Type actionsType = null)
         {
@@ -27,6 +39,7 @@ namespace IAStorUI
 
             var panel = new StackPanel { Margin = new Thickness(12) };
             panel.Children.Add(new TextBlock { Text = page.ToString(), FontSize = 18 });
+            panel.Children.Add(note);
             panel.Children.Add(CreateSection(source, path, modelType));
             if (actionsPath != null)
             {
@@ -42,6 +55,10 @@ namespace IAStorUI
 
         public void Activate()
         {
+            if (page == Page.About)
+            {
+                note.Text = VersionChecker.GetVersionMismatchString();
+            }
         }
 
         public void Deactivate()
@@ -136,12 +153,18 @@ namespace IAStorUI
                 return check;
             }
 
-            if (type == typeof(string) && writable)
+            if ((type == typeof(string) || type == typeof(int)) && writable)
             {
                 var row = new DockPanel();
                 row.Children.Add(new TextBlock { Text = name + ": ", MinWidth = 200 });
                 var box = new TextBox();
-                box.SetBinding(TextBox.TextProperty, new Binding(name) { UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
+                var binding = new Binding(name) { UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged, ValidatesOnDataErrors = true };
+                if (ValidationRules.TryGetValue(name, out var rule))
+                {
+                    binding.ValidationRules.Add(rule);
+                }
+
+                box.SetBinding(TextBox.TextProperty, binding);
                 row.Children.Add(box);
                 return row;
             }
