@@ -52,13 +52,10 @@ namespace Intel.Tools.DeviceManager
 
     public class DriverVersion
     {
-        public DriverVersion(DateTime date, Version version)
+        public DriverVersion(Version version)
         {
-            Date = date;
             Version = version;
         }
-
-        public DateTime Date { get; }
 
         public Version Version { get; }
     }
@@ -88,10 +85,9 @@ namespace Intel.Tools.DeviceManager
                 }
             }
 
+            // DriverVer = date, version
             var driverVer = Value("Version", "DriverVer")?.Split(',') ?? new string[0];
-            Version = new DriverVersion(
-                driverVer.Length > 0 && DateTime.TryParse(driverVer[0].Trim(), CultureInfo.InvariantCulture, DateTimeStyles.None, out var date) ? date : DateTime.MinValue,
-                driverVer.Length > 1 ? new Version(driverVer[1].Trim()) : new Version(0, 0));
+            Version = new DriverVersion(driverVer.Length > 1 ? new Version(driverVer[1].Trim()) : new Version(0, 0));
         }
 
         public DriverVersion Version { get; }

@@ -66,13 +66,10 @@ namespace Bootstrapper.Core
 
         public PackageFeature(IBundle bundle, string packageId, string featureId, FeatureState state)
         {
-            Bundle = bundle;
             PackageId = packageId;
             Id = featureId;
             this.state = state;
         }
-
-        public IBundle Bundle { get; }
 
         public string Id { get; }
 
