@@ -101,9 +101,20 @@ namespace IAStorUI
                 return Task.FromResult<(ssi_raid_level?, IEnumerable<Guid>, ssi_strip_size?, string)>((null, Enumerable.Empty<Guid>(), null, null));
             }
 
-            var drives = new ChoiceWindow(L10N.IAStorUI.U_1_0_438, L10N.IAStorUI.U_1_0_438, AvailableDrives().Select(DriveChoice), multiple: true);
-            var additional = drives.ShowDialog() == true ? drives.Chosen<Choice<DriveViewModel>>().Select(choice => choice.Value.Model.Id).ToList() : new List<Guid>();
-            return Task.FromResult<(ssi_raid_level?, IEnumerable<Guid>, ssi_strip_size?, string)>((level.Value.RaidLevel, additional, level.Value.DefaultStripSize, levels.Text));
+            var candidates = AvailableDrives().ToList();
+            var drives = new ChoiceWindow(L10N.IAStorUI.U_1_0_438, L10N.IAStorUI.U_1_0_438, candidates.Select(DriveChoice), multiple: true);
+            var additional = drives.ShowDialog() == true ? drives.Chosen<Choice<DriveViewModel>>().Select(choice => choice.Value).ToList() : new List<DriveViewModel>();
+
+            // The change is allowed for the drive count that the target RAID level takes, with the drives selected.
+            candidates.ForEach(drive => drive.IsDriveSelected = additional.Contains(drive));
+            var (allowed, reason) = DialogHelpers.UpdateOkButtonState(DataModel, level.Value.RaidLevel);
+            if (!allowed)
+            {
+                ShowErrorDialogAsync(L10N.IAStorUI.U_8_0_155, reason);
+                return Task.FromResult<(ssi_raid_level?, IEnumerable<Guid>, ssi_strip_size?, string)>((null, Enumerable.Empty<Guid>(), null, null));
+            }
+
+            return Task.FromResult<(ssi_raid_level?, IEnumerable<Guid>, ssi_strip_size?, string)>((level.Value.RaidLevel, additional.Select(drive => drive.Model.Id).ToList(), level.Value.DefaultStripSize, levels.Text));
         }
 
         public Task<(string VolumeName, ssi_raid_level RaidLevel, ssi_strip_size StripSize)> ShowCreateAdditionalVolumeDialog()
