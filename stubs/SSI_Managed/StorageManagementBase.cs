@@ -18,7 +18,7 @@ namespace SSI_Managed
 
         public event NotifyCollectionChangedEventHandler CollectionChanged;
 
-        public IEnumerable<TKey> Keys => items.Keys;
+        internal IEnumerable<TKey> Keys => items.Keys;
 
         public IEnumerable<TValue> Values => items.Values;
 
@@ -63,7 +63,7 @@ namespace SSI_Managed
         public Dictionary<Guid, ushort> ControllerGuidToDeviceId =>
             Controllers.Values.ToDictionary(controller => controller.Id, controller => controller.DeviceId);
 
-        public static string StatePath => Environment.GetEnvironmentVariable(StateVariable) ?? string.Empty;
+        private static string StatePath => Environment.GetEnvironmentVariable(StateVariable) ?? string.Empty;
 
         public SemaphoreSlim GetIoSemaphore() => ioSemaphore;
 

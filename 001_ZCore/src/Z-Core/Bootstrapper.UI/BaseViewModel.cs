@@ -15,7 +15,6 @@ namespace Bootstrapper.UI
             Bundle = bundle;
             EventAggregator = eventAggregator;
             Resources = resources;
-            Wizard = wizard;
             NextPage = new Command(() => eventAggregator.GetEvent<NextPageEvent>().Publish());
             PreviousPage = new Command(() => eventAggregator.GetEvent<PreviousPageEvent>().Publish());
             Cancel = new Command(() =>
@@ -35,8 +34,6 @@ namespace Bootstrapper.UI
         public IEventAggregator EventAggregator { get; }
 
         public IResources Resources { get; }
-
-        public IWizard Wizard { get; }
 
         public ICommand NextPage { get; }
 
