@@ -86,13 +86,15 @@ namespace IAStorIcon.Tests
         }
 
         [Fact]
-        public void ExpiredTrialTurnsTheIconToWarning()
+        public void TrialBalloonShowsAtStartAndExpiryTurnsTheIconToWarning()
         {
             var bed = new TrayTestBed();
             using var icon = new StorageIcon();
+            TrayTestBed.WaitFor(() => TrayTestBed.BalloonShown("The Intel(R) VROC trial period is running: 87 days remain."));
 
             bed.Change(VmdControllerId, "TrialState", "ssi_ts_ended");
             TrayTestBed.WaitFor(() => TrayTestBed.TrayIcon(icon) == Resources.TrayDiskWarning);
+            TrayTestBed.WaitFor(() => TrayTestBed.BalloonShown("The Intel(R) VROC trial period has expired."));
         }
 
         [Fact]

@@ -73,6 +73,10 @@ namespace IAStorIcon.Tests
         public static object TrayIcon(StorageIcon icon) =>
             ((NotifyIcon)typeof(IconForm).GetField("notifyIcon", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(icon.IconForm)).Icon;
 
+        // Mono shows a balloon tip as a form of its own that bears the message.
+        public static bool BalloonShown(string message) =>
+            Application.OpenForms.Cast<Form>().Any(form => form.Text == message);
+
         // Pumps the form's messages until the condition holds.
         public static void WaitFor(Func<bool> condition)
         {

@@ -35,8 +35,13 @@ namespace IAStorIcon
 
         public void HideTrayIcon() => notifyIcon.Visible = false;
 
-        public void ShowBalloonTip(StorageEvent @event, ToolTipIcon icon) =>
-            ShowBalloonTip(@event.Severity.NotificationSeverityToString(), @event.GetMessage(CultureInfo.CurrentCulture), icon);
+        public void ShowBalloonTip(StorageEvent @event, ToolTipIcon icon)
+        {
+            if (icon == ToolTipIcon.Error ? showError : icon == ToolTipIcon.Warning ? showWarning : showInformation)
+            {
+                ShowBalloonTip(@event.Severity.NotificationSeverityToString(), @event.GetMessage(CultureInfo.CurrentCulture), icon);
+            }
+        }
 
         public void ShowBalloonTip(string message, ToolTipIcon icon) => ShowBalloonTip(TrayText, message, icon);
 
@@ -59,13 +64,8 @@ namespace IAStorIcon
             base.Dispose(disposing);
         }
 
-        private void ShowBalloonTip(string title, string message, ToolTipIcon icon)
-        {
-            if (icon == ToolTipIcon.Error ? showError : icon == ToolTipIcon.Warning ? showWarning : showInformation)
-            {
-                RunOnFormThread(() => notifyIcon.ShowBalloonTip(BalloonTimeout, title, message, icon));
-            }
-        }
+        private void ShowBalloonTip(string title, string message, ToolTipIcon icon) =>
+            RunOnFormThread(() => notifyIcon.ShowBalloonTip(BalloonTimeout, title, message, icon));
 
         private void RunOnFormThread(Action action)
         {
