@@ -7,5 +7,6 @@ namespace IAStorUI.Model
     {
         AllAvailableDrives,
         DrivesAvailableToKeepData,
+        DrivesAvailableToCreate,
     }
 }

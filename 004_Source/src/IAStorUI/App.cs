@@ -26,7 +26,20 @@ namespace IAStorUI
             ApplicationSettings.PrepareConfiguration();
 
             var windowViewModel = new WindowViewModel(new DialogProvider());
-            PageView.CreatePages(windowViewModel);
+            windowViewModel.Home = new HomeView(windowViewModel);
+            windowViewModel.ControllerInformation = new ControllerView(windowViewModel);
+            windowViewModel.ArrayInformation = new ArrayView(windowViewModel);
+            windowViewModel.VolumeInformation = new VolumeView(windowViewModel);
+            windowViewModel.Drives = new DrivesView(windowViewModel);
+            windowViewModel.CreateVolume = new CreateVolumeView(windowViewModel);
+            windowViewModel.SelectDrivesToCreateVolume = new SelectDrivesView(windowViewModel);
+            windowViewModel.Advanced = new AdvancedView(windowViewModel);
+            windowViewModel.ConfirmVolumeCreation = new ConfirmView(windowViewModel);
+            windowViewModel.Notifications = new NotificationsView(windowViewModel);
+            windowViewModel.Preferences = new PreferencesView(windowViewModel);
+            windowViewModel.Scheduler = new SchedulerView(windowViewModel);
+            windowViewModel.SystemReport = new SystemReportView(windowViewModel);
+            windowViewModel.About = new AboutView(windowViewModel);
             windowViewModel.InitializePages();
 
             MainWindow = new MainWindow(windowViewModel);

@@ -4,6 +4,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using IAStorUI.Model;
 using MahApps.Metro.Controls;
+using Page = IAStorUI.Model.Page;
 
 namespace IAStorUI
 {
@@ -34,8 +35,30 @@ namespace IAStorUI
             {
                 var item = new ListBoxItem { Content = index.ToString() };
                 item.Selected += (sender, e) => model.ChangeHamburgerPageIndex((int)index, page);
+                item.PreviewMouseLeftButtonUp += (sender, e) => model.ChangeHamburgerPageIndex((int)index, page);
                 menu.Items.Add(item);
             }
+
+            // A page of another group waits in NewPageViewModel until the window has taken the new menu index; the
+            // create-volume steps show the wizard's breadcrumb.
+            model.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == nameof(WindowViewModel.SelectedPageIndexForHamburger))
+                {
+                    Dispatcher.BeginInvoke(() =>
+                    {
+                        if (model.NewPageViewModel is { } newPage)
+                        {
+                            model.ChangeViewModel(newPage);
+                        }
+                    });
+                }
+                else if (e.PropertyName == nameof(WindowViewModel.CurrentPage) &&
+                         WindowViewModel.GetSelectedPageIndex(model.CurrentPage) == (int)HamburgerSelectedIndex.CreateVolume)
+                {
+                    model.SystemData.UpdateBreadCrumb();
+                }
+            };
 
             menu.SetBinding(Selector.SelectedIndexProperty, new Binding(nameof(WindowViewModel.SelectedPageIndexForHamburger)) { Mode = BindingMode.OneWay });
 
@@ -86,17 +109,46 @@ namespace IAStorUI
             Content = layout;
         }
 
+        // The page left last stands at CurrentPageListIndex; once back or next has been used, the page shown stands there.
         private void Navigate(int step)
         {
-            var index = model.CurrentPageListIndex + step;
+            var index = model.CurrentPageListIndex;
+            if (step > 0 || index < model.PagesPath.Count && model.PagesPath[index].PageViewModel == model.CurrentPage)
+            {
+                index += step;
+            }
+
             if (index < 0 || index >= model.PagesPath.Count)
             {
                 return;
             }
 
             model.CurrentPageListIndex = index;
-            var target = model.PagesPath[index].PageViewModel;
-            model.ChangeHamburgerPageIndex(model.SelectedPageIndexForHamburger ?? 0, target, fromNavigationButton: true, nextButtonUsed: step > 0);
+            var target = model.PagesPath[index];
+            var data = model.SystemData;
+            switch (target.PageViewModel.Name)
+            {
+                case Page.ControllerInformation:
+                    data.CurrentController = target.CurrentControllerViewModel;
+                    break;
+                case Page.ArrayInformation:
+                    data.CurrentController = target.CurrentControllerViewModel;
+                    data.CurrentArray = target.CurrentArrayViewModel;
+                    break;
+                case Page.VolumeInformation:
+                    target.CurrentVolumeViewModel.SetCurrent();
+                    break;
+                case Page.Drives:
+                    (data.DrivesSearcher.SearchText, data.DrivesSearcher.ControllerType) = (target.SearchText, target.ControllerType);
+                    break;
+                case Page.Notifications:
+                    var notifications = data.NotificationsSearcher;
+                    (notifications.SearchText, notifications.ErrorsEnabled, notifications.WarningsEnabled, notifications.InfoEnabled) =
+                        (target.SearchText, target.ShowErrors, target.ShowWarnings, target.ShowInfo);
+                    break;
+            }
+
+            model.ChangeHamburgerPageIndex(WindowViewModel.GetSelectedPageIndex(target.PageViewModel), target.PageViewModel, fromNavigationButton: true, nextButtonUsed: step > 0);
         }
     }
 }
