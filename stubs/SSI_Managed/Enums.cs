@@ -184,16 +184,8 @@ namespace SSI_Managed
     public enum ssi_rwh_policy
     {
         SSI_RWH_OFF = 0,
-        SSI_RWH_BITMAPPING = SSI_RWH_OFF,
-        SSI_RWH_PREFER_NO_RWH = SSI_RWH_OFF,
         SSI_RWH_PREFER_RWH = 1,
-        SSI_RWH_METADATA_JOURNAL = SSI_RWH_PREFER_RWH,
-        SSI_RWH_BG_HEAL = SSI_RWH_PREFER_RWH,
-        SSI_RWH_BG_PARITY = SSI_RWH_PREFER_RWH,
         SSI_RWH_JOURNALING_DRIVE = 2,
-        SSI_RWH_FULL_JOURNAL = SSI_RWH_JOURNALING_DRIVE,
-        SSI_RWH_EXCLUSIVE_RMW = SSI_RWH_JOURNALING_DRIVE,
-        DistributedJournaling = SSI_RWH_JOURNALING_DRIVE,
     }
 
     public enum ssi_sku_mode

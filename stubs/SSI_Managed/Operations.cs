@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 
@@ -272,9 +273,16 @@ namespace SSI_Managed
         {
             lock (fileLock)
             {
-                var state = XElement.Load(StatePath);
-                change(state);
-                state.Save(StatePath);
+                try
+                {
+                    var state = XElement.Load(StatePath);
+                    change(state);
+                    state.Save(StatePath);
+                }
+                catch (Exception exception) when (exception is IOException or ArgumentException or UnauthorizedAccessException or System.Xml.XmlException)
+                {
+                    throw new NativeSsiException(ssi_status.SSI_STATUS_NOT_AVAILABLE, exception.Message);
+                }
             }
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Linq;
 using Components;
 using IAStorUI.Model;
 using SSI_Managed;
@@ -36,6 +37,14 @@ namespace IAStorUI.Tests
         {
             Assert.Equal("64 KB", new StripSizeViewModel(ssi_strip_size.SSI_STRIP_SIZE_64).Name);
             Assert.Equal("2 MB", new StripSizeViewModel((ssi_strip_size)1024).Name);
+        }
+
+        [Fact]
+        public void EachRaidWriteHolePolicyIsListedOnceByItsName()
+        {
+            // The create-volume and change-policy lists hold one entry for each value of the policy.
+            var names = Enum.GetValues(typeof(ssi_rwh_policy)).Cast<ssi_rwh_policy>().Select(mode => new RaidWriteHoleViewModel(mode).Name);
+            Assert.Equal(new[] { "Off", "Distributed partial parity log", "Journaling drive" }, names);
         }
 
         [Fact]

@@ -723,7 +723,7 @@ namespace IAStorUI.Model
                 {
                     var (rwhPolicy, journalingDrive) = await DataModel.DialogProvider.ShowChangeRwhModeDialog();
 
-                    if (!rwhPolicy.HasValue || rwhPolicy == ssi_rwh_policy.DistributedJournaling && journalingDrive.Equals(Guid.Empty))
+                    if (!rwhPolicy.HasValue || rwhPolicy == ssi_rwh_policy.SSI_RWH_JOURNALING_DRIVE && journalingDrive.Equals(Guid.Empty))
                         return;
 
                     ChangeRwhModeCommand.IsExecuteInProgress = true;

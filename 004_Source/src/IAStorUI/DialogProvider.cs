@@ -73,7 +73,7 @@ namespace IAStorUI
 
         public Task<(ssi_rwh_policy? Policy, Guid JournalingDrive)> ShowChangeRwhModeDialog()
         {
-            var modes = Enum.GetValues(typeof(ssi_rwh_policy)).Cast<ssi_rwh_policy>().Distinct().Select(mode => new RaidWriteHoleViewModel(mode));
+            var modes = Enum.GetValues(typeof(ssi_rwh_policy)).Cast<ssi_rwh_policy>().Select(mode => new RaidWriteHoleViewModel(mode));
             var mode = new ChoiceWindow(L10N.IAStorUI.U_5_0_4, L10N.IAStorUI.U_5_0_4, modes.Select(model => new Choice<RaidWriteHoleViewModel>(model, model.Name)));
             if (mode.ShowDialog() != true || mode.Chosen<Choice<RaidWriteHoleViewModel>>().FirstOrDefault() is not { } chosen)
             {
@@ -81,7 +81,7 @@ namespace IAStorUI
             }
 
             var policy = chosen.Value.RwhPolicy;
-            if (policy != ssi_rwh_policy.DistributedJournaling)
+            if (policy != ssi_rwh_policy.SSI_RWH_JOURNALING_DRIVE)
             {
                 return Task.FromResult<(ssi_rwh_policy?, Guid)>((policy, Guid.Empty));
             }
@@ -96,7 +96,7 @@ namespace IAStorUI
             var levels = new ChoiceWindow(L10N.IAStorUI.U_1_0_434, L10N.IAStorUI.U_1_0_434,
                 volume.GetRaidLevelsSupportedForMigration(DataModel).Select(level => new Choice<RaidLevelViewModel>(level, level.FullName)), initialText: volume.Model.Name);
             if (levels.ShowDialog() != true || levels.Chosen<Choice<RaidLevelViewModel>>().FirstOrDefault() is not { } level ||
-                DataModel.HelperViewModel.IsVolumeNameCorrect(levels.Text) is var validation && validation != VolumeNameValidation.Ok && levels.Text != volume.Model.Name)
+                levels.Text != volume.Model.Name && !IsNameCorrect(levels.Text, L10N.IAStorUI.U_8_0_155))
             {
                 return Task.FromResult<(ssi_raid_level?, IEnumerable<Guid>, ssi_strip_size?, string)>((null, Enumerable.Empty<Guid>(), null, null));
             }
@@ -121,13 +121,28 @@ namespace IAStorUI
         {
             var dialog = new ChoiceWindow(L10N.IAStorUI.U_1_0_450, L10N.IAStorUI.U_1_0_450,
                 DataModel.CurrentController.SupportedRaidLevels.Select(level => new Choice<RaidLevelViewModel>(level, level.FullName)), initialText: string.Empty);
+            var none = Task.FromResult((string.Empty, ssi_raid_level.SSI_RAID_LEVEL_Unknown, ssi_strip_size.SSI_STRIP_SIZE_Unknown));
             if (dialog.ShowDialog() != true || dialog.Chosen<Choice<RaidLevelViewModel>>().FirstOrDefault() is not { } level ||
-                DataModel.HelperViewModel.IsVolumeNameCorrect(dialog.Text) is var validation && validation != VolumeNameValidation.Ok)
+                !IsNameCorrect(dialog.Text, L10N.IAStorUI.U_8_0_149))
             {
-                return Task.FromResult((string.Empty, ssi_raid_level.SSI_RAID_LEVEL_Unknown, ssi_strip_size.SSI_STRIP_SIZE_Unknown));
+                return none;
             }
 
-            return Task.FromResult((dialog.Text, level.Value.RaidLevel, ssi_strip_size.SSI_STRIP_SIZE_Unknown));
+            // The strip sizes that the RAID level's descriptor supports, its default chosen beforehand.
+            var stripSize = level.Value.DefaultStripSize;
+            if (level.Value.SupportedStripSizes.Any())
+            {
+                var sizes = level.Value.SupportedStripSizes.Select(size => new Choice<StripSizeViewModel>(size, size.Name)).ToList();
+                var sizeDialog = new ChoiceWindow(L10N.IAStorUI.U_1_0_450, L10N.IAStorUI.UT_1_0_44, sizes, selected: sizes.FirstOrDefault(size => size.Value.StripSize == stripSize));
+                if (sizeDialog.ShowDialog() != true || sizeDialog.Chosen<Choice<StripSizeViewModel>>().FirstOrDefault() is not { } size)
+                {
+                    return none;
+                }
+
+                stripSize = size.Value.StripSize;
+            }
+
+            return Task.FromResult((dialog.Text, level.Value.RaidLevel, stripSize));
         }
 
         public Task<Guid> ShowRebuildDialog() =>
@@ -150,14 +165,19 @@ namespace IAStorUI
                 return Task.FromResult(string.Empty);
             }
 
-            var validation = DataModel.HelperViewModel.IsVolumeNameCorrect(dialog.Text);
+            return Task.FromResult(IsNameCorrect(dialog.Text, L10N.IAStorUI.U_8_0_160) ? dialog.Text : string.Empty);
+        }
+
+        // Shows the name rule's message when the name breaks it.
+        private bool IsNameCorrect(string volumeName, string title)
+        {
+            var validation = DataModel.HelperViewModel.IsVolumeNameCorrect(volumeName);
             if (validation != VolumeNameValidation.Ok)
             {
-                ShowErrorDialogAsync(L10N.IAStorUI.U_8_0_160, validation.VolumeNameValidationToString());
-                return Task.FromResult(string.Empty);
+                ShowErrorDialogAsync(title, validation.VolumeNameValidationToString());
             }
 
-            return Task.FromResult(dialog.Text);
+            return validation == VolumeNameValidation.Ok;
         }
 
         private static Task<bool> Confirm(string message) =>

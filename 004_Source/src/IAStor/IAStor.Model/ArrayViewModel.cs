@@ -129,8 +129,7 @@ namespace IAStorUI.Model
 
         public bool AnyVolumeWithRwh =>
             AvailableVolumesForArray.Any(volume => volume.Model.RwhPolicy
-                                                    is ssi_rwh_policy.SSI_RWH_BG_HEAL
-                                                    or ssi_rwh_policy.SSI_RWH_BG_PARITY);
+                                                    is ssi_rwh_policy.SSI_RWH_PREFER_RWH);
 
         public ReadOnlyObservableCollection<VolumeViewModel> AvailableVolumesForArray
             => availableVolumesForArray;

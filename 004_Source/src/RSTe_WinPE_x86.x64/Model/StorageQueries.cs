@@ -87,8 +87,8 @@ namespace IAStorUI.Model
         {
             switch (volume.Model.RwhPolicy)
             {
-                case SSI_Managed.ssi_rwh_policy.SSI_RWH_METADATA_JOURNAL:
-                case SSI_Managed.ssi_rwh_policy.SSI_RWH_FULL_JOURNAL:
+                case SSI_Managed.ssi_rwh_policy.SSI_RWH_PREFER_RWH:
+                case SSI_Managed.ssi_rwh_policy.SSI_RWH_JOURNALING_DRIVE:
                     return true;
                 default:
                     return false;

@@ -310,16 +310,14 @@ namespace IAStorUI.Model
 
 		private void SaveSettings()
 		{
-			Components.UserSettings userSettings = new Components.UserSettings
-			                             {
-				                             AutoRepair = AutoRepair,
-				                             IsEnabled = IsEnabled,
-				                             Frequency = (int)FrequencyValue,
-				                             Recurrence = (int)RecurrenceOption.Key,
-				                             NextSchedule = NextSchedule,
-				                             MonthDayFrequency = (int)MonthDayFrequencyValue,
-				                             StartSchedule = StartSchedule
-			                             };
+			Components.UserSettings userSettings = Components.UserSettings.Load() ?? new Components.UserSettings();
+			userSettings.AutoRepair = AutoRepair;
+			userSettings.IsEnabled = IsEnabled;
+			userSettings.Frequency = (int)FrequencyValue;
+			userSettings.Recurrence = (int)RecurrenceOption.Key;
+			userSettings.NextSchedule = NextSchedule;
+			userSettings.MonthDayFrequency = (int)MonthDayFrequencyValue;
+			userSettings.StartSchedule = StartSchedule;
 			if (RecurrenceOption.Key == Components.SchedulerRecurrence.Weekly)
 			{
 				userSettings.SelectedDays = DaysOfWeek.OrderBy(daysOfWeek => daysOfWeek.DayOfWeek).Select(day => day.IsChecked).ToArray().BitPackBooleans();

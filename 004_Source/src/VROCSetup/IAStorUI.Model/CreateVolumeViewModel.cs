@@ -908,7 +908,7 @@ namespace IAStorUI.Model
                 var managementController = this.DataModel.CurrentController.Model;
                 var stripSize = this.SelectedStripSize.StripSize;
                 var raidLevel = this.SelectedRaidLevel.RaidLevel;
-                var rwhPolicy = ssi_rwh_policy.SSI_RWH_BITMAPPING;
+                var rwhPolicy = ssi_rwh_policy.SSI_RWH_OFF;
                 if (this.SelectedRaidWriteHoleMode != null)
                 {
                     rwhPolicy = this.SelectedRaidWriteHoleMode.RwhPolicy;

@@ -17,8 +17,8 @@ namespace IAStorUI.Model
             Name = mode switch
             {
                 ssi_rwh_policy.SSI_RWH_PREFER_RWH => string.Format(CultureInfo.CurrentCulture, IAStorUI.UH_5_0_2),
-                ssi_rwh_policy.SSI_RWH_EXCLUSIVE_RMW => string.Format(CultureInfo.CurrentCulture, IAStorUI.UH_5_0_3),
-                ssi_rwh_policy.SSI_RWH_PREFER_NO_RWH => string.Format(CultureInfo.CurrentCulture, IAStorUI.UH_5_0_4),
+                ssi_rwh_policy.SSI_RWH_JOURNALING_DRIVE => string.Format(CultureInfo.CurrentCulture, IAStorUI.UH_5_0_3),
+                ssi_rwh_policy.SSI_RWH_OFF => string.Format(CultureInfo.CurrentCulture, IAStorUI.UH_5_0_4),
                 _ => this.Name
             };
         }
