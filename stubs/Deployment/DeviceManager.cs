@@ -1,6 +1,6 @@
 // Stand-in for Intel's device manager library (Intel.Tools.DeviceManager): reads a driver's INF file (its version and
 // the operating systems and hardware ids of its models) and compares them with this machine: its PCI devices as the
-// system lists them, and its Windows installation type.
+// system lists them (Windows: its registry's PCI device instances; elsewhere: sysfs), and its Windows installation type.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -35,6 +35,13 @@ namespace Intel.Tools.DeviceManager
         {
             get
             {
+                // Windows names each PCI device instance VEN_xxxx&DEV_xxxx&SUBSYS_xxxxxxxx&REV_xx.
+                if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                {
+                    using var pci = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Enum\PCI");
+                    return (pci?.GetSubKeyNames() ?? new string[0]).Select(name => @"PCI\" + string.Join("&", name.Split('&').Take(2)).ToUpperInvariant()).ToList();
+                }
+
                 const string devices = "/sys/bus/pci/devices";
                 if (!Directory.Exists(devices))
                 {

@@ -1,5 +1,7 @@
 namespace Bootstrapper.Core
 {
+    using System.Reflection;
+    using System.Runtime.ExceptionServices;
     using System.Threading;
     using System.Windows.Threading;
     using Intel.Deployment.Package;
@@ -25,7 +27,21 @@ namespace Bootstrapper.Core
 
             var unityContainer = new UnityContainer();
             unityContainer.RegisterInstance<IEventAggregator>(new EventAggregator());
-            bootstrapper.RegisterUnityTypes(unityContainer);
+            try
+            {
+                bootstrapper.RegisterUnityTypes(unityContainer);
+            }
+            catch (ResolutionFailedException exception)
+            {
+                // What a class throws while the container builds it (the command line's 1639) ends the setup as thrown.
+                Exception inner = exception;
+                while (inner is ResolutionFailedException or TargetInvocationException && inner.InnerException != null)
+                {
+                    inner = inner.InnerException;
+                }
+
+                ExceptionDispatchInfo.Capture(inner).Throw();
+            }
 
             var setupApplication = bootstrapper.SetupApplication;
             setupApplication.Run();

@@ -42,11 +42,13 @@ namespace Bootstrapper.UI
         {
             eventAggregator = aggregator;
             aggregator.GetEvent<ErrorEvent>().Subscribe(OnError, true);
-            aggregator.GetEvent<ExitEvent>().Subscribe(OnExit, true);
         }
 
+        // The dispatcher runs until the engine has exited: the engine releases the setup's mutexes on it and waits, so
+        // this subscriber comes after the engine's.
         public virtual void Initialize()
         {
+            eventAggregator.GetEvent<ExitEvent>().Subscribe(OnExit, true);
         }
 
         public virtual void Run()
@@ -70,7 +72,7 @@ namespace Bootstrapper.UI
             }
             else
             {
-                OnExit(code);
+                eventAggregator.GetEvent<ExitEvent>().Publish(code);
             }
         }
 

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using Bootstrapper.Core;
@@ -13,7 +15,8 @@ namespace Bootstrapper.UI
 {
     /// <summary>
     /// The setup wizard: the install or uninstall flow as a list of pages and steps; the next, previous, detection,
-    /// restart and error events move between them, and each page is created with its model from the container.
+    /// restart and error events move between them, and each page is created with its model from the container. An
+    /// installed product started without an action first asks for one; a passive run shows progress only and ends by itself.
     /// </summary>
     public class Wizard : IWizard
     {
@@ -44,8 +47,8 @@ namespace Bootstrapper.UI
             aggregator.GetEvent<NextPageEvent>().Subscribe(() => Move(1), ThreadOption.UIThread, true);
             aggregator.GetEvent<PreviousPageEvent>().Subscribe(() => Move(-1), ThreadOption.UIThread, true);
             aggregator.GetEvent<DetectionCompleteEvent>().Subscribe(_ => LoadFlow(), ThreadOption.UIThread, true, null);
-            aggregator.GetEvent<DisplayRestartEvent>().Subscribe(() => Display(typeof(RestartView)), ThreadOption.UIThread, true);
-            aggregator.GetEvent<DisplayErrorEvent>().Subscribe(_ => Display(typeof(ErrorView)), ThreadOption.UIThread, true, null);
+            aggregator.GetEvent<DisplayRestartEvent>().Subscribe(DisplayRestart, ThreadOption.UIThread, true);
+            aggregator.GetEvent<DisplayErrorEvent>().Subscribe(_ => DisplayOrEnd(typeof(ErrorView)), ThreadOption.UIThread, true, null);
         }
 
         public virtual void Initialize()
@@ -55,7 +58,14 @@ namespace Bootstrapper.UI
         public void Begin()
         {
             UserInterface = new Window { Title = Bundle.DisplayName, Width = 640, Height = 480, WindowStartupLocation = WindowStartupLocation.CenterScreen };
-            UserInterface.Closed += (sender, e) => eventAggregator.GetEvent<ExitEvent>().Publish(Bundle.Status ?? 0);
+            UserInterface.Closing += CancelApply;
+
+            // The engine's exit releases the setup's mutexes on this thread and waits for it: it is published from another.
+            UserInterface.Closed += (sender, e) =>
+            {
+                var exitCode = Bundle.Status ?? 0;
+                Task.Run(() => eventAggregator.GetEvent<ExitEvent>().Publish(exitCode));
+            };
             Display(typeof(ProgressView));
             UserInterface.Show();
         }
@@ -67,7 +77,8 @@ namespace Bootstrapper.UI
             index = 0;
         }
 
-        public void DisplayModalInputDialog(IModalInput modalInput)
+        // The error handler asks from the engine's thread; the question is asked on the window's.
+        public void DisplayModalInputDialog(IModalInput modalInput) => UserInterface.Dispatcher.Invoke(() =>
         {
             var buttons = modalInput.DisplayYesButton ? (modalInput.DisplayCancelButton ? MessageBoxButton.YesNoCancel : MessageBoxButton.YesNo)
                 : modalInput.DisplayRetryButton || modalInput.DisplayCancelButton ? MessageBoxButton.OKCancel : MessageBoxButton.OK;
@@ -79,15 +90,10 @@ namespace Bootstrapper.UI
                 MessageBoxResult.Cancel => Result.Cancel,
                 _ => modalInput.DisplayRetryButton ? Result.Retry : Result.Ok,
             };
-        }
+        });
 
         protected virtual void LoadInstallFlow()
         {
-            if (Bundle.IsAlreadyInstalled)
-            {
-                Pages.Add(typeof(SelectActionView));
-            }
-
             Pages.Add(typeof(LicenseView));
             Pages.Add(typeof(ConfirmationView));
             Pages.Add(typeof(ProgressView));
@@ -106,8 +112,10 @@ namespace Bootstrapper.UI
             Steps.Add(UISteps.Finish);
         }
 
+        // The flow of an action chosen on the select-action page keeps that page first: the bundle moves past it.
         private void LoadFlow()
         {
+            var selected = Pages.Contains(typeof(SelectActionView));
             Clear();
             if (Bundle.Action == BundleAction.Uninstall)
             {
@@ -133,18 +141,73 @@ namespace Bootstrapper.UI
                 LoadInstallFlow();
             }
 
+            if (selected)
+            {
+                Pages.Insert(0, typeof(SelectActionView));
+            }
+
             Move(0);
         }
 
+        private bool IsPassive => container.Resolve<ICommandSettings>().Display == Microsoft.Tools.WindowsInstallerXml.Bootstrapper.Display.Passive;
+
         private void Move(int step)
         {
+            // An installed product started without an action asks for one before any flow.
+            if (Pages.Count == 0 && Bundle.IsSelectAction)
+            {
+                Pages.Add(typeof(SelectActionView));
+            }
+
             if (Pages.Count == 0)
             {
+                // The bundle moves on with no flow only at the end of a passive run.
+                if (IsPassive)
+                {
+                    UserInterface?.Close();
+                }
+
                 return;
             }
 
             index = Math.Max(0, Math.Min(Pages.Count - 1, index + step));
-            Display(Pages[index]);
+            DisplayOrEnd(Pages[index]);
+        }
+
+        // A passive run asks nothing: where a full run shows its last page or an error, it ends with the bundle's status.
+        private void DisplayOrEnd(Type page)
+        {
+            if (IsPassive && (page == typeof(FinishView) || page == typeof(ErrorView)))
+            {
+                UserInterface?.Close();
+                return;
+            }
+
+            Display(page);
+        }
+
+        // A restart the command line makes automatic, or that a passive run leaves for later, is not asked for.
+        private void DisplayRestart()
+        {
+            var restart = (Bundle as Core.Bundle)?.Restart;
+            if (restart == Restart.Automatic || restart == Restart.Always || IsPassive)
+            {
+                Bundle.Status = restart == Restart.Automatic || restart == Restart.Always ? ErrorCodes.ERROR_SUCCESS_REBOOT_INITIATED : ErrorCodes.ERROR_SUCCESS_REBOOT_REQUIRED;
+                UserInterface?.Close();
+                return;
+            }
+
+            Display(typeof(RestartView));
+        }
+
+        // Closing the window while the engine applies or extracts cancels that instead; the run then ends cancelled.
+        private void CancelApply(object sender, CancelEventArgs e)
+        {
+            if (CurrentPage is ProgressView && Bundle.Status == null && !Bundle.IsDetecting)
+            {
+                e.Cancel = true;
+                eventAggregator.GetEvent<CancelInstallEvent>().Publish();
+            }
         }
 
         private void Display(Type page)

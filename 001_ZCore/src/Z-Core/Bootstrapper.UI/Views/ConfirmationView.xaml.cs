@@ -1,5 +1,6 @@
 using System.Windows;
 using Bootstrapper.Core;
+using Bootstrapper.UI.Helpers;
 
 namespace Bootstrapper.UI
 {
@@ -12,6 +13,7 @@ namespace Bootstrapper.UI
             InitializeComponent();
             this.model = model;
             DataContext = model;
+            StartButton.Content = BundleActionText.ActionText(model.Bundle, model.Resources, "Action_");
         }
 
         private void Start(object sender, RoutedEventArgs e)

@@ -19,10 +19,11 @@ namespace Bootstrapper.UI
         private void Repair(object sender, RoutedEventArgs e) => Select(BundleAction.Repair);
         private void Uninstall(object sender, RoutedEventArgs e) => Select(BundleAction.Uninstall);
 
+        // The chosen action's flow follows once the bundle has detected and planned it.
         private void Select(BundleAction action)
         {
             model.Bundle.Action = action;
-            model.EventAggregator.GetEvent<DetectionCompleteEvent>().Publish(new DetectionCompleteEventArgs { Action = action });
+            model.EventAggregator.GetEvent<StartEngineEvent>().Publish();
         }
     }
 }
