@@ -36,11 +36,11 @@ namespace CommandLineUtility
             HasValue = true;
         }
 
-        public string Name { get; }
+        internal string Name { get; }
 
-        public object Value { get; }
+        internal object Value { get; }
 
-        public bool HasValue { get; }
+        internal bool HasValue { get; }
     }
 
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
@@ -51,7 +51,7 @@ namespace CommandLineUtility
             SwitchName = switchName;
         }
 
-        public string SwitchName { get; }
+        internal string SwitchName { get; }
     }
 
     public class ParserInfo

@@ -59,7 +59,7 @@ namespace Intel.Tools.DeviceManager
 
     public class DriverVersion
     {
-        public DriverVersion(Version version)
+        internal DriverVersion(Version version)
         {
             Version = version;
         }

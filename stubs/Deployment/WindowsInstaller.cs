@@ -44,8 +44,8 @@ namespace Intel.Deployment.WindowsInstaller
     // "SDFCustomActionError" with the error code to return, or "SDFCustomActionInfo" with the custom action's result.
     public static class CustomActionProperties
     {
-        public const string ErrorRecord = "SDFCustomActionError";
-        public const string InfoRecord = "SDFCustomActionInfo";
+        private const string ErrorRecord = "SDFCustomActionError";
+        private const string InfoRecord = "SDFCustomActionInfo";
 
         public static bool IsSDFCustomActionError(IList<string> data, ref int errorCode)
         {
@@ -77,7 +77,7 @@ namespace Intel.Deployment.WindowsInstaller
             Cabinet = cabinet;
         }
 
-        public string Cabinet { get; }
+        internal string Cabinet { get; }
 
         public bool IsEmbedded => Cabinet.StartsWith("#", StringComparison.Ordinal);
 
@@ -107,7 +107,7 @@ namespace Intel.Deployment.WindowsInstaller
             MediaCabinet = cabinet;
         }
 
-        public int LastSequence { get; }
+        internal int LastSequence { get; }
 
         public MediaCabinet MediaCabinet { get; }
     }
@@ -120,7 +120,7 @@ namespace Intel.Deployment.WindowsInstaller
 
         public MediaRow Media { get; internal set; }
 
-        public string ExtractPath { get; set; }
+        public string ExtractPath { get; internal set; }
     }
 
     public class DriverRow

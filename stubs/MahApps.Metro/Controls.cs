@@ -10,9 +10,5 @@ namespace MahApps.Metro.Controls
     public class HamburgerMenuIconItem : DependencyObject
     {
         public object Tag { get; set; }
-
-        public object Icon { get; set; }
-
-        public object Label { get; set; }
     }
 }

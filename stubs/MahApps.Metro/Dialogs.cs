@@ -1,5 +1,4 @@
-// Stand-in for MahApps.Metro's dialogs: a message dialog is a plain message box and a progress dialog a plain window,
-// each returning the user's answer.
+// Stand-in for MahApps.Metro's dialogs: a message dialog is a plain message box and a progress dialog a plain window.
 using System;
 using System.Threading.Tasks;
 using System.Windows;
@@ -11,13 +10,11 @@ namespace MahApps.Metro.Controls.Dialogs
     public enum MessageDialogStyle
     {
         Affirmative,
-        AffirmativeAndNegative,
     }
 
     public enum MessageDialogResult
     {
         Canceled = -1,
-        Negative = 0,
         Affirmative = 1,
     }
 
@@ -34,9 +31,8 @@ namespace MahApps.Metro.Controls.Dialogs
     {
         public static Task<MessageDialogResult> ShowMessageAsync(MetroWindow window, string title, string message, MessageDialogStyle style = MessageDialogStyle.Affirmative, MetroDialogSettings settings = null)
         {
-            var buttons = style == MessageDialogStyle.Affirmative ? MessageBoxButton.OK : MessageBoxButton.OKCancel;
-            var result = window is null ? MessageBox.Show(message, title, buttons) : MessageBox.Show(window, message, title, buttons);
-            return Task.FromResult(result == MessageBoxResult.OK ? MessageDialogResult.Affirmative : MessageDialogResult.Negative);
+            _ = window is null ? MessageBox.Show(message, title) : MessageBox.Show(window, message, title);
+            return Task.FromResult(MessageDialogResult.Affirmative);
         }
 
         public static Task<ProgressDialogController> ShowProgressAsync(MetroWindow window, string title, string message, bool isCancelable = false, MetroDialogSettings settings = null)

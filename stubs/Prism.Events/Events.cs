@@ -49,7 +49,7 @@ namespace Prism.Events
     {
         private readonly List<(SubscriptionToken Token, ThreadOption Option, Action<object> Action)> subscriptions = new List<(SubscriptionToken, ThreadOption, Action<object>)>();
 
-        public SynchronizationContext SynchronizationContext { get; set; }
+        internal SynchronizationContext SynchronizationContext { get; set; }
 
         protected SubscriptionToken InternalSubscribe(ThreadOption option, Action<object> action)
         {

@@ -6,7 +6,7 @@ namespace SSI_Managed
 {
     public class MigrationDescriptor
     {
-        public MigrationDescriptor(ssi_raid_level targetRaidLevel, int minAdditionalDriveCount)
+        internal MigrationDescriptor(ssi_raid_level targetRaidLevel, int minAdditionalDriveCount)
         {
             TargetRaidLevel = targetRaidLevel;
             MinAdditionalDriveCount = minAdditionalDriveCount;
@@ -19,7 +19,7 @@ namespace SSI_Managed
 
     public class RaidLevelDescriptor
     {
-        public RaidLevelDescriptor(int minDrivesCount, int maxDrivesCount, params MigrationDescriptor[] migrationDescriptors)
+        internal RaidLevelDescriptor(int minDrivesCount, int maxDrivesCount, params MigrationDescriptor[] migrationDescriptors)
         {
             MinDrivesCount = minDrivesCount;
             MaxDrivesCount = maxDrivesCount;

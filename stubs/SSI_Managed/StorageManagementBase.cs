@@ -22,7 +22,7 @@ namespace SSI_Managed
 
         public IEnumerable<TValue> Values => items.Values;
 
-        public bool TryGetValue(TKey key, out TValue value) => items.TryGetValue(key, out value);
+        internal bool TryGetValue(TKey key, out TValue value) => items.TryGetValue(key, out value);
 
         public IEnumerator<KeyValuePair<TKey, TValue>> GetEnumerator() => items.GetEnumerator();
 

@@ -22,7 +22,7 @@ namespace SSI_Managed
     {
         private readonly System.Guid value;
 
-        public Guid(System.Guid value)
+        internal Guid(System.Guid value)
         {
             this.value = value;
         }
@@ -31,7 +31,7 @@ namespace SSI_Managed
 
         public bool IsEmpty => value == System.Guid.Empty;
 
-        public static Guid Parse(string text) => new Guid(System.Guid.Parse(text));
+        internal static Guid Parse(string text) => new Guid(System.Guid.Parse(text));
 
         public bool Equals(Guid other) => value == other.value;
 
@@ -42,17 +42,17 @@ namespace SSI_Managed
         public override string ToString() => value.ToString("B").ToUpperInvariant();
     }
 
-    public struct ScsiAddress : IComparable<ScsiAddress>, IComparable
+    public struct ScsiAddress : IComparable<ScsiAddress>
     {
-        public byte Host { get; set; }
+        public byte Host { get; private set; }
 
-        public byte Bus { get; set; }
+        public byte Bus { get; private set; }
 
-        public byte Target { get; set; }
+        public byte Target { get; private set; }
 
-        public byte Lun { get; set; }
+        public byte Lun { get; private set; }
 
-        public static ScsiAddress Parse(string text)
+        internal static ScsiAddress Parse(string text)
         {
             var parts = text.Split(':').Select(byte.Parse).ToArray();
             return new ScsiAddress { Host = parts[0], Bus = parts[1], Target = parts[2], Lun = parts[3] };
@@ -60,8 +60,6 @@ namespace SSI_Managed
 
         public int CompareTo(ScsiAddress other) =>
             (Host, Bus, Target, Lun).CompareTo((other.Host, other.Bus, other.Target, other.Lun));
-
-        public int CompareTo(object obj) => CompareTo((ScsiAddress)obj);
 
         public override string ToString() => $"{Host}:{Bus}:{Target}:{Lun}";
     }
@@ -88,8 +86,6 @@ namespace SSI_Managed
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
         }
 
-        internal void Set(string name, string text) => Set(name, Parse(GetType().GetProperty(name).PropertyType, text));
-
         internal void Read(XElement element)
         {
             foreach (var property in GetType().GetProperties().Where(property => element.Attribute(property.Name) != null))
@@ -97,10 +93,6 @@ namespace SSI_Managed
                 Set(property.Name, Parse(property.PropertyType, (string)element.Attribute(property.Name)));
             }
         }
-
-        internal XElement Write() =>
-            new XElement(GetType().Name, values.Where(pair => GetType().GetProperty(pair.Key) != null && pair.Key != "PreviousState")
-                .Select(pair => new XAttribute(pair.Key, Convert.ToString(pair.Value, CultureInfo.InvariantCulture))));
 
         private static object Parse(Type type, string text)
         {
@@ -315,7 +307,7 @@ namespace SSI_Managed
 
     public class NativeException : Exception
     {
-        public NativeException(string message)
+        protected NativeException(string message)
             : base(message)
         {
         }
@@ -323,7 +315,7 @@ namespace SSI_Managed
 
     public class NativeVrocException : NativeException
     {
-        public NativeVrocException(string message)
+        protected NativeVrocException(string message)
             : base(message)
         {
         }
@@ -331,7 +323,7 @@ namespace SSI_Managed
 
     public class NativeSsiException : NativeVrocException
     {
-        public NativeSsiException(ssi_status status, string message)
+        internal NativeSsiException(ssi_status status, string message)
             : base(message)
         {
             Status = status;

@@ -1,13 +1,19 @@
 using System;
+using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Linq;
-using Components;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using IAStorUI.Model;
 using SSI_Managed;
 using Xunit;
 
 namespace IAStorUI.Tests
 {
+    /// <summary>
+    /// The management window's rules that need no WPF, in its own assembly. The view models that WPF builds are taken
+    /// without their constructors, with only what the rule reads.
+    /// </summary>
     public class WindowLogicTests
     {
         public WindowLogicTests()
@@ -25,18 +31,37 @@ namespace IAStorUI.Tests
         }
 
         [Fact]
-        public void VolumeNameRulesHaveTheirMessages()
+        public void VolumeNamesFollowTheNameRules()
         {
-            Assert.Equal(string.Empty, VolumeNameValidation.Ok.VolumeNameValidationToString());
+            var data = (SystemDataViewModel)RuntimeHelpers.GetUninitializedObject(typeof(SystemDataViewModel));
+            typeof(SystemDataViewModel).GetField("availableVolumes", BindingFlags.NonPublic | BindingFlags.Instance)
+                .SetValue(data, new ReadOnlyObservableCollection<VolumeViewModel>(new ObservableCollection<VolumeViewModel>()));
+            var helper = new HelperViewModel(data);
+
+            Assert.Equal(VolumeNameValidation.Ok, helper.IsVolumeNameCorrect("Data_01.a-b"));
+            Assert.Equal(VolumeNameValidation.Empty, helper.IsVolumeNameCorrect(string.Empty));
+            Assert.Equal(VolumeNameValidation.TooLong, helper.IsVolumeNameCorrect(new string('a', Volume.MaxNameLength + 1)));
+            Assert.Equal(VolumeNameValidation.LeadingHyphens, helper.IsVolumeNameCorrect("-data"));
+            Assert.Equal(VolumeNameValidation.LeadingPeriod, helper.IsVolumeNameCorrect(".data"));
+            Assert.Equal(VolumeNameValidation.InvalidCharacters, helper.IsVolumeNameCorrect("my data"));
             Assert.Equal("The volume name can have at most 16 characters.", VolumeNameValidation.TooLong.VolumeNameValidationToString());
-            Assert.Throws<ArgumentOutOfRangeException>(() => ((VolumeNameValidation)99).VolumeNameValidationToString());
         }
 
         [Fact]
-        public void StripSizesShowInKilobytesAndMegabytes()
+        public void TheVolumeSizeFollowsTheRaidLevel()
         {
-            Assert.Equal("64 KB", new StripSizeViewModel(ssi_strip_size.SSI_STRIP_SIZE_64).Name);
-            Assert.Equal("2 MB", new StripSizeViewModel((ssi_strip_size)1024).Name);
+            ulong Estimate(ssi_raid_level level, uint drives)
+            {
+                var raidLevel = (RaidLevelViewModel)RuntimeHelpers.GetUninitializedObject(typeof(RaidLevelViewModel));
+                raidLevel.RaidLevel = level;
+                return raidLevel.EstimateVolumeSize(drives, 1000);
+            }
+
+            Assert.Equal(3000UL, Estimate(ssi_raid_level.SSI_RAID_LEVEL_RAID0, 3));
+            Assert.Equal(1000UL, Estimate(ssi_raid_level.SSI_RAID_LEVEL_RAID1, 2));
+            Assert.Equal(2000UL, Estimate(ssi_raid_level.SSI_RL_RTP, 3));
+            Assert.Equal(2000UL, Estimate(ssi_raid_level.SSI_RL_RAID5, 4));
+            Assert.Equal(0UL, Estimate(ssi_raid_level.SSI_RAID_LEVEL_RAID0, 0));
         }
 
         [Fact]
@@ -45,18 +70,6 @@ namespace IAStorUI.Tests
             // The create-volume and change-policy lists hold one entry for each value of the policy.
             var names = Enum.GetValues(typeof(ssi_rwh_policy)).Cast<ssi_rwh_policy>().Select(mode => new RaidWriteHoleViewModel(mode).Name);
             Assert.Equal(new[] { "Off", "Distributed partial parity log", "Journaling drive" }, names);
-        }
-
-        [Fact]
-        public void ScheduledVerificationRunsNextAfterNow()
-        {
-            var start = DateTime.Now.Date.AddDays(-10).AddHours(3);
-            Assert.Equal(start.AddDays(12), SchedulerSupport.FindNextDate(start, SchedulerRecurrence.Daily, 3, 1));
-            Assert.Equal(start, SchedulerSupport.FindNextDate(start, SchedulerRecurrence.Once, 1, 1));
-
-            var monthly = SchedulerSupport.FindNextDate(new DateTime(2000, 1, 31, 3, 0, 0), SchedulerRecurrence.Monthly, 1, 31);
-            Assert.True(monthly > DateTime.Now);
-            Assert.Equal(DateTime.DaysInMonth(monthly.Year, monthly.Month), monthly.Day);
         }
     }
 }

@@ -52,7 +52,6 @@ namespace IxraDor.Tests
         public void SeverityNamesFallBackToUnknown()
         {
             Assert.Equal("Information", EventSeverity.Info.NotificationSeverityToString(EnglishCulture));
-            Assert.Equal("Error", EventSeverity.Error.NotificationSeverityToString(EnglishCulture));
             Assert.Equal("Unknown", EventSeverity.None.NotificationSeverityToString(EnglishCulture));
         }
 

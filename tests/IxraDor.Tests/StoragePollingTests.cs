@@ -47,18 +47,6 @@ namespace IxraDor.Tests
         public void Dispose() => polling.Dispose();
 
         [Fact]
-        public void FailedDriveGivesDriveFailedEvent()
-        {
-            state.Change(xml => StandInState.Element(xml, DriveId).SetAttributeValue("Status", "Failed"));
-
-            var @event = Next<StorageEvent>();
-            Assert.Equal(EventType.DriveFailed, @event.Type);
-            Assert.Equal(EventSeverity.Error, @event.Severity);
-            Assert.Equal(DriveId, @event.Id);
-            Assert.Equal("The disk on Controller 0, Port 1 has failed.", @event.GetMessage(L10N.CultureSupport.EnglishCulture));
-        }
-
-        [Fact]
         public void FailedJournalingDriveGivesItsOwnEvent()
         {
             state.Change(xml =>

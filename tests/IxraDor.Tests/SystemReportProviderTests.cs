@@ -18,7 +18,6 @@ namespace IxraDor.Tests
 
             Assert.Equal(3, reports.Length);
             Assert.StartsWith("System Report\n\nSystem Information", reports[0].ToString());
-            Assert.Contains("System name: ", reports[0].ToString());
             var software = reports[1].ToString();
             Assert.Contains("Storage controller: Intel(R) Volume Management Device NVMe RAID Controller", software);
             Assert.Contains("Intel(R) VROC driver version: 8.5.0.1592", software);

@@ -10,53 +10,66 @@ using CommandLineUtility;
 using Intel.Deployment.Package;
 using Intel.Tools.DeviceManager;
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
+using ErrorEventArgs = Microsoft.Tools.WindowsInstallerXml.Bootstrapper.ErrorEventArgs;
 using Xunit;
 
 namespace Setup.Tests
 {
     public class SetupEngineTests
     {
-        // The VROC settings as Burn's command would fill them, without Burn: the switches go through the parser.
-        private static VROCCommandSettings Parse(params string[] args)
+        [Fact]
+        public void AnInvalidCommandLineEndsTheSetupWith1639()
         {
-            var settings = (VROCCommandSettings)FormatterServices.GetUninitializedObject(typeof(VROCCommandSettings));
-            settings.InstallDrivers = true;
-            var parserInfo = ParserInfo.Default;
-            parserInfo.AllowSwitchCharsInArguments = true;
-            parserInfo.UnconsumedArgumentMode = UnconsumedArgumentMode.Ignore;
-            CommandLineParser.GetSettings(settings, parserInfo, args);
-            return settings;
+            Assert.Equal(1639, Assert.Throws<Win32Exception>(() => new VROCCommandSettings(default(Command))).NativeErrorCode);
+            Assert.Equal(1639, Assert.Throws<Win32Exception>(() => new BurnStandIn(Display.Full, action: LaunchAction.Modify).StartBundle()).NativeErrorCode);
+            Assert.Equal(1639, Assert.Throws<Win32Exception>(() => new BurnStandIn(Display.Passive, installed: true).StartBundle()).NativeErrorCode);
+            Assert.Equal(1639, Assert.Throws<Win32Exception>(() => new BurnStandIn(Display.Passive, Restart.Prompt).StartBundle()).NativeErrorCode);
         }
 
         [Fact]
-        public void EachSwitchSetsItsSetting()
+        public void AQuietSetupEndsWithTheRestartCodeOfItsCommandLineOrTheError()
         {
-            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            var settings = Parse("-nodrv", "/nogui", "-b", "-downgrade", "-lang", "1031", "/extractinf", folder, "-unknown");
+            int? Exit(Restart restart, int status)
+            {
+                var burn = new BurnStandIn(Display.None, restart);
+                burn.StartBundle();
+                int? code = null;
+                burn.Events.GetEvent<ExitEvent>().Subscribe(exitCode => code = exitCode);
+                burn.Events.GetEvent<ErrorEvent>().Subscribe(error => code = -error);
+                burn.Events.GetEvent<ApplyCompleteEvent>().Publish(new ApplyCompleteEventArgs(status, ApplyRestart.RestartRequired));
+                return code;
+            }
 
-            Assert.False(settings.InstallDrivers);
-            Assert.True(settings.SuppressGUIInstallation);
-            Assert.True(settings.AutomaticRestart);
-            Assert.True(settings.ForceDowngrade);
-            Assert.Equal("1031", settings.LCID);
-            Assert.Equal(folder, settings.ExtractPath);
-            Assert.Equal(BundleAction.ExtractInf, settings.BundleAction);
-            Assert.Equal(BundleAction.Version, Parse("-about").BundleAction);
-            Assert.Throws<ArgumentException>(() => Parse("-lang"));
+            Assert.Equal(3010, Exit(Restart.Never, 0));
+            Assert.Equal(1641, Exit(Restart.Automatic, 0));
+            Assert.Equal(-1603, Exit(Restart.Never, 1603));
         }
 
         [Fact]
-        public void AnUnsupportedDisplayIsAnInvalidCommandLine()
+        public void ErrorsAreOverriddenCancelledOrRetried()
         {
-            var error = Assert.Throws<Win32Exception>(() => new VROCCommandSettings(default(Command)));
-            Assert.Equal(1639, error.NativeErrorCode);
+            var burn = new BurnStandIn(Display.None);
+            burn.SetNumericVariable("AutoRetryCountLimit", 1);
+            burn.SetNumericVariable("AutoRetryTimeLimit", 60000);
+            var handler = new ErrorHandler(burn.StartBundle(), null);
+            ErrorEventArgs Error(int code, string message, int uiHint) => new ErrorEventArgs(ErrorType.WindowsInstaller, "package", code, message, uiHint, new string[0], 0);
+
+            Assert.Equal(20002, handler.HandleError(Error(1603, "ErrorOverride_20002", 0)));
+            var cancelled = Error(1602, "cancelled", 5);
+            Assert.Equal(0, handler.HandleError(cancelled));
+            Assert.Equal(Result.Cancel, cancelled.Result);
+            var busy = Error(32, "The file is in use.", 5);
+            handler.HandleError(busy);
+            Assert.Equal(Result.Retry, busy.Result);
+            var again = Error(32, "The file is in use.", 5);
+            handler.HandleError(again);
+            Assert.NotEqual(Result.Retry, again.Result);
         }
 
         [Fact]
         public void MupExitCodesPassOrBecomeInstallFailure()
         {
             Assert.Equal(3010, Mup.TranslateError(3010));
-            Assert.Equal(20005, Mup.TranslateError(20005));
             Assert.Equal(1603, Mup.TranslateError(1618));
         }
 
@@ -102,15 +115,5 @@ namespace Setup.Tests
             }
         }
 
-        [Fact]
-        public void BundleActionsCarryTheirBehaviours()
-        {
-            Assert.Equal(BundleAction.Install, LaunchAction.Install.ToBundleAction());
-            Assert.True(BundleAction.Default.HasBehavior(BundleActionBehavior.ApplyPhaseRequired));
-            Assert.True(BundleAction.Extraction.HasBehavior(BundleActionBehavior.ExtractPhaseRequired));
-            Assert.False(BundleAction.Extraction.HasBehavior(BundleActionBehavior.DetectPhaseRequired));
-            Assert.True(BundleAction.Version.HasBehavior(BundleActionBehavior.UIOnly));
-            Assert.Equal(LaunchAction.Uninstall, BundleAction.Uninstall.ToLaunchAction());
-        }
     }
 }

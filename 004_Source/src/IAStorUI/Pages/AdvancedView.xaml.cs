@@ -19,14 +19,7 @@ namespace IAStorUI
         public override void Deactivate() => CreateVolumeView.EndWizard();
 
         // Each time the page is shown, the drives' check boxes stand for the journaling drive.
-        private void SetUpCheckBoxes(object sender, RoutedEventArgs e)
-        {
-            foreach (var drive in Data.AvailableDrivesToSetAsJournalingDrive)
-            {
-                drive.CurrentCheckBox = CheckBoxType.AllAvailableDrives;
-                drive.RefreshCheckboxState();
-            }
-        }
+        private void SetUpCheckBoxes(object sender, RoutedEventArgs e) => SetCheckBoxes(Data.AvailableDrivesToSetAsJournalingDrive, CheckBoxType.AllAvailableDrives);
 
         private void Next(object sender, RoutedEventArgs e) => Show(Window.ConfirmVolumeCreation);
     }

@@ -15,14 +15,7 @@ namespace IAStorUI
             DataContext = Data;
         }
 
-        public override void Activate()
-        {
-            foreach (var drive in Data.AvailableDrives)
-            {
-                drive.CurrentCheckBox = CheckBoxType.AllAvailableDrives;
-                drive.RefreshCheckboxState();
-            }
-        }
+        public override void Activate() => SetCheckBoxes(Data.AvailableDrives, CheckBoxType.AllAvailableDrives);
 
         private void Export(object sender, RoutedEventArgs e) => Data.DriveActions.ExportToCsv();
     }

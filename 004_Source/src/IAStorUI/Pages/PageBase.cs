@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Windows.Controls;
 using System.Windows.Input;
 using IAStorUI.Model;
@@ -32,6 +33,18 @@ namespace IAStorUI
 
         public virtual void Deactivate()
         {
+        }
+
+        /// <summary>
+        /// Makes the drives' check boxes stand for the given selection.
+        /// </summary>
+        protected static void SetCheckBoxes(IEnumerable<DriveViewModel> drives, CheckBoxType selection)
+        {
+            foreach (var drive in drives)
+            {
+                drive.CurrentCheckBox = selection;
+                drive.RefreshCheckboxState();
+            }
         }
 
         /// <summary>

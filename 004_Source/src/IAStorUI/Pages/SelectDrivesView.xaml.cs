@@ -20,12 +20,7 @@ namespace IAStorUI
         // Each time the page is shown, the drives' check boxes stand for the drives of the new volume.
         private void SetUpCheckBoxes(object sender, RoutedEventArgs e)
         {
-            foreach (var drive in Data.AvailableDrivesToCreate)
-            {
-                drive.CurrentCheckBox = CheckBoxType.DrivesAvailableToCreate;
-                drive.RefreshCheckboxState();
-            }
-
+            SetCheckBoxes(Data.AvailableDrivesToCreate, CheckBoxType.DrivesAvailableToCreate);
             Data.CreateVolume.UpdateDrivesAvailability();
         }
 
