@@ -1,9 +1,12 @@
 using System;
 using System.Collections.ObjectModel;
+using System.ComponentModel;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using Components;
 using IAStorUI.Model;
 using SSI_Managed;
 using Xunit;
@@ -62,6 +65,30 @@ namespace IAStorUI.Tests
             Assert.Equal(2000UL, Estimate(ssi_raid_level.SSI_RL_RTP, 3));
             Assert.Equal(2000UL, Estimate(ssi_raid_level.SSI_RL_RAID5, 4));
             Assert.Equal(0UL, Estimate(ssi_raid_level.SSI_RAID_LEVEL_RAID0, 0));
+        }
+
+        [Fact]
+        public void SavingTheScheduleKeepsTheTraySettings()
+        {
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateTempSubdirectory("iastorui-").FullName);
+            new UserSettings { ShowIcon = false, EmailErrors = true, SmtpHost = "mail.example" }.Write();
+            var scheduler = new SchedulerViewModel();
+            scheduler.InitializeSettings();
+            scheduler.AutoRepair = true;
+            try
+            {
+                scheduler.ApplySchedule();
+            }
+            catch (Win32Exception)
+            {
+                // Windows' task scheduler is not on this machine; the settings are saved before it is asked.
+            }
+
+            var saved = UserSettings.Load();
+            Assert.True(saved.AutoRepair);
+            Assert.False(saved.ShowIcon);
+            Assert.True(saved.EmailErrors);
+            Assert.Equal("mail.example", saved.SmtpHost);
         }
 
         [Fact]
