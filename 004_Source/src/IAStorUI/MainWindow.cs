@@ -34,7 +34,7 @@ namespace IAStorUI
                      })
             {
                 var item = new ListBoxItem { Content = index.ToString() };
-                item.Selected += (sender, e) => model.ChangeHamburgerPageIndex((int)index, page);
+                // A click, not the selection that follows the model's index, asks for the page.
                 item.PreviewMouseLeftButtonUp += (sender, e) => model.ChangeHamburgerPageIndex((int)index, page);
                 menu.Items.Add(item);
             }
