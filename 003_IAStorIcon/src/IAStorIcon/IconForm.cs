@@ -13,7 +13,7 @@ namespace IAStorIcon
     /// </summary>
     public class IconForm : Form
     {
-        private const string TrayText = "Intel(R) Virtual RAID on CPU";
+        private static readonly string TrayText = L10N.IAStorUI.ProductName;
         private const int BalloonTimeout = 10000;
 
         private readonly UserSettingsProvider userSettingsProvider;

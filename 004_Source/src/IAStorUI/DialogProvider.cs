@@ -181,7 +181,7 @@ namespace IAStorUI
         }
 
         private static Task<bool> Confirm(string message) =>
-            Task.FromResult(MessageBox.Show(Application.Current?.MainWindow, message, "Intel(R) Virtual RAID on CPU", MessageBoxButton.OKCancel, MessageBoxImage.Question) == MessageBoxResult.OK);
+            Task.FromResult(MessageBox.Show(Application.Current?.MainWindow, message, L10N.IAStorUI.ProductName, MessageBoxButton.OKCancel, MessageBoxImage.Question) == MessageBoxResult.OK);
 
         private static object DriveChoice(DriveViewModel drive) => new Choice<DriveViewModel>(drive, $"{drive.Model.ModelNumber} {drive.Model.SerialNumber} ({drive.Location})");
 

@@ -20,7 +20,7 @@ namespace IAStorUI
         {
             this.model = model;
             DataContext = model;
-            Title = "Intel(R) Virtual RAID on CPU";
+            Title = L10N.IAStorUI.ProductName;
             Width = 1024;
             Height = 720;
 

@@ -190,9 +190,10 @@ namespace Bootstrapper.UI
         private void DisplayRestart()
         {
             var restart = (Bundle as Core.Bundle)?.Restart;
-            if (restart == Restart.Automatic || restart == Restart.Always || IsPassive)
+            var automatic = restart == Restart.Automatic || restart == Restart.Always;
+            if (automatic || IsPassive)
             {
-                Bundle.Status = restart == Restart.Automatic || restart == Restart.Always ? ErrorCodes.ERROR_SUCCESS_REBOOT_INITIATED : ErrorCodes.ERROR_SUCCESS_REBOOT_REQUIRED;
+                Bundle.Status = automatic ? ErrorCodes.ERROR_SUCCESS_REBOOT_INITIATED : ErrorCodes.ERROR_SUCCESS_REBOOT_REQUIRED;
                 UserInterface?.Close();
                 return;
             }

@@ -4,12 +4,9 @@ namespace Bootstrapper.UI
 {
     public partial class AboutView
     {
-        private readonly BaseViewModel model;
-
         public AboutView(BaseViewModel model)
         {
             InitializeComponent();
-            this.model = model;
             DataContext = model;
         }
 

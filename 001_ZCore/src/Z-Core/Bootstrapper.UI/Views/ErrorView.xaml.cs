@@ -4,12 +4,9 @@ namespace Bootstrapper.UI
 {
     public partial class ErrorView
     {
-        private readonly BaseViewModel model;
-
         public ErrorView(BaseViewModel model)
         {
             InitializeComponent();
-            this.model = model;
             DataContext = model;
         }
 

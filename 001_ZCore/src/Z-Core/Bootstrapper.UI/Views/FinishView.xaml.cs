@@ -4,12 +4,9 @@ namespace Bootstrapper.UI
 {
     public partial class FinishView
     {
-        private readonly BaseViewModel model;
-
         public FinishView(BaseViewModel model)
         {
             InitializeComponent();
-            this.model = model;
             DataContext = model;
         }
 
