@@ -67,6 +67,10 @@ namespace SSI_Managed
                 if (arrayIds.Count == 1 && arrayIds[0] != null)
                 {
                     array = Find(state, Guid.Parse(arrayIds[0]));
+                    if (memberElements.Count < descriptor.MinDrivesCount || memberElements.Count > descriptor.MaxDrivesCount)
+                    {
+                        throw Invalid("RAID level does not fit the array's drives");
+                    }
                 }
                 else
                 {

@@ -92,6 +92,17 @@ namespace IAStorUI.Tests
         }
 
         [Fact]
+        public void TheCsvExportTakesOneHeaderWithItsOwnMessage()
+        {
+            // The export's writer and texts are the window's own (its IAStorUI.Model.Properties.Resources).
+            var writer = Activator.CreateInstance(typeof(VersionChecker).Assembly.GetType("IAStorUI.CsvWriter"));
+            var writeHeader = writer.GetType().GetMethod("WriteHeader");
+            writeHeader.Invoke(writer, new object[] { new[] { "Model", "Serial" } });
+            var twice = Assert.Throws<TargetInvocationException>(() => writeHeader.Invoke(writer, new object[] { new[] { "Model" } }));
+            Assert.Equal("The header row can only be present once in the CSV file.", Assert.IsType<InvalidDataException>(twice.InnerException).Message);
+        }
+
+        [Fact]
         public void EachRaidWriteHolePolicyIsListedOnceByItsName()
         {
             // The create-volume and change-policy lists hold one entry for each value of the policy.

@@ -67,6 +67,22 @@ namespace Setup.Tests
         }
 
         [Fact]
+        public void TheWarningPageShowsTheDowngradeOrUpgradeOfAnInstallOnly()
+        {
+            string Warning(LaunchAction action, RelatedOperation operation)
+            {
+                var burn = new BurnStandIn(Display.Full, action: action, installed: action != LaunchAction.Install);
+                var bundle = burn.StartBundle();
+                burn.Events.GetEvent<DetectRelatedBundleEvent>().Publish(new DetectRelatedBundleEventArgs("{0}", RelationType.Upgrade, "tag", true, 1L << 48, operation));
+                return new WarningViewModel(bundle, burn.Events, new VROCResources(bundle), null).Warning;
+            }
+
+            Assert.Equal(Resource.Warning_Downgrade, Warning(LaunchAction.Install, RelatedOperation.Downgrade));
+            Assert.Equal(Resource.Warning_Upgrade, Warning(LaunchAction.Install, RelatedOperation.MajorUpgrade));
+            Assert.Equal(Resource.Warning_Uninstall, Warning(LaunchAction.Uninstall, RelatedOperation.None));
+        }
+
+        [Fact]
         public void MupExitCodesPassOrBecomeInstallFailure()
         {
             Assert.Equal(3010, Mup.TranslateError(3010));

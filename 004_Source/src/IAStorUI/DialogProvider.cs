@@ -86,7 +86,7 @@ namespace IAStorUI
                 return Task.FromResult<(ssi_rwh_policy?, Guid)>((policy, Guid.Empty));
             }
 
-            var drive = ChooseDrive(L10N.IAStorUI.U_5_0_4, DataModel.AvailableDrives.Where(StorageQueries.IsAvailableForJournaling));
+            var drive = ChooseDrive(L10N.IAStorUI.U_5_0_4, DataModel.DrivesUnderCurrentController.Where(StorageQueries.IsAvailableForJournaling));
             return Task.FromResult<(ssi_rwh_policy?, Guid)>((policy, drive?.Model.Id ?? Guid.Empty));
         }
 
@@ -103,11 +103,18 @@ namespace IAStorUI
 
             var candidates = AvailableDrives().ToList();
             var drives = new ChoiceWindow(L10N.IAStorUI.U_1_0_438, L10N.IAStorUI.U_1_0_438, candidates.Select(DriveChoice), multiple: true);
-            var additional = drives.ShowDialog() == true ? drives.Chosen<Choice<DriveViewModel>>().Select(choice => choice.Value).ToList() : new List<DriveViewModel>();
+            if (drives.ShowDialog() != true)
+            {
+                return Task.FromResult<(ssi_raid_level?, IEnumerable<Guid>, ssi_strip_size?, string)>((null, Enumerable.Empty<Guid>(), null, null));
+            }
 
-            // The change is allowed for the drive count that the target RAID level takes, with the drives selected.
+            var additional = drives.Chosen<Choice<DriveViewModel>>().Select(choice => choice.Value).ToList();
+
+            // The change is allowed for the drive count that the target RAID level takes, with the drives selected
+            // only while it is checked.
             candidates.ForEach(drive => drive.IsDriveSelected = additional.Contains(drive));
             var (allowed, reason) = DialogHelpers.UpdateOkButtonState(DataModel, level.Value.RaidLevel);
+            candidates.ForEach(drive => drive.IsDriveSelected = false);
             if (!allowed)
             {
                 ShowErrorDialogAsync(L10N.IAStorUI.U_8_0_155, reason);
@@ -119,8 +126,11 @@ namespace IAStorUI
 
         public Task<(string VolumeName, ssi_raid_level RaidLevel, ssi_strip_size StripSize)> ShowCreateAdditionalVolumeDialog()
         {
+            // The levels whose drive range takes the array's drives.
+            var driveCount = DataModel.DrivesUnderCurrentController.Count(drive => StorageQueries.IsMemberDrive(drive, DataModel.CurrentArray));
+            var levels = DataModel.CurrentController.SupportedRaidLevels.Where(level => driveCount >= level.RaidLevelDescriptor.MinDrivesCount && driveCount <= level.RaidLevelDescriptor.MaxDrivesCount);
             var dialog = new ChoiceWindow(L10N.IAStorUI.U_1_0_450, L10N.IAStorUI.U_1_0_450,
-                DataModel.CurrentController.SupportedRaidLevels.Select(level => new Choice<RaidLevelViewModel>(level, level.FullName)), initialText: string.Empty);
+                levels.Select(level => new Choice<RaidLevelViewModel>(level, level.FullName)), initialText: string.Empty);
             var none = Task.FromResult((string.Empty, ssi_raid_level.SSI_RAID_LEVEL_Unknown, ssi_strip_size.SSI_STRIP_SIZE_Unknown));
             if (dialog.ShowDialog() != true || dialog.Chosen<Choice<RaidLevelViewModel>>().FirstOrDefault() is not { } level ||
                 !IsNameCorrect(dialog.Text, L10N.IAStorUI.U_8_0_149))
@@ -185,7 +195,9 @@ namespace IAStorUI
 
         private static object DriveChoice(DriveViewModel drive) => new Choice<DriveViewModel>(drive, $"{drive.Model.ModelNumber} {drive.Model.SerialNumber} ({drive.Location})");
 
-        private IEnumerable<DriveViewModel> AvailableDrives() => DataModel.AvailableDrives.Where(StorageQueries.IsAvailableForAction);
+        // The drives of the volume's controller that an action on the volume can take.
+        private IEnumerable<DriveViewModel> AvailableDrives() => DataModel.DrivesUnderCurrentController.Where(drive =>
+            StorageQueries.IsAvailableForAction(drive) && drive.Model.EncryptionStatus == DataModel.CurrentVolume.GetVolumeEncryptionStatus());
 
         private static DriveViewModel ChooseDrive(string title, IEnumerable<DriveViewModel> drives)
         {

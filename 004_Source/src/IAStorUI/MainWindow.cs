@@ -25,15 +25,21 @@ namespace IAStorUI
             Height = 720;
 
             var menu = new ListBox();
-            foreach (var (index, page) in new[]
+            foreach (var (index, page, text) in new[]
                      {
-                         (HamburgerSelectedIndex.Home, model.Home), (HamburgerSelectedIndex.Drives, model.Drives),
-                         (HamburgerSelectedIndex.CreateVolume, model.CreateVolume), (HamburgerSelectedIndex.Notifications, model.Notifications),
-                         (HamburgerSelectedIndex.Preferences, model.Preferences), (HamburgerSelectedIndex.Scheduler, model.Scheduler),
-                         (HamburgerSelectedIndex.SystemReport, model.SystemReport), (HamburgerSelectedIndex.About, model.About),
+                         (HamburgerSelectedIndex.Home, model.Home, L10N.IAStorUI.U_8_0_4), (HamburgerSelectedIndex.Drives, model.Drives, L10N.IAStorUI.UT_1_0_79),
+                         (HamburgerSelectedIndex.CreateVolume, model.CreateVolume, L10N.IAStorUI.U_1_0_200), (HamburgerSelectedIndex.Notifications, model.Notifications, L10N.IAStorUI.Notifications),
+                         (HamburgerSelectedIndex.Preferences, model.Preferences, L10N.IAStorUI.Preferences), (HamburgerSelectedIndex.Scheduler, model.Scheduler, L10N.IAStorUI.Scheduler),
+                         (HamburgerSelectedIndex.SystemReport, model.SystemReport, L10N.IAStorUI.UT_1_0_30), (HamburgerSelectedIndex.About, model.About, L10N.IAStorUI.ProductName),
                      })
             {
-                var item = new ListBoxItem { Content = index.ToString() };
+                var item = new ListBoxItem { Content = text };
+                if (index == HamburgerSelectedIndex.CreateVolume)
+                {
+                    // The wizard needs a controller that can create a volume.
+                    item.SetBinding(IsEnabledProperty, "SystemData.CreateVolume.Enabled");
+                }
+
                 // A click, not the selection that follows the model's index, asks for the page.
                 item.PreviewMouseLeftButtonUp += (sender, e) => model.ChangeHamburgerPageIndex((int)index, page);
                 menu.Items.Add(item);

@@ -17,16 +17,9 @@ namespace Bootstrapper.UI
             Resources = resources;
             NextPage = new Command(() => eventAggregator.GetEvent<NextPageEvent>().Publish());
             PreviousPage = new Command(() => eventAggregator.GetEvent<PreviousPageEvent>().Publish());
-            Cancel = new Command(() =>
-            {
-                // Burn cancels what it applies; before that, cancelling ends the setup as the user's exit.
-                eventAggregator.GetEvent<CancelInstallEvent>().Publish();
-                if (!(wizard.CurrentPage is ProgressView))
-                {
-                    bundle.Status ??= ErrorCodes.ERROR_INSTALL_USEREXIT;
-                    wizard.UserInterface?.Close();
-                }
-            });
+
+            // Cancel does what closing the window does (the wizard's Closing): it cancels only while the bundle can.
+            Cancel = new Command(() => wizard.UserInterface?.Close());
         }
 
         public IBundle Bundle { get; }

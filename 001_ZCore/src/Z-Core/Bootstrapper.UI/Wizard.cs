@@ -58,7 +58,7 @@ namespace Bootstrapper.UI
         public void Begin()
         {
             UserInterface = new Window { Title = Bundle.DisplayName, Width = 640, Height = 480, WindowStartupLocation = WindowStartupLocation.CenterScreen };
-            UserInterface.Closing += CancelApply;
+            UserInterface.Closing += CancelOnClose;
 
             // The engine's exit releases the setup's mutexes on this thread and waits for it: it is published from another.
             UserInterface.Closed += (sender, e) =>
@@ -112,7 +112,8 @@ namespace Bootstrapper.UI
             Steps.Add(UISteps.Finish);
         }
 
-        // The flow of an action chosen on the select-action page keeps that page first: the bundle moves past it.
+        // The flow of an action chosen on the select-action page starts when the bundle moves past that page, which the
+        // flow does not hold: the choice is not made twice.
         private void LoadFlow()
         {
             var selected = Pages.Contains(typeof(SelectActionView));
@@ -143,7 +144,8 @@ namespace Bootstrapper.UI
 
             if (selected)
             {
-                Pages.Insert(0, typeof(SelectActionView));
+                index = -1;
+                return;
             }
 
             Move(0);
@@ -201,13 +203,27 @@ namespace Bootstrapper.UI
             Display(typeof(RestartView));
         }
 
-        // Closing the window while the engine applies or extracts cancels that instead; the run then ends cancelled.
-        private void CancelApply(object sender, CancelEventArgs e)
+        // Closing the window, as Cancel does, cancels the run while the bundle allows it. While the engine applies or
+        // extracts, the engine cancels and the run then ends cancelled; before, the setup ends as the user's exit. A run
+        // that has ended, and the help and about pages, just close.
+        private void CancelOnClose(object sender, CancelEventArgs e)
         {
-            if (CurrentPage is ProgressView && Bundle.Status == null && !Bundle.IsDetecting)
+            if (Bundle.Status != null || CurrentPage is HelpView || CurrentPage is AboutView)
             {
-                e.Cancel = true;
-                eventAggregator.GetEvent<CancelInstallEvent>().Publish();
+                return;
+            }
+
+            var applying = CurrentPage is ProgressView && !Bundle.IsDetecting;
+            e.Cancel = applying || !Bundle.CanCancel;
+            if (!Bundle.CanCancel)
+            {
+                return;
+            }
+
+            eventAggregator.GetEvent<CancelInstallEvent>().Publish();
+            if (!applying)
+            {
+                Bundle.Status = ErrorCodes.ERROR_INSTALL_USEREXIT;
             }
         }
 

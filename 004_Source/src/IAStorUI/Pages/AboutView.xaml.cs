@@ -11,6 +11,9 @@ namespace IAStorUI
         public AboutView(WindowViewModel window) : base(Page.About, window)
         {
             InitializeComponent();
+
+            // Read here, in the window's own code: the version is the calling assembly's.
+            Version.Text = VersionChecker.ProductVersion.ToString();
         }
 
         public override void Activate() => Mismatch.Text = VersionChecker.GetVersionMismatchString();

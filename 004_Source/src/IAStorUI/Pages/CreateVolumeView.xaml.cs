@@ -22,6 +22,12 @@ namespace IAStorUI
 
         public override void Activate()
         {
+            // Its defaults need a controller that can create a volume; the page is disabled while none can.
+            if (!Data.CreateVolume.Enabled)
+            {
+                return;
+            }
+
             Data.CreateVolume.InitializeDefaults();
             activation ??= Data.CreateVolume.Activator.Activate();
         }

@@ -1,5 +1,6 @@
 using Intel.Deployment.Package;
 using Bootstrapper.UI.Helpers;
+using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 using Prism.Events;
 
 namespace Bootstrapper.UI.VROC
@@ -14,6 +15,8 @@ namespace Bootstrapper.UI.VROC
         /// IWarningViewModel implementation.
         /// </summary>
         public virtual IWizardStep Step => UISteps.Warnings;
-        public string Warning => BundleActionText.ActionText(Bundle, Resources, "Warning_");
+        public string Warning => Bundle.Action.ToLaunchAction() == LaunchAction.Install && (Bundle.IsDowngrade || Bundle.IsUpgrade)
+            ? Resources[Bundle.IsDowngrade ? "Warning_Downgrade" : "Warning_Upgrade"]
+            : BundleActionText.ActionText(Bundle, Resources, "Warning_");
     }
 }
