@@ -63,19 +63,19 @@ namespace SSI_Managed
                 CheckName(state, volumeName);
                 var memberElements = members.Select(drive => Find(state, drive)).ToList();
                 var arrayIds = memberElements.Select(drive => (string)drive.Attribute(nameof(Drive.ArrayId))).Distinct().ToList();
+                if (memberElements.Count < descriptor.MinDrivesCount || memberElements.Count > descriptor.MaxDrivesCount)
+                {
+                    throw Invalid("the RAID level does not take " + memberElements.Count + " drives");
+                }
+
                 XElement array;
                 if (arrayIds.Count == 1 && arrayIds[0] != null)
                 {
                     array = Find(state, Guid.Parse(arrayIds[0]));
-                    if (memberElements.Count < descriptor.MinDrivesCount || memberElements.Count > descriptor.MaxDrivesCount)
-                    {
-                        throw Invalid("RAID level does not fit the array's drives");
-                    }
                 }
                 else
                 {
-                    if (memberElements.Count < descriptor.MinDrivesCount || memberElements.Count > descriptor.MaxDrivesCount ||
-                        memberElements.Any(drive => (string)drive.Attribute(nameof(Drive.ArrayId)) != null || (string)drive.Attribute(nameof(Drive.Usage)) is not (null or nameof(ssi_drive_usage.SSI_UNASSIGNED_USAGE) or nameof(ssi_drive_usage.SSI_DRIVE_USAGE_PASSTHROUGH) or nameof(ssi_drive_usage.SSI_DRIVE_USAGE_AVAILABLE))))
+                    if (memberElements.Any(drive => (string)drive.Attribute(nameof(Drive.ArrayId)) != null || (string)drive.Attribute(nameof(Drive.Usage)) is not (null or nameof(ssi_drive_usage.SSI_UNASSIGNED_USAGE) or nameof(ssi_drive_usage.SSI_DRIVE_USAGE_PASSTHROUGH) or nameof(ssi_drive_usage.SSI_DRIVE_USAGE_AVAILABLE))))
                     {
                         throw Invalid("drives not available");
                     }
