@@ -90,7 +90,7 @@ namespace SSI_Managed
 
                 var free = (ulong)array.Attribute(nameof(Array.FreeSize));
                 var count = (ulong)memberElements.Count;
-                var dataDrives = raidLevel switch { ssi_raid_level.SSI_RAID_LEVEL_RAID0 => count, ssi_raid_level.SSI_RAID_LEVEL_RAID5 => count - 1, _ => count / 2 };
+                var dataDrives = DataDrives(raidLevel, count);
                 var size = Math.Min(sizeInMebiBytes == 0 ? ulong.MaxValue : sizeInMebiBytes * 1048576, free * dataDrives / Math.Max(count, 1));
                 if (size == 0)
                 {
@@ -105,6 +105,7 @@ namespace SSI_Managed
                     new XAttribute(nameof(Volume.NumberOfDrives), count), new XAttribute(nameof(Volume.RwhPolicy), rwhPolicy),
                     new XAttribute(nameof(Volume.JournalingDriveId), journal), new XAttribute(nameof(Volume.Initialized), initialize),
                     new XAttribute(nameof(Volume.LogicalBlockSize), (string)memberElements[0].Attribute(nameof(Drive.LogicalBlockSize)) ?? "512")));
+                MarkJournal(state, rwhPolicy, journal);
             });
 
             return (ssi_status.SSI_STATUS_SUCCESS, id);
@@ -120,6 +121,9 @@ namespace SSI_Managed
                 element.Remove();
                 if (state.Elements(nameof(Volume)).Any(other => (string)other.Attribute(nameof(Volume.ArrayId)) == arrayId))
                 {
+                    var array = Find(state, Guid.Parse(arrayId));
+                    var (count, dataDrives) = VolumeDrives(element);
+                    array.SetAttributeValue(nameof(Array.FreeSize), (ulong)array.Attribute(nameof(Array.FreeSize)) + (ulong)element.Attribute(nameof(Volume.Size)) * count / Math.Max(dataDrives, 1));
                     return;
                 }
 
@@ -139,13 +143,15 @@ namespace SSI_Managed
                 var element = Find(state, id);
                 var array = Find(state, Guid.Parse((string)element.Attribute(nameof(Volume.ArrayId))));
                 var free = (ulong)array.Attribute(nameof(Array.FreeSize));
-                if (free == 0)
+                var (count, dataDrives) = VolumeDrives(element);
+                var growth = free * dataDrives / Math.Max(count, 1);
+                if (growth == 0)
                 {
                     throw Invalid("no free space");
                 }
 
-                element.SetAttributeValue(nameof(Volume.Size), (ulong)element.Attribute(nameof(Volume.Size)) + free);
-                array.SetAttributeValue(nameof(Array.FreeSize), 0);
+                element.SetAttributeValue(nameof(Volume.Size), (ulong)element.Attribute(nameof(Volume.Size)) + growth);
+                array.SetAttributeValue(nameof(Array.FreeSize), free - growth * count / Math.Max(dataDrives, 1));
             });
         }
 
@@ -221,11 +227,7 @@ namespace SSI_Managed
             Change(state =>
             {
                 var element = Find(state, id);
-                if (policy == ssi_rwh_policy.SSI_RWH_JOURNALING_DRIVE)
-                {
-                    Join(Find(state, journal), null, ssi_drive_usage.DISK_USAGE_JOURNAL);
-                }
-
+                MarkJournal(state, policy, journal);
                 element.SetAttributeValue(nameof(Volume.RwhPolicy), policy);
                 element.SetAttributeValue(nameof(Volume.JournalingDriveId), policy == ssi_rwh_policy.SSI_RWH_JOURNALING_DRIVE ? journal : Guid.Empty);
             });
@@ -249,6 +251,24 @@ namespace SSI_Managed
                 state.Elements(nameof(Volume)).Any(volume => string.Equals((string)volume.Attribute(nameof(Volume.Name)), name, StringComparison.OrdinalIgnoreCase)))
             {
                 throw Invalid("bad volume name: " + name);
+            }
+        }
+
+        // The data drives of a RAID level on this many drives: the share of the array's space that its volumes hold.
+        private static ulong DataDrives(ssi_raid_level raidLevel, ulong count) =>
+            raidLevel switch { ssi_raid_level.SSI_RAID_LEVEL_RAID0 => count, ssi_raid_level.SSI_RAID_LEVEL_RAID5 => count - 1, _ => count / 2 };
+
+        private static (ulong, ulong) VolumeDrives(XElement volume)
+        {
+            var count = (ulong?)volume.Attribute(nameof(Volume.NumberOfDrives)) ?? 0;
+            return (count, DataDrives((ssi_raid_level)Enum.Parse(typeof(ssi_raid_level), (string)volume.Attribute(nameof(Volume.RaidLevel))), count));
+        }
+
+        private static void MarkJournal(XElement state, ssi_rwh_policy policy, Guid journal)
+        {
+            if (policy == ssi_rwh_policy.SSI_RWH_JOURNALING_DRIVE)
+            {
+                Join(Find(state, journal), null, ssi_drive_usage.DISK_USAGE_JOURNAL);
             }
         }
 

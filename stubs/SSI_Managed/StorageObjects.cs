@@ -68,6 +68,9 @@ namespace SSI_Managed
     {
         private readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
+        // The attributes of the last read: one that is gone from the file reads as unset again.
+        private HashSet<string> fileValues = new HashSet<string>();
+
         public event PropertyChangedEventHandler PropertyChanged;
 
         public Guid Id => Get<Guid>();
@@ -88,10 +91,14 @@ namespace SSI_Managed
 
         internal void Read(XElement element)
         {
-            foreach (var property in GetType().GetProperties().Where(property => element.Attribute(property.Name) != null))
+            foreach (var property in GetType().GetProperties().Where(property => element.Attribute(property.Name) != null || fileValues.Contains(property.Name)))
             {
-                Set(property.Name, Parse(property.PropertyType, (string)element.Attribute(property.Name)));
+                var text = (string)element.Attribute(property.Name);
+                var type = property.PropertyType;
+                Set(property.Name, text != null ? Parse(type, text) : type.IsValueType ? Activator.CreateInstance(type) : null);
             }
+
+            fileValues = new HashSet<string>(element.Attributes().Select(attribute => attribute.Name.LocalName));
         }
 
         private static object Parse(Type type, string text)

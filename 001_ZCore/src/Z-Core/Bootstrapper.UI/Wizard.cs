@@ -208,6 +208,12 @@ namespace Bootstrapper.UI
         // that has ended, and the help and about pages, just close.
         private void CancelOnClose(object sender, CancelEventArgs e)
         {
+            // Closing the restart page leaves the restart to the user, as "Restart later" does; its buttons set 1641 or 3010.
+            if (CurrentPage is RestartView && Bundle.Status == 0)
+            {
+                Bundle.Status = ErrorCodes.ERROR_SUCCESS_REBOOT_REQUIRED;
+            }
+
             if (Bundle.Status != null || CurrentPage is HelpView || CurrentPage is AboutView)
             {
                 return;

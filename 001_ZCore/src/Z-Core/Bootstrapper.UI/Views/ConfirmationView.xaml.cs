@@ -13,7 +13,7 @@ namespace Bootstrapper.UI
             InitializeComponent();
             this.model = model;
             DataContext = model;
-            StartButton.Content = BundleActionText.ActionText(model.Bundle, model.Resources, "Action_");
+            StartButton.Content = Body.Text = BundleActionText.ActionText(model.Bundle, model.Resources, "Action_");
         }
 
         private void Start(object sender, RoutedEventArgs e)
