@@ -188,14 +188,15 @@ namespace Bootstrapper.UI
             Display(page);
         }
 
-        // A restart the command line makes automatic, or that a passive run leaves for later, is not asked for.
+        // A restart the command line makes automatic, or that a passive run leaves for later, is not asked for. Otherwise
+        // the restart is left to the user, as closing the restart page leaves it, until a button of that page decides.
         private void DisplayRestart()
         {
             var restart = (Bundle as Core.Bundle)?.Restart;
             var automatic = restart == Restart.Automatic || restart == Restart.Always;
+            Bundle.Status = automatic ? ErrorCodes.ERROR_SUCCESS_REBOOT_INITIATED : ErrorCodes.ERROR_SUCCESS_REBOOT_REQUIRED;
             if (automatic || IsPassive)
             {
-                Bundle.Status = automatic ? ErrorCodes.ERROR_SUCCESS_REBOOT_INITIATED : ErrorCodes.ERROR_SUCCESS_REBOOT_REQUIRED;
                 UserInterface?.Close();
                 return;
             }
@@ -208,12 +209,6 @@ namespace Bootstrapper.UI
         // that has ended, and the help and about pages, just close.
         private void CancelOnClose(object sender, CancelEventArgs e)
         {
-            // Closing the restart page leaves the restart to the user, as "Restart later" does; its buttons set 1641 or 3010.
-            if (CurrentPage is RestartView && Bundle.Status == 0)
-            {
-                Bundle.Status = ErrorCodes.ERROR_SUCCESS_REBOOT_REQUIRED;
-            }
-
             if (Bundle.Status != null || CurrentPage is HelpView || CurrentPage is AboutView)
             {
                 return;
