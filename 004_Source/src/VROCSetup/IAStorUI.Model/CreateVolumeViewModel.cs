@@ -619,6 +619,7 @@ namespace IAStorUI.Model
                     return false;
                 }
 
+                this.NextButtonToAdvancedPageDisabledReason = string.Empty;
                 this.nextButtonToAdvancedPageEnabled = this.UpdateDriveCountSupport(this.SelectedRaidLevel, this.DataModel.SelectedDrivesToCreateVolumeCount);
                 return this.nextButtonToAdvancedPageEnabled;
             }
@@ -1000,10 +1001,7 @@ namespace IAStorUI.Model
             RaidLevelViewModel defaultSelectedRaidLevelViewModel = defaultControllerToBeDisplayed.SupportedRaidLevels.First();
             defaultSelectedRaidLevelViewModel.IsSelected = true;
             this.RaisePropertyChanged(nameof(this.SupportedRaidLevels));
-            if (defaultSelectedRaidLevelViewModel.SupportedRwhModes.Count > 0)
-            {
-                this.SelectedRaidWriteHoleMode = defaultSelectedRaidLevelViewModel.SupportedRwhModes[0];
-            }
+            this.SelectedRaidWriteHoleMode = defaultSelectedRaidLevelViewModel.SupportedRwhModes.FirstOrDefault();
         }
 
         /// <summary>
@@ -1062,6 +1060,11 @@ namespace IAStorUI.Model
         /// </summary>
         public void RefreshPropertiesDependentOnSelectedRaidLevel()
         {
+            if (this.SelectedRaidLevel?.SupportedRwhModes.Contains(this.SelectedRaidWriteHoleMode) != true)
+            {
+                this.SelectedRaidWriteHoleMode = this.SelectedRaidLevel?.SupportedRwhModes.FirstOrDefault();
+            }
+
             this.RaisePropertyChanged(nameof(this.SelectedRaidLevel));
             this.RaisePropertyChanged(nameof(this.NextButtonFromSelectTypePageEnabled));
             this.RaisePropertyChanged(nameof(this.SelectedRaidWriteHoleMode));
