@@ -18,7 +18,6 @@ namespace IxraDor
     /// <summary>
     /// The <see cref="StorageEvent"/> class represents a single storage event.
     /// </summary>
-    [DataContract]
     public class StorageEvent : IEquatable<StorageEvent>, IXmlSerializable
     {
         /// <summary>
@@ -370,7 +369,7 @@ namespace IxraDor
         /// </summary>
         /// <returns>The hash code.</returns>
         public override Int32 GetHashCode()
-            => HashCode.Combine(this.Id, this.Data, (Int32)this.Severity, this.TimeOccurred, (Int32)this.Type);
+            => HashCode.Combine(this.Id, String.Concat(this.Data), (Int32)this.Severity, this.TimeOccurred, (Int32)this.Type);
 
         /// <summary>
         /// Returns a message corresponding to the <see cref="Type"/> and <see cref="Data"/> in this
@@ -518,6 +517,7 @@ namespace IxraDor
                 if ((reader.LocalName == "StorageEvent") &&
                     (reader.NodeType == XmlNodeType.EndElement))
                 {
+                    reader.Read();
                     break;
                 }
 
@@ -566,7 +566,7 @@ namespace IxraDor
                         this.Id = reader.ReadElementContentAsString() ?? throw new ArgumentNullException("Id");
                     }
 
-                    if (reader.LocalName == "Data")
+                    if (reader.LocalName == "Data" && !reader.IsEmptyElement)
                     {
                         reader.MoveToContent();
                         while (reader.Read())

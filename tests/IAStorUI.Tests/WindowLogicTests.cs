@@ -1,6 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-using System.ComponentModel;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -47,6 +46,17 @@ namespace IAStorUI.Tests
             Assert.Equal(VolumeNameValidation.LeadingHyphens, helper.IsVolumeNameCorrect("-data"));
             Assert.Equal(VolumeNameValidation.LeadingPeriod, helper.IsVolumeNameCorrect(".data"));
             Assert.Equal(VolumeNameValidation.InvalidCharacters, helper.IsVolumeNameCorrect("my data"));
+
+            // A name is taken whatever its letters' case.
+            Environment.SetEnvironmentVariable(StorageManagementBase.StateVariable, Path.Combine(AppContext.BaseDirectory, "sample-state.xml"));
+            var management = new StorageManagementBase();
+            management.SetAllVolumesInfo();
+            var volume = (VolumeViewModel)RuntimeHelpers.GetUninitializedObject(typeof(VolumeViewModel));
+            typeof(VolumeViewModel).GetField("<Model>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(volume, management.Volumes.Values.Single());
+            typeof(SystemDataViewModel).GetField("availableVolumes", BindingFlags.NonPublic | BindingFlags.Instance)
+                .SetValue(data, new ReadOnlyObservableCollection<VolumeViewModel>(new ObservableCollection<VolumeViewModel> { volume }));
+            typeof(SystemDataViewModel).GetField("management", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(data, management);
+            Assert.Equal(VolumeNameValidation.AlreadyExists, helper.IsVolumeNameCorrect("volume_0000"));
             Assert.Equal("The volume name can have at most 16 characters.", VolumeNameValidation.TooLong.VolumeNameValidationToString());
         }
 
@@ -68,27 +78,37 @@ namespace IAStorUI.Tests
         }
 
         [Fact]
-        public void SavingTheScheduleKeepsTheTraySettings()
+        public void TheScheduleOffersEveryDayKeepsTheTraySettingsAndRunsOnItsMonthDay()
         {
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateTempSubdirectory("iastorui-").FullName);
+            var folder = Directory.CreateTempSubdirectory("iastorui-").FullName;
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", folder);
+
+            // Windows' task scheduler is not on this machine: a script in its place keeps the arguments it is given.
+            var schtasks = Path.Combine(folder, "schtasks.exe");
+            File.WriteAllText(schtasks, "#!/bin/sh\necho \"$@\" > \"$0.args\"\n");
+            File.SetUnixFileMode(schtasks, UnixFileMode.UserRead | UnixFileMode.UserExecute);
+            Environment.SetEnvironmentVariable("PATH", folder + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
+
             new UserSettings { ShowIcon = false, EmailErrors = true, SmtpHost = "mail.example" }.Write();
+            var fridayFirst = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            fridayFirst.DateTimeFormat.FirstDayOfWeek = DayOfWeek.Friday;
+            CultureInfo.CurrentCulture = fridayFirst;
             var scheduler = new SchedulerViewModel();
+            Assert.Equal(7, scheduler.DaysOfWeek.Count);
+
             scheduler.InitializeSettings();
             scheduler.AutoRepair = true;
-            try
-            {
-                scheduler.ApplySchedule();
-            }
-            catch (Win32Exception)
-            {
-                // Windows' task scheduler is not on this machine; the settings are saved before it is asked.
-            }
+            scheduler.IsEnabled = true;
+            scheduler.RecurrenceOption = scheduler.RecurrenceOptions.Single(option => option.Key == SchedulerRecurrence.Monthly);
+            scheduler.MonthDayFrequencyValue = 15;
+            scheduler.ApplySchedule();
 
             var saved = UserSettings.Load();
             Assert.True(saved.AutoRepair);
             Assert.False(saved.ShowIcon);
             Assert.True(saved.EmailErrors);
             Assert.Equal("mail.example", saved.SmtpHost);
+            Assert.Contains("/SC MONTHLY /MO 1 /D 15 ", File.ReadAllText(schtasks + ".args"));
         }
 
         [Fact]

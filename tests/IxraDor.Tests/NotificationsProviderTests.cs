@@ -1,6 +1,9 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Xml.Linq;
+using System.Xml.Serialization;
 using SSI_Managed;
 using Xunit;
 
@@ -55,6 +58,27 @@ namespace IxraDor.Tests
             Assert.True(events.Count <= 1000);
             Assert.Equal(latest, events.Last());
             Assert.Equal(first, events[^2]);
+        }
+
+        [Fact]
+        public void EventsKeepTheirContentThroughTheXmlAndDataContractSerializers()
+        {
+            var volume = management.Volumes.Values.Single();
+            var created = StorageEvent.CreateVolumeCreatedEvent(volume);
+            var noData = new StorageEvent(EventSeverity.Info, EventType.VolumeDeleted, volume.Id);
+            var list = new XmlSerializer(typeof(List<StorageEvent>));
+            var text = new StringWriter();
+            list.Serialize(text, new List<StorageEvent> { noData, created });
+
+            var read = (List<StorageEvent>)list.Deserialize(new StringReader(text.ToString()));
+            Assert.Equal(new[] { noData, created }, read);
+            Assert.Contains(created, new HashSet<StorageEvent>(read));
+
+            var contract = new DataContractSerializer(typeof(StorageEvent));
+            var stream = new MemoryStream();
+            contract.WriteObject(stream, created);
+            stream.Position = 0;
+            Assert.Equal(created, contract.ReadObject(stream));
         }
 
         [Fact]

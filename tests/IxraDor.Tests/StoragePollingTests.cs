@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using SSI_Managed;
 using Xunit;
 
@@ -98,6 +99,18 @@ namespace IxraDor.Tests
             var missing = Next<StorageEvent>();
             Assert.Equal(EventType.DriveMissing, missing.Type);
             Assert.Equal("A disk (array member) is missing.", missing.GetMessage(L10N.CultureSupport.EnglishCulture));
+        }
+
+        [Fact]
+        public void StartingReturnsWhilePollingGoesOnAndStopsOnce()
+        {
+            var polls = new BlockingCollection<int>();
+            var manager = new PollingManager(_ => Task.Run(() => polls.Add(0)), TimeSpan.FromMilliseconds(10));
+            Assert.True(manager.StartAsync().Wait(5000));
+            Assert.True(polls.TryTake(out _, 5000) && polls.TryTake(out _, 5000));
+
+            manager.Stop();
+            manager.Dispose();
         }
 
         private T Next<T>()

@@ -42,6 +42,7 @@ namespace Setup.Tests
 
             Assert.Equal(3010, Exit(Restart.Never, 0));
             Assert.Equal(1641, Exit(Restart.Automatic, 0));
+            Assert.Equal(1641, Exit(Restart.Always, 0));
             Assert.Equal(-1603, Exit(Restart.Never, 1603));
         }
 

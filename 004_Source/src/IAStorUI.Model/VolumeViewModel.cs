@@ -607,8 +607,8 @@ namespace IAStorUI.Model
 
         public bool CanDisableWriteCache()
         {
-            return (!IsAnyActionInProgress && Model.CachePolicy == ssi_volume_cache_policy.EnabledManaged) ||
-                   Model.CachePolicy == ssi_volume_cache_policy.Enabled;
+            return !IsAnyActionInProgress && (Model.CachePolicy == ssi_volume_cache_policy.EnabledManaged ||
+                   Model.CachePolicy == ssi_volume_cache_policy.Enabled);
         }
 
         public bool CanEnableWriteCache()

@@ -31,6 +31,7 @@ namespace IAStorUI.Model
                                            ? new ProcessStartInfo(helpPath)
                                            : new ProcessStartInfo(helpPath, location);
 
+                helpProcess?.Dispose();
                 helpProcess = new Process
                 {
                     StartInfo = startInfo

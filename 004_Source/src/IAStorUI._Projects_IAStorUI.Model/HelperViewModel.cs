@@ -48,7 +48,7 @@ namespace IAStorUI.Model
                 return VolumeNameValidation.InvalidCharacters;
             }
             else if (DataModel.AvailableVolumes.Where(volume => string.IsNullOrEmpty(volumeName)
-                                                               || DataModel.Management.Volumes.Values.Any(volumeModel => volumeModel.Name == volumeName))
+                                                               || DataModel.Management.Volumes.Values.Any(volumeModel => string.Compare(volumeModel.Name, volumeName, StringComparison.OrdinalIgnoreCase) == 0))
                                                 .Any(volume => string.Compare(volumeName, volume.Model.Name, StringComparison.OrdinalIgnoreCase) == 0))
             {
                 return VolumeNameValidation.AlreadyExists;

@@ -46,6 +46,7 @@ namespace IAStorUI.Model
 
             ProcessStorageEvents();
             NotificationsWatcher.Changed += OnNotificationsChanged;
+            CleanUp.Add(NotificationsWatcher);
         } // END - Constructor
 
         public ReadOnlyObservableCollection<NotificationViewModel> AvailableNotifications => availableNotifications;
@@ -99,7 +100,7 @@ namespace IAStorUI.Model
             }
         }
 
-        public void ExportToCsv()
+        public async void ExportToCsv()
         {
             var cSvWriter = new CsvWriter();
             var exportCulture = CultureSupport.EnglishCulture;
@@ -117,11 +118,11 @@ namespace IAStorUI.Model
 
             try
             {
-                cSvWriter.SaveAsync("VROC Notifications");
+                await cSvWriter.SaveAsync("VROC Notifications");
             }
-            catch (IOException)
+            catch (Exception ex) when (ex is IOException or UnauthorizedAccessException)
             {
-                CurrentDispatcher.Invoke(async () => await DataModel.DialogProvider.ShowErrorDialogAsync(L10N.IAStorUI.U_8_0_150, string.Empty));
+                await CurrentDispatcher.Invoke(async () => await DataModel.DialogProvider.ShowErrorDialogAsync(L10N.IAStorUI.U_8_0_150, string.Empty));
             }
         }
 

@@ -235,9 +235,9 @@ namespace Bootstrapper.Core
 
             /* anything specified as a setup application DLL has to exist in the same location as our bootstrapper. */
             var directory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-            var path = Path.Combine(directory, relative);
+            var path = Path.GetFullPath(Path.Combine(directory, relative));
 
-            return !File.Exists(path)
+            return !string.Equals(Path.GetDirectoryName(path), directory, StringComparison.OrdinalIgnoreCase) || !File.Exists(path)
                 ? null
                 : path;
         }

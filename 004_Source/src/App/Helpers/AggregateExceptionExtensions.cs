@@ -65,7 +65,7 @@ namespace IAStorUI.Helpers
                         $"{driveStatus} {L10N.IAStorUI.U_8_0_130}\n\n{driveList.Aggregate(string.Empty, (current, affectedDrive) => current + affectedDrive.Location + "\n")}";
                     continue;
                 }
-                innerExceptionMessage += $"{driveList[0].Location}: {driveStatus}";
+                innerExceptionMessage += $"{driveList[0].Location}: {driveStatus}\n";
             }
 
             //Add the drive exceptions that are NOT SSI Exceptions.

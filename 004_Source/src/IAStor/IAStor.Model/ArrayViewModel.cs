@@ -285,6 +285,12 @@ namespace IAStorUI.Model
                             }
                         });
                     }
+                    else
+                    {
+                        await CurrentDispatcher.Invoke(async () => await DataModel.DialogProvider.ShowErrorDialogAsync(L10N.IAStorUI.U_8_0_123,
+                                                                                                                       status.ToPrintableMessage()));
+                        return;
+                    }
 
                     // The store agent refreshes the data periodically.
                     // To wait until the expected volume is found until be considered as timeout.
@@ -430,7 +436,7 @@ namespace IAStorUI.Model
         }
 
         private bool CanAddDrives()
-            => AvailableVolumesForArray.All(volume => volume.CanAddDrives());
+            => AvailableVolumesForArray.Any() && AvailableVolumesForArray.All(volume => volume.CanAddDrives());
 
         private bool CanChangeArrayCache()
             => !AnyVolumeWithRwh;

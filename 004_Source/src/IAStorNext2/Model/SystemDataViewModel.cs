@@ -652,7 +652,7 @@ namespace IAStorUI.Model
 
                 if (drive.IsDriveSelected && !availableDrivesToSetAsJournaling.Contains(drive))
                 {
-                    drive.IsDriveToCreateSelected = false;
+                    drive.IsDriveSelected = false;
                 }
             }
         }

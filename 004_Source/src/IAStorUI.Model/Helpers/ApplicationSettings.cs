@@ -13,7 +13,12 @@ namespace IAStorUI.Model.Helpers
         {
             try
             {
-                Settings.Default.Upgrade();
+                if (Settings.Default.UpgradeRequired)
+                {
+                    Settings.Default.Upgrade();
+                    Settings.Default.UpgradeRequired = false;
+                    Settings.Default.Save();
+                }
             }
             catch (System.Configuration.ConfigurationErrorsException)
             {

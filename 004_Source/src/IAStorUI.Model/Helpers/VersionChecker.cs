@@ -57,8 +57,10 @@ namespace IAStorUI.Model.Helpers
             var deviceIdRegex = new Regex(@"^PCI\\VEN_8086&DEV_(?'id'[A-Fa-f0-9]*)");
 
             using var driverSearcher = new ManagementObjectSearcher(queryControllers);
-            foreach (ManagementBaseObject managementBaseObject in driverSearcher.Get())
+            using var drivers = driverSearcher.Get();
+            foreach (ManagementBaseObject managementBaseObject in drivers)
             {
+                using var driver = managementBaseObject;
                 Match deviceIdMatch = deviceIdRegex.Match(managementBaseObject["DeviceID"].ToString() ?? string.Empty);
                 if (!deviceIdMatch.Success)
                 {

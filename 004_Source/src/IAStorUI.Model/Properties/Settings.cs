@@ -3,7 +3,8 @@ using System.Configuration;
 namespace IAStorUI.Model.Properties
 {
     /// <summary>
-    /// The window's user settings: the columns shown in the drives list.
+    /// The window's user settings: the columns shown in the drives list, and whether the previous version's settings
+    /// are still to be taken over.
     /// </summary>
     internal sealed class Settings : ApplicationSettingsBase
     {
@@ -15,6 +16,14 @@ namespace IAStorUI.Model.Properties
         {
             get => (string)this[nameof(SelectedColumns)];
             set => this[nameof(SelectedColumns)] = value;
+        }
+
+        [UserScopedSetting]
+        [DefaultSettingValue("True")]
+        public bool UpgradeRequired
+        {
+            get => (bool)this[nameof(UpgradeRequired)];
+            set => this[nameof(UpgradeRequired)] = value;
         }
     }
 }

@@ -30,11 +30,18 @@ namespace IAStorUI
 
         private async void Save(object sender, RoutedEventArgs e)
         {
-            var report = await Data.SystemReport.GatherSystemReport(CultureInfo.CurrentCulture);
-            var dialog = new SaveFileDialog { Filter = Model.Properties.Resources.SystemReportSaveFileFilter, RestoreDirectory = true };
-            if (dialog.ShowDialog() == true)
+            try
             {
-                File.WriteAllText(dialog.FileName, string.Join<StringBuilder>(Environment.NewLine + Environment.NewLine, report));
+                var report = await Data.SystemReport.GatherSystemReport(CultureInfo.CurrentCulture);
+                var dialog = new SaveFileDialog { Filter = Model.Properties.Resources.SystemReportSaveFileFilter, RestoreDirectory = true };
+                if (dialog.ShowDialog() == true)
+                {
+                    File.WriteAllText(dialog.FileName, string.Join<StringBuilder>(Environment.NewLine + Environment.NewLine, report));
+                }
+            }
+            catch (Exception ex)
+            {
+                await Data.DialogProvider.ShowErrorDialogAsync(L10N.IAStorUI.UT_1_0_30, ex);
             }
         }
     }

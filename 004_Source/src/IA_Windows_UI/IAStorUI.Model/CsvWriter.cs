@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Forms;
 
@@ -46,10 +47,10 @@ namespace IAStorUI
         /// Saves the CSV asynchronous.
         /// </summary>
         /// <param name="fileName">Name of the file.</param>
-        public async void SaveAsync(string? fileName)
+        public async Task SaveAsync(string? fileName)
         {
 #pragma warning disable CA2007 // Consider calling ConfigureAwait on the awaited task
-            await System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(async () =>
+            await await System.Windows.Application.Current.Dispatcher.InvokeAsync(async () =>
             {
                 using var saveFileDialog = new SaveFileDialog
                 {
@@ -64,7 +65,7 @@ namespace IAStorUI
                     await using var writer = new StreamWriter(saveFileDialog.OpenFile());
                     await writer.WriteAsync(csvData.ToString()).ConfigureAwait(false);
                 }
-            }));
+            });
 #pragma warning restore CA2007 // Consider calling ConfigureAwait on the awaited task
         }
 
@@ -140,7 +141,7 @@ namespace IAStorUI
         private static bool EscapeSpecialCharacters(ref string data)
         {
             // initial array with special characters.
-            var specialCharacters = new[] { ",", System.Environment.NewLine };
+            var specialCharacters = new[] { ",", "\r", "\n" };
             bool doubleQuotesFound = false;
 
             // seek for quotation mark.

@@ -31,6 +31,6 @@ class VisibilityHelpers
         var bounds = element.TransformToAncestor(container)
                             .TransformBounds(new Rect(0.0, 0.0, element.ActualWidth, element.ActualHeight));
         var rect = new Rect(0.0, 0.0, container.ActualWidth - widthOffset, container.ActualHeight - heightOffset);
-        return rect.Contains(bounds.BottomRight);
+        return rect.Contains(bounds.TopLeft) && rect.Contains(bounds.BottomRight);
     }
 }

@@ -230,6 +230,7 @@ namespace IAStorUI.Pages.ViewModels
 
                         if (result != MessageDialogResult.Affirmative)
                         {
+                            this.RaisePropertyChanged(nameof(ShowIcon));
                             return;
                         }
 
@@ -424,6 +425,7 @@ namespace IAStorUI.Pages.ViewModels
                                 }
 
                                 eventMailMessage.Dispose();
+                                client.Dispose();
 
                                 if (args.Cancelled)
                                 {
@@ -467,6 +469,7 @@ namespace IAStorUI.Pages.ViewModels
 
                         if (!string.IsNullOrEmpty(errorMessage))
                         {
+                            client.Dispose();
                             dialogController.SetMessage(U_1_0_199 + Environment.NewLine + errorMessage);
                         }
                     });

@@ -43,7 +43,7 @@ namespace IAStorUI.Model
                     errorText +=
                         $"{ssiStatus.ToPrintableMessage(false)} {L10N.IAStorUI.U_8_0_130}\n\n{affectedDrives.Aggregate(string.Empty, (current, affectedDrive) => current + affectedDrive.Location + "\n")}";
                 else
-                    errorText += $"{affectedDrives[0].Location}: {ssiStatus.ToPrintableMessage(false)}";
+                    errorText += $"{affectedDrives[0].Location}: {ssiStatus.ToPrintableMessage(false)}\n";
             }
 
             if (remindingExceptions.Any())

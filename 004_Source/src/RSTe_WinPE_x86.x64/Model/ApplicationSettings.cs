@@ -17,7 +17,12 @@ namespace IAStorUI.Model
         {
             try
             {
-                Properties.Settings.Default.Upgrade();
+                if (Properties.Settings.Default.UpgradeRequired)
+                {
+                    Properties.Settings.Default.Upgrade();
+                    Properties.Settings.Default.UpgradeRequired = false;
+                    Properties.Settings.Default.Save();
+                }
             }
             catch (System.Configuration.ConfigurationErrorsException)
             {

@@ -66,6 +66,11 @@ namespace IAStorUI.Model
 			    DaysOfWeek.Insert(0, new DayOfWeekViewModel(DayOfWeek.Sunday, L10N.IAStorUI.U_8_0_61));
 			    DaysOfWeek.Add(new DayOfWeekViewModel(DayOfWeek.Saturday, L10N.IAStorUI.U_8_0_67));
 			}
+			else
+			{
+			    DaysOfWeek.Add(new DayOfWeekViewModel(DayOfWeek.Saturday, L10N.IAStorUI.U_8_0_67));
+			    DaysOfWeek.Add(new DayOfWeekViewModel(DayOfWeek.Sunday, L10N.IAStorUI.U_8_0_61));
+			}
 
 			foreach (DayOfWeekViewModel dayOfWeek in DaysOfWeek)
 			{
@@ -256,7 +261,7 @@ namespace IAStorUI.Model
 
 			if (IsEnabled)
 			{
-			    Components.SchedulerSupport.ApplySchedule(RecurrenceOption.Key, (int)FrequencyValue, StartSchedule, DaysOfWeek.Where(dayOfWeek => dayOfWeek.IsChecked).Select(dayOfWeek => dayOfWeek.DayOfWeek).ToArray());
+			    Components.SchedulerSupport.ApplySchedule(RecurrenceOption.Key, (int)FrequencyValue, StartSchedule, DaysOfWeek.Where(dayOfWeek => dayOfWeek.IsChecked).Select(dayOfWeek => dayOfWeek.DayOfWeek).ToArray(), (int)MonthDayFrequencyValue);
 			}
 			else
 			{

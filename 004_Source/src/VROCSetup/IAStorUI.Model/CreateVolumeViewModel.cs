@@ -955,7 +955,7 @@ namespace IAStorUI.Model
                 await CurrentDispatcher.Invoke(() => this.DataModel.DialogProvider.ShowErrorDialogAsync(IAStorUI.U_8_0_149, IAStorUI.U_8_0_140));
             }
 
-            if (this.EnableVolumeCache)
+            if (this.EnableVolumeCache && !volumeId.IsEmpty)
             {
                 CurrentDispatcher.Invoke(() =>
                     {
@@ -964,8 +964,9 @@ namespace IAStorUI.Model
                             var managementController = this.DataModel.CurrentController.Model;
                             this.DataModel.Management.SetVolumeCachePolicyFromManagedGuid(ref managementController, ref volumeId, ssi_volume_cache_policy.SSI_VOLUME_CACHE_POLICY_WB_BACK_PROTECTED);
                         }
-                        catch (NativeVrocException)
+                        catch (NativeVrocException ex)
                         {
+                            this.DataModel.DialogProvider.ShowErrorDialogAsync(IAStorUI.U_8_0_153, ex);
                         }
                     });
             }
@@ -998,7 +999,7 @@ namespace IAStorUI.Model
             this.RaisePropertyChanged(nameof(this.DisplayAdvancedConfigurationPane));
 
             defaultControllerToBeDisplayed.IsSelected = true;
-            RaidLevelViewModel defaultSelectedRaidLevelViewModel = defaultControllerToBeDisplayed.SupportedRaidLevels.First();
+            RaidLevelViewModel defaultSelectedRaidLevelViewModel = defaultControllerToBeDisplayed.SupportedRaidLevels.First(level => level.IsSupported);
             defaultSelectedRaidLevelViewModel.IsSelected = true;
             this.RaisePropertyChanged(nameof(this.SupportedRaidLevels));
             this.SelectedRaidWriteHoleMode = defaultSelectedRaidLevelViewModel.SupportedRwhModes.FirstOrDefault();
@@ -1488,12 +1489,12 @@ namespace IAStorUI.Model
         /// <param name="updatedRaidLevelViewModels">A list of the new RAID levels.</param>
         private void UpdateSupportedRaidLevels(IReadOnlyCollection<RaidLevelViewModel> updatedRaidLevelViewModels)
         {
+            RaidLevelViewModel previouslySelectedRaidLevel = this.SelectedRaidLevel;
+
             foreach (RaidLevelViewModel updatedRaidLevelViewModel in updatedRaidLevelViewModels)
             {
                 updatedRaidLevelViewModel.IsSelected = false;
             }
-
-            RaidLevelViewModel previouslySelectedRaidLevel = this.SelectedRaidLevel;
 
             if (previouslySelectedRaidLevel == null)
             {

@@ -116,6 +116,7 @@ namespace Bootstrapper.Core
                         catch (AbandonedMutexException)
                         {
                             // here an exception is an indication that we got a hold of the mutex we are waiting for
+                            this.Locked = true;
                             return true;                        
                         }
                     });

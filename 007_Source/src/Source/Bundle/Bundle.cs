@@ -550,6 +550,7 @@ namespace Bootstrapper.Core
             {
                 case Restart.Never:
                 case Restart.Automatic:
+                case Restart.Always:
                     if (Display == Display.Full)
                     {
                         Log.WriteLine("Display is interactive, ignore restart value: " + Restart);

@@ -52,7 +52,7 @@ public class SystemReportProvider
             if (report.Length > 0)
             {
                 // Remove the last extra newline
-                report.Remove(report.Length - 1, 1);
+                report.Remove(report.Length - Environment.NewLine.Length, Environment.NewLine.Length);
             }
         }
 
@@ -235,7 +235,7 @@ public class SystemReportProvider
             }
 
             Drive[] drives = controller.GetControllerMemberDrives(management).OrderBy(drive => drive.ScsiAddress).ToArray();
-            Drive[] spareDrives = drives.Where(drive => drive.Usage == ssi_drive_usage.SSI_DRIVE_USAGE_LOGICAL).ToArray();
+            Drive[] spareDrives = drives.Where(drive => drive.Usage == ssi_drive_usage.SSI_DRIVE_USAGE_SPARE).ToArray();
             int totalSparesNumber = spareDrives.Length;
             report.AppendLine(ResourceManagerUI.GetString("UT_3_0_22", currentCulture) + totalSparesNumber.ToString());
 
@@ -271,7 +271,7 @@ public class SystemReportProvider
             if (drive.Type == ssi_drive_type.SSI_DRIVE_CDROM)
             {
                 report.AppendLine(ResourceManagerUI.GetString("UT_5_3_1", currentCulture) + DriveConverters.GetLocationDisplay(drive, management, currentCulture));
-                report.AppendLine(ResourceManagerUI.GetString("UT_3_0_18", currentCulture) + DriveConverters.GetCommandQueuingTypeDisplay(drive, currentCulture));
+                report.AppendLine(ResourceManagerUI.GetString("UT_3_0_18", currentCulture) + DriveConverters.GetTypeDisplay(drive));
                 report.AppendLine(ResourceManagerUI.GetString("UT_1_0_6", currentCulture) + drive.ModelNumber);
                 report.AppendLine();
             }

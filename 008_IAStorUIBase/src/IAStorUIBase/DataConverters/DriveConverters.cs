@@ -505,7 +505,7 @@ namespace IxraDor.DataConverters
                 case ssi_ata_negotiated_link_rate.SSI_NLR_6_0_GBPS:
                     return 6.0;
                 case ssi_ata_negotiated_link_rate.SSI_NLR_12_0_GBPS:
-                    return 16.0;
+                    return 12.0;
                 default:
                     return 0.0;
             }

@@ -28,14 +28,15 @@ namespace Components
         /// <param name="frequency">The number of days, weeks or months between two runs.</param>
         /// <param name="start">The first run.</param>
         /// <param name="daysOfWeek">The days on which a weekly task runs.</param>
-        public static void ApplySchedule(SchedulerRecurrence recurrence, int frequency, DateTime start, DayOfWeek[] daysOfWeek)
+        /// <param name="monthDay">The day of the month of a monthly or quarterly run.</param>
+        public static void ApplySchedule(SchedulerRecurrence recurrence, int frequency, DateTime start, DayOfWeek[] daysOfWeek, int monthDay)
         {
             var schedule = recurrence switch
             {
                 SchedulerRecurrence.Daily => $"/SC DAILY /MO {frequency}",
                 SchedulerRecurrence.Weekly => $"/SC WEEKLY /MO {frequency} /D {string.Join(",", daysOfWeek.Select(day => day.ToString().Substring(0, 3).ToUpperInvariant()))}",
-                SchedulerRecurrence.Monthly => $"/SC MONTHLY /MO {frequency}",
-                SchedulerRecurrence.Quarterly => "/SC MONTHLY /MO 3",
+                SchedulerRecurrence.Monthly => $"/SC MONTHLY /MO {frequency} /D {monthDay}",
+                SchedulerRecurrence.Quarterly => $"/SC MONTHLY /MO 3 /D {monthDay}",
                 _ => "/SC ONCE",
             };
             var verifier = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "IAStorVerify.exe");

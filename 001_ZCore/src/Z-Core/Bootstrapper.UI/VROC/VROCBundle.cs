@@ -62,7 +62,7 @@ namespace Bootstrapper.UI.VROC
             CheckManagedAHCIInstalled();
             SuppressGUI = commandSettings.SuppressGUIInstallation;
 
-            if (Action == BundleAction.Uninstall && Evaluate("VersionNT > v6.1"))
+            if ((Action == BundleAction.Install || Action == BundleAction.Uninstall) && Evaluate("VersionNT > v6.1"))
             {
                 DetectUWPApp();                
             }

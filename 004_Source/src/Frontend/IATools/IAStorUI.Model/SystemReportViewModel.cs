@@ -31,14 +31,21 @@ namespace IAStorUI.Model
         /// </summary>
         public async void FillSystemReportData()
         {
-            var provider = new SystemReportProvider(this.DataModel.Management);
-            var result   = await provider
-                                 .GatherSystemReport(CultureInfo.CurrentCulture, false)
-                                 .ConfigureAwait(false);
+            try
+            {
+                var provider = new SystemReportProvider(this.DataModel.Management);
+                var result   = await provider
+                                     .GatherSystemReport(CultureInfo.CurrentCulture, false)
+                                     .ConfigureAwait(false);
 
-            this.SystemInformation   = result[0].ToString();
-            this.SoftwareInformation = result[1].ToString();
-            this.HardwareInformation = result[2].ToString();
+                this.SystemInformation   = result[0].ToString();
+                this.SoftwareInformation = result[1].ToString();
+                this.HardwareInformation = result[2].ToString();
+            }
+            catch (Exception)
+            {
+                // a report that cannot be gathered leaves its sections empty
+            }
 
         } // FillSystemReportData
 
@@ -46,7 +53,7 @@ namespace IAStorUI.Model
         /// Fills the private version backing store holding the abstracted
         /// representation or product version of the executable assembly.
         /// </summary>
-        public void FillUxVersion() { uxVersion = SystemReportProvider.GetUxVersion(CultureInfo.CurrentCulture); }
+        public void FillUxVersion() { UxVersion = SystemReportProvider.GetUxVersion(CultureInfo.CurrentCulture); }
 
         /// <summary>
         /// Gathers and collects a set of property bag data used in creating

@@ -209,7 +209,7 @@ namespace IAStorUI.Pages.ViewModels
             if (ParentPage != null && previousSelectedIndex != SelectedPageIndex)
             {
                 ParentPage.Deactivate();
-                ParentPage.IsActivated = true;
+                ParentPage.IsActivated = false;
                 for (int i = PagesPath.Count - 2; i >= 0 && GetSelectedPageIndex(PagesPath[i].PageViewModel) == previousSelectedIndex; i--)
                 {
                     IPageViewModel page = PagesPath[i].PageViewModel;
@@ -332,7 +332,7 @@ namespace IAStorUI.Pages.ViewModels
                         }
 
                         PagesPath.RemoveRange(0, pageIndex + 1);
-                        CurrentPageListIndex = 0;
+                        CurrentPageListIndex = Math.Max(0, CurrentPageListIndex - pageIndex - 1);
                         this.RaisePropertyChanged(nameof(IsBackButtonEnabled));
                         this.RaisePropertyChanged(nameof(IsNextButtonEnabled));
                     }
@@ -420,7 +420,7 @@ namespace IAStorUI.Pages.ViewModels
                         }
 
                         PagesPath.RemoveRange(0, pageIndex + 1);
-                        CurrentPageListIndex = 0;
+                        CurrentPageListIndex = Math.Max(0, CurrentPageListIndex - pageIndex - 1);
                         this.RaisePropertyChanged(nameof(IsBackButtonEnabled));
                         this.RaisePropertyChanged(nameof(IsNextButtonEnabled));
                     }
@@ -512,7 +512,7 @@ namespace IAStorUI.Pages.ViewModels
                         }
 
                         PagesPath.RemoveRange(0, pageIndex + 1);
-                        CurrentPageListIndex = 0;
+                        CurrentPageListIndex = Math.Max(0, CurrentPageListIndex - pageIndex - 1);
                         this.RaisePropertyChanged(nameof(IsBackButtonEnabled));
                         this.RaisePropertyChanged(nameof(IsNextButtonEnabled));
                     }

@@ -94,6 +94,12 @@ namespace IAStorUI.Model
                 .ObserveOn(RxApp.MainThreadScheduler)
                 .ToProperty(this, property => property.AvailableArrayCount);
 
+            this.CleanUp.Add(this.arrayCount);
+            this.CleanUp.Add(this.volumeCount);
+            this.CleanUp.Add(this.driveCount);
+            this.CleanUp.Add(this.spareCount);
+            this.CleanUp.Add(this.availableArrayCount);
+
             // Determine supported RAID levels
             this.SupportedRaidLevels = new ObservableCollection<RaidLevelViewModel>();
             foreach (var raidLevel in this.Model.RaidLevelDescriptors.Keys)

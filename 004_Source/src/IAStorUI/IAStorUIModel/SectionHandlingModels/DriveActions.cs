@@ -127,16 +127,20 @@ public class DriveActions : BaseViewModel
                     }
                 }
             }
-        }).ContinueWith(async _ =>
+        }).ContinueWith(async antecedent =>
         {
-             if (exceptionsDetails.Count > 0)
+             if (antecedent.IsFaulted)
+             {
+                await CurrentDispatcher.Invoke(() => this.DataModel.DialogProvider.ShowErrorDialogAsync(L10N.IAStorUI.U_8_0_142, antecedent.Exception));
+             }
+             else if (exceptionsDetails.Count > 0)
              {
                 await CurrentDispatcher.Invoke(() =>
                     this.DataModel.DialogProvider
                         .ShowErrorDialogAsync(L10N.IAStorUI.U_8_0_142, new AggregateException().ToPrintableMessageForDriveAction(exceptionsDetails))
                 );
             }
-        });
+        }).Unwrap();
     }
 
     public virtual async Task EjectDriveAsync()
@@ -175,19 +179,23 @@ public class DriveActions : BaseViewModel
                     }
                 }
             }
-        }).ContinueWith(async _ =>
+        }).ContinueWith(async antecedent =>
         {
-             if (exceptionsDetails.Count > 0)
+             if (antecedent.IsFaulted)
+             {
+                await CurrentDispatcher.Invoke(() => this.DataModel.DialogProvider.ShowErrorDialogAsync(L10N.IAStorUI.U_8_0_143, antecedent.Exception));
+             }
+             else if (exceptionsDetails.Count > 0)
              {
                 await CurrentDispatcher.Invoke(() =>
                     this.DataModel.DialogProvider
                         .ShowErrorDialogAsync(L10N.IAStorUI.U_8_0_143, new AggregateException().ToPrintableMessageForDriveAction(exceptionsDetails))
                 );
             }
-        });
+        }).Unwrap();
     }
 
-    public void ExportToCsv()
+    public async void ExportToCsv()
     {
         var csvWriter = new CsvWriter();
 
@@ -250,11 +258,11 @@ public class DriveActions : BaseViewModel
 
         try
         {
-            csvWriter.SaveAsync("VROC Configuration");
+            await csvWriter.SaveAsync("VROC Configuration");
         }
-        catch (IOException)
+        catch (Exception ex) when (ex is IOException or UnauthorizedAccessException)
         {
-            CurrentDispatcher.Invoke(async () =>
+            await CurrentDispatcher.Invoke(async () =>
                 await this.DataModel.DialogProvider.ShowErrorDialogAsync(L10N.IAStorUI.U_8_0_144, string.Empty)
             );
         }
@@ -405,16 +413,20 @@ public class DriveActions : BaseViewModel
                     }
                 }
             }
-        }).ContinueWith(async _ =>
+        }).ContinueWith(async antecedent =>
         {
-             if (exceptionsDetails.Count > 0)
+             if (antecedent.IsFaulted)
+             {
+                await CurrentDispatcher.Invoke(() => this.DataModel.DialogProvider.ShowErrorDialogAsync(L10N.IAStorUI.U_8_0_137, antecedent.Exception));
+             }
+             else if (exceptionsDetails.Count > 0)
              {
                 await CurrentDispatcher.Invoke(() =>
                     this.DataModel.DialogProvider
                         .ShowErrorDialogAsync(L10N.IAStorUI.U_8_0_137, new AggregateException().ToPrintableMessageForDriveAction(exceptionsDetails))
                 );
             }
-        });
+        }).Unwrap();
     }
 
     public RelayCommandAsync ResetSmartDriveCommand
@@ -638,6 +650,7 @@ public class DriveActions : BaseViewModel
                                                       drive.Model.Status != ssi_drive_status.HardwareError &&
                                                       drive.Model.Status != ssi_drive_status.Jammed) ||
                                                       (
+                                                          !drive.IsActionInProgress &&
                                                           (   drive.Model.Usage == ssi_drive_usage.usage_unknown ||
                                                               drive.Model.Usage == ssi_drive_usage.usage_unused) &&
                                                               drive.Model.ArrayId.Equals(SSI_Managed.Guid.Empty))

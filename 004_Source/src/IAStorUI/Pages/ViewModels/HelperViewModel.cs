@@ -51,7 +51,7 @@ namespace IAStorUI.Pages.ViewModels
             return this.DataModel.AvailableVolumes
                 .Where(volume =>
                     string.IsNullOrEmpty(volumeName) ||
-                    this.DataModel.Management.Volumes.Values.Any(volumeModel => volumeModel.Name == volumeName))            
+                    this.DataModel.Management.Volumes.Values.Any(volumeModel => string.Compare(volumeModel.Name, volumeName, StringComparison.OrdinalIgnoreCase) == 0))            
                 .Any(volume => string.Compare(volumeName, volume.Model.Name, StringComparison.OrdinalIgnoreCase) == 0) ? VolumeExist : Correct;
         }
     }

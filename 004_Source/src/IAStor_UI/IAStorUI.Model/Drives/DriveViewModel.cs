@@ -58,11 +58,13 @@ public abstract class DriveViewModel : BaseViewModel, IDriveViewModel
 			.BindTo(this, property => property.Status));
 
 		CleanUp.Add(this.WhenAnyValue(property => property.Model.EncryptionAbility)
-			.Select(latest => IsPlaceholder ? string.Empty : latest.GetDriveEncryptionAbilityDisplay())
+			.CombineLatest(this.WhenAnyValue(property => property.Model.Status))
+			.Select(latest => IsPlaceholder ? string.Empty : latest.First.GetDriveEncryptionAbilityDisplay())
 			.BindTo(this, property => property.EncryptionAbility));
 
 		CleanUp.Add(this.WhenAnyValue(property => property.Model.EncryptionStatus)
-			.Select(latest => IsPlaceholder ? string.Empty : latest.GetDriveEncryptionStatusDisplay())
+			.CombineLatest(this.WhenAnyValue(property => property.Model.Status))
+			.Select(latest => IsPlaceholder ? string.Empty : latest.First.GetDriveEncryptionStatusDisplay())
 			.BindTo(this, property => property.EncryptionStatus));
 
 		CleanUp.Add(this.WhenAnyValue(property => property.Model.SystemDrive)

@@ -18,7 +18,7 @@ namespace IAStorUI.Model
                 return ValidationResult.ValidResult;
             }
 
-            if (int.TryParse(portString, out var portNumber) && portNumber >= 0 && portNumber <= TcpPortMaxRange)
+            if (int.TryParse(portString, out var portNumber) && portNumber > 0 && portNumber <= TcpPortMaxRange)
             {
                 return ValidationResult.ValidResult;
             }

@@ -275,7 +275,7 @@ namespace IAStorUI.Model
             if (ParentPage != null && parentPageHamburgerIndex != SelectedPageIndex)
             {
                 ParentPage.Deactivate();
-                ParentPage.IsActivated = true;
+                ParentPage.IsActivated = false;
 
                 for (var i = PagesPath.Count - 2; i >= 0 && GetSelectedPageIndex(PagesPath[i].PageViewModel) == parentPageHamburgerIndex; i--)
                 {
@@ -430,7 +430,7 @@ namespace IAStorUI.Model
                     // Remove all pages from the page we are currently at to the deleted one to avoid an invalid state.
                     PagesPath.RemoveRange(0, deletedPageLocation + 1);
 
-                    CurrentPageListIndex = 0;
+                    CurrentPageListIndex = Math.Max(0, CurrentPageListIndex - deletedPageLocation - 1);
                     this.RaisePropertyChanged(nameof(IsBackButtonEnabled));
                     this.RaisePropertyChanged(nameof(IsNextButtonEnabled));
                 }
@@ -525,7 +525,7 @@ namespace IAStorUI.Model
                         else
                         {
                             PagesPath.RemoveRange(0, deletedPageLocation + 1);
-                            CurrentPageListIndex = 0;
+                            CurrentPageListIndex = Math.Max(0, CurrentPageListIndex - deletedPageLocation - 1);
                             this.RaisePropertyChanged(nameof(IsBackButtonEnabled));
                             this.RaisePropertyChanged(nameof(IsNextButtonEnabled));
                         }
@@ -652,7 +652,7 @@ namespace IAStorUI.Model
                     // Remove all pages from the page we are currently at to the deleted one to avoid an invalid state.
                     PagesPath.RemoveRange(0, deletedPageLocation + 1);
 
-                    CurrentPageListIndex = 0;
+                    CurrentPageListIndex = Math.Max(0, CurrentPageListIndex - deletedPageLocation - 1);
                     this.RaisePropertyChanged(nameof(IsBackButtonEnabled));
                     this.RaisePropertyChanged(nameof(IsNextButtonEnabled));
                 }

@@ -304,7 +304,16 @@ namespace Bootstrapper.Core.Extraction
             TempFolder tempFolder = TempFolder.Create();
             Log.WriteLine("Unbinding to temporary folder: " + tempFolder.FullName);
             Unbinder unbinder = new Unbinder();
-            unbinder.Unbind(ExecutableLocation, OutputType.Bundle, tempFolder.FullName);
+            try
+            {
+                unbinder.Unbind(ExecutableLocation, OutputType.Bundle, tempFolder.FullName);
+            }
+            catch
+            {
+                tempFolder.Dispose();
+                throw;
+            }
+
             unbinder.DeleteTempFiles();
             Log.WriteLine("Unbinding complete.");
             return tempFolder;

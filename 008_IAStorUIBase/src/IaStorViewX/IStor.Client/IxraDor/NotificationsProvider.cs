@@ -251,7 +251,9 @@ namespace IxraDor
             catch (Exception ex) when (
                 ex is InvalidOperationException
                 or ArgumentException
-                or XmlException)
+                or XmlException
+                or IOException
+                or UnauthorizedAccessException)
             {
                 NotificationsMutex.ReleaseMutex();
                 return false;

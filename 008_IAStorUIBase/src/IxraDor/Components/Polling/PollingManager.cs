@@ -20,32 +20,25 @@ namespace IxraDor
             this.cancellationTokenSource = new CancellationTokenSource();
         }
 
-        public async Task StartAsync()
+        public Task StartAsync()
         {
             this.pollingTask = Task.Run(async () =>
             {
-                try
+                while (true)
                 {
-                    while (true)
-                    {
-                        // Check cancellation before polling
-                        this.cancellationTokenSource.Token.ThrowIfCancellationRequested();
+                    // Check cancellation before polling
+                    this.cancellationTokenSource.Token.ThrowIfCancellationRequested();
 
-                        // Call the handler
-                        await this.handler(this.cancellationTokenSource.Token).ConfigureAwait(false);
+                    // Call the handler
+                    await this.handler(this.cancellationTokenSource.Token).ConfigureAwait(false);
 
-                        // Check cancellation before sleeping
-                        this.cancellationTokenSource.Token.ThrowIfCancellationRequested();
-                        await Task.Delay(this.interval, this.cancellationTokenSource.Token).ConfigureAwait(false);
-                    }
-                }
-                finally
-                {
-                    this.cancellationTokenSource.Dispose();
+                    // Check cancellation before sleeping
+                    this.cancellationTokenSource.Token.ThrowIfCancellationRequested();
+                    await Task.Delay(this.interval, this.cancellationTokenSource.Token).ConfigureAwait(false);
                 }
             }, this.cancellationTokenSource.Token);
 
-            await this.pollingTask;
+            return Task.CompletedTask;
         }
 
         public void Stop()
@@ -77,6 +70,7 @@ namespace IxraDor
             if (disposing)
             {
                 this.Stop();
+                this.cancellationTokenSource.Dispose();
             }
 
             this.isDisposed = true;

@@ -68,6 +68,11 @@ namespace IAStorUI.Pages.ViewModels
                 DaysOfWeek.Insert(0, new DayOfWeekViewModel(DayOfWeek.Sunday, L10N.IAStorUI.U_8_0_61));
                 DaysOfWeek.Add(new DayOfWeekViewModel(DayOfWeek.Saturday, L10N.IAStorUI.U_8_0_67));
             }
+            else
+            {
+                DaysOfWeek.Add(new DayOfWeekViewModel(DayOfWeek.Saturday, L10N.IAStorUI.U_8_0_67));
+                DaysOfWeek.Add(new DayOfWeekViewModel(DayOfWeek.Sunday, L10N.IAStorUI.U_8_0_61));
+            }
 
             foreach (DayOfWeekViewModel day in DaysOfWeek)
             {
@@ -237,7 +242,7 @@ namespace IAStorUI.Pages.ViewModels
 
             if (IsEnabled)
             {
-                SchedulerSupport.ApplySchedule(RecurrenceOption.Key, (int)FrequencyValue, StartSchedule, DaysOfWeek.Where(dayOfWeek => dayOfWeek.IsChecked).Select(dayOfWeek => dayOfWeek.DayOfWeek).ToArray());
+                SchedulerSupport.ApplySchedule(RecurrenceOption.Key, (int)FrequencyValue, StartSchedule, DaysOfWeek.Where(dayOfWeek => dayOfWeek.IsChecked).Select(dayOfWeek => dayOfWeek.DayOfWeek).ToArray(), (int)MonthDayFrequencyValue);
             }
             else
             {

@@ -171,6 +171,7 @@ namespace IAStorUI.Model
                     {
                         if (!await DataModel.DialogProvider.ShowHideNotificationAreaBaseMessageDialog())
                         {
+                            this.RaisePropertyChanged(nameof(ShowIcon));
                             return;
                         }
 
@@ -346,6 +347,7 @@ namespace IAStorUI.Model
                         }
 
                         completedMailMessage.Dispose();
+                        client.Dispose();
 
                         if (args.Cancelled)
                         {
@@ -396,6 +398,8 @@ namespace IAStorUI.Model
 
                 if (!string.IsNullOrEmpty(errorMessage))
                 {
+                    client.Dispose();
+                    mailMessage?.Dispose();
                     dialogController.SetMessage(IAStorUI.U_1_0_199 + System.Environment.NewLine + errorMessage);
                 }
             });

@@ -397,6 +397,7 @@ namespace IAStorUI.Pages.ViewModels
             set
             {
                 this.RaiseAndSetIfChanged(ref keepDataSelected, !value);
+                this.RaisePropertyChanged(nameof(KeepDataSelected));
             }
         }
 
@@ -635,7 +636,7 @@ namespace IAStorUI.Pages.ViewModels
                 drive.IsDriveToKeepDataEnabled = true;
             }
 
-            this.RaisePropertyChanged(nameof(nextButtonToAdvancedPageEnabled));
+            this.RaisePropertyChanged(nameof(NextButtonToAdvancedPageEnabled));
             this.RaisePropertyChanged(nameof(AllowToModifySize));
             this.RaisePropertyChanged(nameof(EnableInitializeCheckBox));
         }
@@ -705,7 +706,7 @@ namespace IAStorUI.Pages.ViewModels
                 DataModel.DialogProvider.ShowErrorDialog(UIResources.U_8_0_149, UIResources.U_8_0_140);
             }
 
-            if (EnableVolumeCache)
+            if (EnableVolumeCache && !volumeId.IsEmpty)
             {
                 CurrentDispatcher.Invoke(() =>
                 {
@@ -718,11 +719,12 @@ namespace IAStorUI.Pages.ViewModels
                     }
                     catch (NativeVrocException)
                     {
+                        DataModel.DialogProvider.ShowErrorDialog(UIResources.U_8_0_153, UIResources.U_8_0_140);
                     }
                 });
             }
 
-            if (InitializeVolume && (KeepDataSelected == false))
+            if (InitializeVolume && (KeepDataSelected == false) && !volumeId.IsEmpty)
             {
                 CurrentDispatcher.Invoke(() =>
                 {
@@ -733,6 +735,7 @@ namespace IAStorUI.Pages.ViewModels
                     }
                     catch (NativeVrocException)
                     {
+                        DataModel.DialogProvider.ShowErrorDialog(UIResources.U_8_0_158, UIResources.U_8_0_140);
                     }
                 });
             }
@@ -761,7 +764,7 @@ namespace IAStorUI.Pages.ViewModels
             this.RaisePropertyChanged(nameof(DisplayEnableSpanningVolume));
             this.RaisePropertyChanged(nameof(DisplayAdvancedConfigurationPane));
             controller.IsSelected = true;
-            RaidLevelViewModel raidLevel = System.Linq.Enumerable.First(controller.SupportedRaidLevels);
+            RaidLevelViewModel raidLevel = System.Linq.Enumerable.First(controller.SupportedRaidLevels, level => level.IsSupported);
             raidLevel.IsSelected = true;
             this.RaisePropertyChanged(nameof(SupportedRaidLevels));
 
@@ -837,7 +840,7 @@ namespace IAStorUI.Pages.ViewModels
 
         public void SelectKeepDataOption()
         {
-            this.RaisePropertyChanged(nameof(nextButtonToAdvancedPageEnabled));
+            this.RaisePropertyChanged(nameof(NextButtonToAdvancedPageEnabled));
             this.RaisePropertyChanged(nameof(AllowToModifySize));
 
             if (SelectedRaidLevel.RaidLevel != ssi_raid_level.SSI_RAID_LEVEL_RAID1)
@@ -1200,6 +1203,8 @@ namespace IAStorUI.Pages.ViewModels
         /// <param name="updatedRaidLevelViewModels">Updated list of supported RAID levels.</param>
         private void UpdateSupportedRaidLevels(System.Collections.Generic.IReadOnlyCollection<RaidLevelViewModel> updatedRaidLevelViewModels)
         {
+            RaidLevelViewModel previouslySelectedRaidLevel = SelectedRaidLevel;
+
             //// This is just a safeguard in case we will have two RAID level models selected
             //// somehow and vice versa, for which previously selected model will not yield any results.
             foreach (RaidLevelViewModel raidLevel in updatedRaidLevelViewModels)
@@ -1207,8 +1212,6 @@ namespace IAStorUI.Pages.ViewModels
                 raidLevel.IsSelected = false;
             }
 
-
-            RaidLevelViewModel previouslySelectedRaidLevel = SelectedRaidLevel;
             if (previouslySelectedRaidLevel == null)
             {
                 RaidLevelViewModel supportedRaidLevel = updatedRaidLevelViewModels.FirstOrDefault(raidLevel => raidLevel.IsSupported);

@@ -180,7 +180,7 @@ namespace IAStorUI.Pages.ViewModels
 			});
 		}
 
-		public void ExportToCsv()
+		public async void ExportToCsv()
 		{
 			var csvWriter = new CsvWriter();
 			var cultureInfo = CultureSupport.EnglishCulture;
@@ -233,9 +233,9 @@ namespace IAStorUI.Pages.ViewModels
 
 			try
 			{
-				csvWriter.SaveAsync("VROC Configuration");
+				await csvWriter.SaveAsync("VROC Configuration");
 			}
-			catch (System.IO.IOException)
+			catch (Exception ex) when (ex is System.IO.IOException or UnauthorizedAccessException)
 			{
 				DataModel.DialogProvider.ShowErrorDialog(L10N.IAStorUI.U_8_0_144, string.Empty);
 			}

@@ -105,17 +105,24 @@ namespace IAStorUI.Pages.ViewModels
         /// </summary>
         public async void FillSystemReportData()
         {
-            var provider = new SystemReportProvider(DataModel.Management);
-            var reportSB = await provider.GatherSystemReport(CultureInfo.CurrentCulture, false).ConfigureAwait(false);
-            SystemInformation = reportSB[0].ToString();
-            SoftwareInformation = reportSB[1].ToString();
-            HardwareInformation = reportSB[2].ToString();
+            try
+            {
+                var provider = new SystemReportProvider(DataModel.Management);
+                var reportSB = await provider.GatherSystemReport(CultureInfo.CurrentCulture, false).ConfigureAwait(false);
+                SystemInformation = reportSB[0].ToString();
+                SoftwareInformation = reportSB[1].ToString();
+                HardwareInformation = reportSB[2].ToString();
+            }
+            catch (Exception)
+            {
+                // a report that cannot be gathered leaves its sections empty
+            }
         }
 
         /// <summary>
         ///     This function will set the version string
         /// </summary>
-        public void FillUxVersion() => uxVersion = SystemReportProvider.GetUxVersion(CultureInfo.CurrentCulture);
+        public void FillUxVersion() => UxVersion = SystemReportProvider.GetUxVersion(CultureInfo.CurrentCulture);
 
         /// <summary>
         ///     Goes through out the model class and tallies up all relevant and useful
