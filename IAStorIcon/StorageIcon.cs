@@ -1,6 +1,6 @@
 using Components;
 using IxraDor;
-using IaStorIcon.Properties;
+using IAStorIcon.Properties;
 using L10N;
 using SSI_Managed;
 using System;

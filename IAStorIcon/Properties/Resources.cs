@@ -1,6 +1,6 @@
 using System.Drawing;
 
-namespace IaStorIcon.Properties
+namespace IAStorIcon.Properties
 {
     /// <summary>
     /// The tray icons, embedded from the Resources folder (blank placeholders for the product's art).
@@ -17,7 +17,7 @@ namespace IaStorIcon.Properties
 
         private static Icon Load(string name)
         {
-            using var stream = typeof(Resources).Assembly.GetManifestResourceStream("IaStorIcon.Resources." + name + ".ico");
+            using var stream = typeof(Resources).Assembly.GetManifestResourceStream("IAStorIcon.Resources." + name + ".ico");
             return new Icon(stream);
         }
     }

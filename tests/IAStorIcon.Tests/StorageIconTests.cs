@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using Components;
-using IaStorIcon.Properties;
+using IAStorIcon.Properties;
 using IxraDor;
 using Xunit;
 
