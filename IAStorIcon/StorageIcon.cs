@@ -129,11 +129,8 @@ namespace IAStorIcon
 
         public void CheckVolumeStatus()
         {
-            // Get all volumes
-            var vols = popups.Management.Volumes.Values;
-
             // Loop through all volumes
-            foreach (var volume in vols)
+            foreach (var volume in popups.Management.Volumes.Values)
             {
                 // Notify volume degraded and failed based on the actual volume status.
                 // This is needed to notify the user when the GUI is started after a volume has been degraded.
@@ -158,7 +155,7 @@ namespace IAStorIcon
             GC.SuppressFinalize(this);
         }
 
-        private static void AddStorageEvent(ref List<StorageEvent> storageEvents, StorageEvent @event)
+        private static void AddStorageEvent(List<StorageEvent> storageEvents, StorageEvent @event)
         {
             var settings = UserSettingsProvider.IconSettings;
             if (@event.Severity == EventSeverity.Error && settings.EmailErrors ||
@@ -323,14 +320,14 @@ namespace IAStorIcon
                     {
                         var @event = StorageEvent.CreateVolumeDegradedEvent(volume);
                         @event.WriteEventLogEntry();
-                        AddStorageEvent(ref storageMessages, @event);
+                        AddStorageEvent(storageMessages, @event);
                     }
 
                     if (volume.State == ssi_volume_state.Failed)
                     {
                         var @event = StorageEvent.CreateVolumeFailedEvent(volume);
                         @event.WriteEventLogEntry();
-                        AddStorageEvent(ref storageMessages, @event);
+                        AddStorageEvent(storageMessages, @event);
                     }
                 }
 
@@ -346,7 +343,7 @@ namespace IAStorIcon
                     {
                         var @event = StorageEvent.CreateDriveMissingEvent(drive);
                         @event.WriteEventLogEntry();
-                        AddStorageEvent(ref storageMessages, @event);
+                        AddStorageEvent(storageMessages, @event);
                     }
 
                     if (drive.Status == ssi_drive_status.Failed)
@@ -355,7 +352,7 @@ namespace IAStorIcon
                             StorageEvent.CreateJournalingDriveFailedEvent(drive) :
                             StorageEvent.CreateDriveFailedEvent(drive);
                         @event.WriteEventLogEntry();
-                        AddStorageEvent(ref storageMessages, @event);
+                        AddStorageEvent(storageMessages, @event);
                     }
                 }
             }
@@ -378,13 +375,13 @@ namespace IAStorIcon
                 return;
 
             var currentUserSettings = UserSettingsProvider.IconSettings ?? new();
-            var productName = severity switch
+            var subjectFormat = severity switch
             {
                 EventSeverity.Error => CultureSupport.ResourceManagerUI.GetString("DM_5_0_5", culture),
                 EventSeverity.Warning => CultureSupport.ResourceManagerUI.GetString("DM_5_0_6", culture),
                 _ => CultureSupport.ResourceManagerUI.GetString("DM_5_0_7", culture),
             };
-            var emailSubject = string.Format(culture, productName, Environment.MachineName);
+            var emailSubject = string.Format(culture, subjectFormat, Environment.MachineName);
 
             // Collect System Report to append to the message body
             var reportProvider = new SystemReportProvider(popups.Management);
