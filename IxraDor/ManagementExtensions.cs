@@ -29,7 +29,7 @@ namespace IxraDor
 
         public static IEnumerable<Volume> GetControllerMemberVolumes(this Controller controller, StorageManagementBase management)
         {
-            return management.Volumes.Values.Where(array => IsMemberVolume(array, management, controller));
+            return management.Volumes.Values.Where(volume => IsMemberVolume(volume, management, controller));
         }
 
         public static IEnumerable<VmdController> GetVmdControllers(this StorageManagementBase management)
