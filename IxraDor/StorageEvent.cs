@@ -379,7 +379,7 @@ namespace IxraDor
         /// <returns>The generated message.</returns>
         public String GetMessage(CultureInfo cultureInfo)
         {
-            String volumeType;
+            String driveType;
             Object?[] args = Data.ToArray();
 
             // volume messages
@@ -445,7 +445,7 @@ namespace IxraDor
             }
 
             //Get the corresponding drive type string
-            volumeType = GetDriveType(Convert.ToByte(args[0] ?? 0), cultureInfo);
+            driveType = GetDriveType(Convert.ToByte(args[0] ?? 0), cultureInfo);
 
             // drive messages
             if (args.Length == 3)
@@ -455,19 +455,19 @@ namespace IxraDor
 
                 if (Type == EventType.DriveAdded)
                 {
-                    return String.Format(cultureInfo, CultureSupport.ResourceManagerUI.GetString("I_1_0_10", cultureInfo), volumeType, driveLocation);
+                    return String.Format(cultureInfo, CultureSupport.ResourceManagerUI.GetString("I_1_0_10", cultureInfo), driveType, driveLocation);
                 }
                 else if (Type == EventType.DriveFailed)
                 {
-                    return String.Format(cultureInfo, CultureSupport.ResourceManagerUI.GetString("I_1_0_11", cultureInfo), volumeType, driveLocation);
+                    return String.Format(cultureInfo, CultureSupport.ResourceManagerUI.GetString("I_1_0_11", cultureInfo), driveType, driveLocation);
                 }
                 else if (Type == EventType.DriveSmart)
                 {
-                    return String.Format(cultureInfo, CultureSupport.ResourceManagerUI.GetString("I_1_0_14", cultureInfo), volumeType, driveLocation);
+                    return String.Format(cultureInfo, CultureSupport.ResourceManagerUI.GetString("I_1_0_14", cultureInfo), driveType, driveLocation);
                 }
                 else if (Type == EventType.JournalingDriveFailed)
                 {
-                    return String.Format(cultureInfo, CultureSupport.ResourceManagerUI.GetString("I_5_0_1", cultureInfo), volumeType, driveLocation);
+                    return String.Format(cultureInfo, CultureSupport.ResourceManagerUI.GetString("I_5_0_1", cultureInfo), driveType, driveLocation);
                 }
             }
 
@@ -478,11 +478,11 @@ namespace IxraDor
 
                 if (Type == EventType.DriveMissing)
                 {
-                    return String.Format(cultureInfo, CultureSupport.ResourceManagerUI.GetString("I_1_0_12", cultureInfo), volumeType, driveUsage);
+                    return String.Format(cultureInfo, CultureSupport.ResourceManagerUI.GetString("I_1_0_12", cultureInfo), driveType, driveUsage);
                 }
                 else if (Type == EventType.DriveRemoved)
                 {
-                    return String.Format(cultureInfo, CultureSupport.ResourceManagerUI.GetString("I_1_0_13", cultureInfo), volumeType, driveUsage);
+                    return String.Format(cultureInfo, CultureSupport.ResourceManagerUI.GetString("I_1_0_13", cultureInfo), driveType, driveUsage);
                 }
             }
 
@@ -526,10 +526,10 @@ namespace IxraDor
                 {
                     if (reader.LocalName == "Severity")
                     {
-                        if (Int32.TryParse(reader.ReadElementContentAsString(), out Int32 reader_Severity) &&
-                            Enum.IsDefined(typeof(EventSeverity), reader_Severity))
+                        if (Int32.TryParse(reader.ReadElementContentAsString(), out Int32 severity) &&
+                            Enum.IsDefined(typeof(EventSeverity), severity))
                         {
-                            Severity = (EventSeverity)reader_Severity;
+                            Severity = (EventSeverity)severity;
                         }
                         else
                         {
@@ -539,10 +539,10 @@ namespace IxraDor
 
                     if (reader.LocalName == "Type")
                     {
-                        if (Int32.TryParse(reader.ReadElementContentAsString(), out Int32 reader_Type) &&
-                            Enum.IsDefined(typeof(EventType), reader_Type))
+                        if (Int32.TryParse(reader.ReadElementContentAsString(), out Int32 type) &&
+                            Enum.IsDefined(typeof(EventType), type))
                         {
-                            Type = (EventType)reader_Type;
+                            Type = (EventType)type;
                         }
                         else
                         {
@@ -552,13 +552,13 @@ namespace IxraDor
 
                     if (reader.LocalName == "TimeOccurred")
                     {
-                        String reader_TimeOccurred = reader.ReadElementContentAsString();
-                        if (String.IsNullOrEmpty(reader_TimeOccurred))
+                        String timeOccurred = reader.ReadElementContentAsString();
+                        if (String.IsNullOrEmpty(timeOccurred))
                         {
                             throw new ArgumentNullException("TimeOccurred");
                         }
 
-                        TimeOccurred = XmlConvert.ToDateTime(reader_TimeOccurred, XmlDateTimeSerializationMode.Local);
+                        TimeOccurred = XmlConvert.ToDateTime(timeOccurred, XmlDateTimeSerializationMode.Local);
                     }
 
                     if (reader.LocalName == "Id")
@@ -620,9 +620,7 @@ namespace IxraDor
                 drive.ScsiAddress.Host.ToString(),
                 DriveConverters.GetDrivePortNumber(drive).ToString() };
 
-            var driveEvent = new StorageEvent(severity, eventType, drive.Id, data);
-
-            return driveEvent;
+            return new StorageEvent(severity, eventType, drive.Id, data);
         }
 
         private static StorageEvent CreateDriveUsageEvent(
@@ -635,9 +633,7 @@ namespace IxraDor
                 drive.Type.ToString("D"),
                 drive.Usage.ToString("D") };
 
-            var driveEvent = new StorageEvent(severity, eventType, drive.Id, data);
-
-            return driveEvent;
+            return new StorageEvent(severity, eventType, drive.Id, data);
         }
 
         private static StorageEvent CreateVolumeEvent(
@@ -647,9 +643,7 @@ namespace IxraDor
         {
             var data = new String[] { volume.Name };
 
-            var volEvent = new StorageEvent(severity, eventType, volume.Id, data);
-
-            return volEvent;
+            return new StorageEvent(severity, eventType, volume.Id, data);
         }
 
         private static String GetDriveLocation(Byte controllerNumber, Byte port, CultureInfo cultureInfo)
