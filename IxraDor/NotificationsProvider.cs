@@ -76,8 +76,8 @@ namespace IxraDor
             {
                 storageEvents.AddRange(notificationNode.ChildNodes
                                                        .Cast<XmlNode>()
-                                                       .Where(notificationNode => notificationNode != null)
-                                                       .Select(notificationNode => storageEventsSerializer.Deserialize(new XmlNodeReader(notificationNode)) as StorageEvent));
+                                                       .Where(node => node != null)
+                                                       .Select(node => storageEventsSerializer.Deserialize(new XmlNodeReader(node)) as StorageEvent));
             }
             catch (InvalidOperationException)
             {
@@ -105,7 +105,7 @@ namespace IxraDor
             {
                 var data = @event.Data.Aggregate(
                     string.Empty,
-                    (current, data) => current + data);
+                    (current, value) => current + value);
                 info = $"{@event.Severity.GetHashCode()}{@event.Type.GetHashCode()}{XmlConvert.ToString(@event.TimeOccurred, XmlDateTimeSerializationMode.Local)}{@event.Id}{data}";
             }
 
