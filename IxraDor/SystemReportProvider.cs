@@ -77,9 +77,9 @@ public class SystemReportProvider
 
         using (ManagementObjectSearcher biosSearcher = new ManagementObjectSearcher(new ObjectQuery("SELECT * FROM Win32_BIOS")))
         {
-            foreach (ManagementObject operatingSystem in biosSearcher.Get())
+            foreach (ManagementObject bios in biosSearcher.Get())
             {
-                report.AppendLine($"{ResourceManagerUI.GetString("UT_1_0_24", currentCulture)}{operatingSystem["Manufacturer"]}, {operatingSystem["SMBIOSBIOSVersion"]}");
+                report.AppendLine($"{ResourceManagerUI.GetString("UT_1_0_24", currentCulture)}{bios["Manufacturer"]}, {bios["SMBIOSBIOSVersion"]}");
             }
 
             return Task.FromResult(report);
@@ -167,11 +167,7 @@ public class SystemReportProvider
 
         foreach (Controller controller in management.Controllers.Values.OrderByDescending(controller => controller.DeviceId))
         {
-            IEnumerable<Array> arrays = controller.GetControllerMemberArrays(management);
-
-            IOrderedEnumerable<Array> orderedArrays = arrays.OrderBy(array => array.Name);
-
-            foreach (Array array in orderedArrays)
+            foreach (Array array in controller.GetControllerMemberArrays(management).OrderBy(array => array.Name))
             {
                 Volume[] volumes = array.GetArrayMemberVolumes(management).OrderBy(volume => volume.Name).ToArray();
                 Drive[] drives = array.GetArrayMemberDrives(management).OrderBy(drive => drive.ScsiAddress).ToArray();
@@ -189,8 +185,8 @@ public class SystemReportProvider
                         report.AppendLine(ResourceManagerUI.GetString("UT_1_0_38", currentCulture) + volume.Name);
                     }
 
-                    int drivesNumer = management.Drives.Values.Count(drive => drive.ArrayId.Equals(array.Id));
-                    report.AppendLine(ResourceManagerUI.GetString("UT_3_0_54", currentCulture) + drivesNumer.ToString());
+                    int drivesNumber = management.Drives.Values.Count(drive => drive.ArrayId.Equals(array.Id));
+                    report.AppendLine(ResourceManagerUI.GetString("UT_3_0_54", currentCulture) + drivesNumber.ToString());
 
                     foreach (Drive drive in drives)
                     {
@@ -384,17 +380,11 @@ public class SystemReportProvider
     {
         StringBuilder report = new StringBuilder();
 
-        foreach (Controller controllerViewModel in management.Controllers.Values.OrderByDescending(controllerViewModel => controllerViewModel.DeviceId))
+        foreach (Controller controller in management.Controllers.Values.OrderByDescending(controller => controller.DeviceId))
         {
-            IEnumerable<Volume> controllerMemberVolumes = controllerViewModel.GetControllerMemberVolumes(management);
-
-            IOrderedEnumerable<Volume> orderedVolumes = controllerMemberVolumes.OrderBy(volume => volume.Name);
-
-            foreach (Volume volume in orderedVolumes)
+            foreach (Volume volume in controller.GetControllerMemberVolumes(management).OrderBy(volume => volume.Name))
             {
-                IEnumerable<Drive> volumeMemberDrives = volume.GetVolumeMemberDrives(management);
-
-                Drive[] volumeDrives = volumeMemberDrives.ToArray();
+                Drive[] volumeDrives = volume.GetVolumeMemberDrives(management).ToArray();
                 if (volumeDrives.Length != 0)
                 {
                     report.AppendLine(ResourceManagerUI.GetString("UT_1_0_49", currentCulture) + volume.Name);
@@ -404,7 +394,7 @@ public class SystemReportProvider
                     report.AppendLine(ResourceManagerUI.GetString("UT_1_0_41", currentCulture) + VolumeConverters.GetSystemVolumeDisplay(volume, currentCulture));
                     report.AppendLine(ResourceManagerUI.GetString("UT_1_0_44", currentCulture) + VolumeConverters.GetStripSizeVolumeDisplay(volume, currentCulture));
 
-                    if (controllerViewModel.Type == ssi_controller_type.SSI_CONTROLLER_STORAGE_RAID)
+                    if (controller.Type == ssi_controller_type.SSI_CONTROLLER_STORAGE_RAID)
                     {
                         report.AppendLine(ResourceManagerUI.GetString("UT_1_0_42", currentCulture) + VolumeConverters.GetVolumeCacheDisplay(volume, currentCulture));
                     }
