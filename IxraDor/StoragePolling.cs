@@ -78,8 +78,7 @@ namespace IxraDor
             // container drive placeholders shouldn't create alert notifications for udev arrays
             if (drive.IsPlaceholder == false)
             {
-                var driveAddedEvent = StorageEvent.CreateNewDriveAddedEvent(drive);
-                OnNewStorageEvent(driveAddedEvent);
+                OnNewStorageEvent(StorageEvent.CreateNewDriveAddedEvent(drive));
             }
         }
 
@@ -103,18 +102,15 @@ namespace IxraDor
             switch (drive.Status)
             {
                 case ssi_drive_status.DISK_STATUS_FAILED:
-                    var driveFailedEvent = drive.Usage == ssi_drive_usage.DISK_USAGE_JOURNAL
+                    OnNewStorageEvent(drive.Usage == ssi_drive_usage.DISK_USAGE_JOURNAL
                         ? StorageEvent.CreateJournalingDriveFailedEvent(drive)
-                        : StorageEvent.CreateDriveFailedEvent(drive);
-                    OnNewStorageEvent(driveFailedEvent);
+                        : StorageEvent.CreateDriveFailedEvent(drive));
                     break;
                 case ssi_drive_status.DISK_STATUS_SMART_ERROR:
-                    var driveSmartEvent = StorageEvent.CreateDriveSmartEvent(drive);
-                    OnNewStorageEvent(driveSmartEvent);
+                    OnNewStorageEvent(StorageEvent.CreateDriveSmartEvent(drive));
                     break;
                 case ssi_drive_status.DISK_STATUS_MISSING:
-                    var driveMissingEvent = StorageEvent.CreateDriveMissingEvent(drive);
-                    OnNewStorageEvent(driveMissingEvent);
+                    OnNewStorageEvent(StorageEvent.CreateDriveMissingEvent(drive));
                     break;
                 default:
                     // don't pop up a notification as the status doesn't determine any such event
@@ -128,15 +124,13 @@ namespace IxraDor
             // container drive placeholders shouldn't create alert notifications for udev arrays
             if (drive.IsPlaceholder == false)
             {
-                var driveRemovedEvent = StorageEvent.CreateRemovedDriveEvent(drive);
-                OnNewStorageEvent(driveRemovedEvent);
+                OnNewStorageEvent(StorageEvent.CreateRemovedDriveEvent(drive));
             }
         }
 
         public void VolumeAddedEventHandler(Volume volume)
         {
-            var volumeCreatedEvent = StorageEvent.CreateVolumeCreatedEvent(volume);
-            OnNewStorageEvent(volumeCreatedEvent);
+            OnNewStorageEvent(StorageEvent.CreateVolumeCreatedEvent(volume));
         }
 
         public void VolumePropertyChangedEventHandler(object sender, PropertyChangedEventArgs e)
@@ -158,68 +152,56 @@ namespace IxraDor
             // pop up account corresponding status depends on previous and current state of volume
             if (volume.State == ssi_volume_state.VOLUME_STATE_FAILED)
             {
-                var volumeFailedEvent = StorageEvent.CreateVolumeFailedEvent(volume);
-                OnNewStorageEvent(volumeFailedEvent);
+                OnNewStorageEvent(StorageEvent.CreateVolumeFailedEvent(volume));
             }
             else if (volume.State == ssi_volume_state.VOLUME_STATE_DEGRADED)
             {
-                var volumeDegradedEvent = StorageEvent.CreateVolumeDegradedEvent(volume);
-                OnNewStorageEvent(volumeDegradedEvent);
+                OnNewStorageEvent(StorageEvent.CreateVolumeDegradedEvent(volume));
             }
             else if (volume.State == ssi_volume_state.VOLUME_STATE_INITIALIZING)
             {
-                var volumeInitStartEvent = StorageEvent.CreateVolumeInitializationStartedEvent(volume);
-                OnNewStorageEvent(volumeInitStartEvent);
+                OnNewStorageEvent(StorageEvent.CreateVolumeInitializationStartedEvent(volume));
             }
             else if (volume.PreviousState == ssi_volume_state.VOLUME_STATE_INITIALIZING)
             {
                 // if initialization has completed, the next state won't be 'INITIALIZING' and will be set ot some other state
-                var volumeInitDoneEvent = StorageEvent.CreateVolumeInitializationCompleteEvent(volume);
-                OnNewStorageEvent(volumeInitDoneEvent);
+                OnNewStorageEvent(StorageEvent.CreateVolumeInitializationCompleteEvent(volume));
             }
             else if (volume.State == ssi_volume_state.VOLUME_STATE_REBUILDING)
             {
-                var volumeRebuildStartEvent = StorageEvent.CreateVolumeRebuildStartedEvent(volume);
-                OnNewStorageEvent(volumeRebuildStartEvent);
+                OnNewStorageEvent(StorageEvent.CreateVolumeRebuildStartedEvent(volume));
             }
             else if (volume.PreviousState == ssi_volume_state.VOLUME_STATE_REBUILDING)
             {
                 // if rebuild has completed, the next state won't be 'REBUILD' and will be set ot some other state
-                var volumeRebuildDoneEvent = StorageEvent.CreateVolumeRebuildCompleteEvent(volume);
-                OnNewStorageEvent(volumeRebuildDoneEvent);
+                OnNewStorageEvent(StorageEvent.CreateVolumeRebuildCompleteEvent(volume));
             }
             else if (volume.State == ssi_volume_state.VOLUME_STATE_VERIFYING)
             {
-                var volumeVerificationStartEvent = StorageEvent.CreateVolumeVerifyStartedEvent(volume);
-                OnNewStorageEvent(volumeVerificationStartEvent);
+                OnNewStorageEvent(StorageEvent.CreateVolumeVerifyStartedEvent(volume));
             }
             else if (volume.PreviousState == ssi_volume_state.VOLUME_STATE_VERIFYING)
             {
                 // if verification has completed, the next state won't be 'VERIFYING' and will be set ot some other state
-                var volumeVerificationCompleteEvent = StorageEvent.CreateVolumeVerifyCompletedEvent(volume);
-                OnNewStorageEvent(volumeVerificationCompleteEvent);
+                OnNewStorageEvent(StorageEvent.CreateVolumeVerifyCompletedEvent(volume));
             }
             else if (volume.State == ssi_volume_state.VOLUME_STATE_FIXING)
             {
-                var volumeFixingStartEvent = StorageEvent.CreateVolumeVerifyAndRepairStartedEvent(volume);
-                OnNewStorageEvent(volumeFixingStartEvent);
+                OnNewStorageEvent(StorageEvent.CreateVolumeVerifyAndRepairStartedEvent(volume));
             }
             else if (volume.PreviousState == ssi_volume_state.VOLUME_STATE_FIXING)
             {
                 // if verification and repair are complete, the next state won't be 'FIXING' and will be set ot some other state
-                var volumeFixingCompleteEvent = StorageEvent.CreateVolumeVerifyAndRepairCompletedEvent(volume);
-                OnNewStorageEvent(volumeFixingCompleteEvent);
+                OnNewStorageEvent(StorageEvent.CreateVolumeVerifyAndRepairCompletedEvent(volume));
             }
             else if (volume.State == ssi_volume_state.VOLUME_STATE_MIGRATING)
             {
-                var volumeMigrationStartEvent = StorageEvent.CreateVolumeMigrationStartedEvent(volume);
-                OnNewStorageEvent(volumeMigrationStartEvent);
+                OnNewStorageEvent(StorageEvent.CreateVolumeMigrationStartedEvent(volume));
             }
             else if (volume.PreviousState == ssi_volume_state.VOLUME_STATE_MIGRATING)
             {
                 // if migration has completed, the next state won't be 'MIGRATION' and will be set ot some other state
-                var volumeMigrationCompleteEvent = StorageEvent.CreateVolumeMigrationCompleteEvent(volume);
-                OnNewStorageEvent(volumeMigrationCompleteEvent);
+                OnNewStorageEvent(StorageEvent.CreateVolumeMigrationCompleteEvent(volume));
                 OnNewStorageEvent(StorageEvent.Empty);
             }
             else
@@ -231,8 +213,7 @@ namespace IxraDor
 
         public void VolumeRemovedEventHandler(Volume volume)
         {
-            var volumeDeletedEvent = StorageEvent.CreateVolumeDeletedEvent(volume);
-            OnNewStorageEvent(volumeDeletedEvent);
+            OnNewStorageEvent(StorageEvent.CreateVolumeDeletedEvent(volume));
         }
 
         private void ArraysOnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
