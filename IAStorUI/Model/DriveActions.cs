@@ -597,7 +597,7 @@ public class DriveActions : BaseViewModel
 
     public bool IsAnyLockedDriveSelected
     {
-        get => this.DataModel.SelectedDrives.Any(drive => drive.Model.EncryptionStatus == ssi_encryption_status.lock_status);
+        get => this.DataModel.SelectedDrives.Any(drive => drive.Model.EncryptionStatus == ssi_encryption_status.SSI_ENCRYPTION_STATUS_LOCKED);
     }
 
     private SystemDataViewModel DataModel { get; }
@@ -666,7 +666,7 @@ public class DriveActions : BaseViewModel
         && this.DataModel.SelectedDrives.All(drive => !drive.IsActionInProgress &&
                                                       drive.Model.Status == ssi_drive_status.HardwareError &&
                                                       !StorageQueries.IsJournaling(drive) &&
-                                                      drive.Model.EncryptionStatus != ssi_encryption_status.lock_status
+                                                      drive.Model.EncryptionStatus != ssi_encryption_status.SSI_ENCRYPTION_STATUS_LOCKED
                                             );
 
     protected bool CanMarkDriveAsSpare() => this.DataModel.IsAnyDriveSelected
@@ -680,7 +680,7 @@ public class DriveActions : BaseViewModel
         && this.DataModel.SelectedDrives.All(drive =>
                 !drive.IsActionInProgress
                 && StorageQueries.IsSpare(drive) &&
-                   drive.Model.EncryptionStatus != ssi_encryption_status.lock_status
+                   drive.Model.EncryptionStatus != ssi_encryption_status.SSI_ENCRYPTION_STATUS_LOCKED
             );
 
     protected bool CanUnmarkJournalingDrive() => this.DataModel.IsAnyDriveSelected
@@ -688,7 +688,7 @@ public class DriveActions : BaseViewModel
                                               !drive.IsActionInProgress
                                               && StorageQueries.IsJournaling(drive)
                                               && drive.Model.ArrayId.Equals(SSI_Managed.Guid.Empty) &&
-                                                 drive.Model.EncryptionStatus != ssi_encryption_status.lock_status
+                                                 drive.Model.EncryptionStatus != ssi_encryption_status.SSI_ENCRYPTION_STATUS_LOCKED
                                             );
 
     private void SetDriveActionInProgress()

@@ -101,7 +101,7 @@ namespace IAStorUI.Model
                     drive.Model.Usage == SSI_Managed.ssi_drive_usage.SSI_DRIVE_USAGE_AVAILABLE &&
                     drive.Model.Status == SSI_Managed.ssi_drive_status.SSI_DRIVE_STATUS_NORMAL &&
                     drive.Model.Type != SSI_Managed.ssi_drive_type.SSI_DRIVE_TYPE_NONE &&
-                    drive.Model.EncryptionStatus != SSI_Managed.ssi_encryption_status.SSI_ENCRYPTION_STATUS_ENCRYPTED;
+                    drive.Model.EncryptionStatus != SSI_Managed.ssi_encryption_status.SSI_ENCRYPTION_STATUS_UNLOCKED;
         }
 
         public static bool IsAvailableForJournaling(this DriveViewModel drive)

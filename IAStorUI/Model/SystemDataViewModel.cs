@@ -317,7 +317,7 @@ namespace IAStorUI.Model
         public bool IsAnyDriveSelected => SelectedDrives.Any();
 
         public ssi_encryption_status SelectedDrivesEncryptionStatus() =>
-            !selectedDrivesToCreateVolume.Any() ? ssi_encryption_status.NOT_APPLICABLE : SelectedDrivesToCreateVolume.FirstOrDefault()!.Model.EncryptionStatus;
+            !selectedDrivesToCreateVolume.Any() ? ssi_encryption_status.SSI_ENCRYPTION_STATUS_UNENCRYPTED : SelectedDrivesToCreateVolume.FirstOrDefault()!.Model.EncryptionStatus;
 
         public bool IsCurrentArrayValid
         {

@@ -919,9 +919,9 @@ namespace IAStorUI.Model
         public ssi_encryption_status GetVolumeEncryptionStatus()
         {
             return DataModel.AvailableDrives.Any(drive => StorageQueries.IsMemberDrive(drive, ParentArray) &&
-                                                drive.Model.EncryptionStatus == ssi_encryption_status.Locked)
-                ? ssi_encryption_status.Locked
-                : ssi_encryption_status.None;
+                                                drive.Model.EncryptionStatus == ssi_encryption_status.SSI_ENCRYPTION_STATUS_LOCKED)
+                ? ssi_encryption_status.SSI_ENCRYPTION_STATUS_LOCKED
+                : ssi_encryption_status.SSI_ENCRYPTION_STATUS_UNENCRYPTED;
         }
 
         public uint GetVolumePhysicalSectorSize()
