@@ -6,24 +6,24 @@ using std;
 internal unsafe partial class Module1
 {
 
-internal static dll.LockBlock** PassXrPointer(dll.LockBlock** _Arg) => _Arg;
-internal static dll.DigestBlock** PassXpPointer(dll.DigestBlock** _Arg) => _Arg;
+internal static dll.LockBlock** PassLockBlockPointer(dll.LockBlock** _Arg) => _Arg;
+internal static dll.DigestBlock** PassDigestBlockPointer(dll.DigestBlock** _Arg) => _Arg;
 internal static sbyte* ReadSbytePointer(sbyte** _Val) => *_Val;
 internal static sbyte** PassSbytePointer(sbyte** _Arg) => _Arg;
-internal static dll.TallyBlock** PassXnPointer(dll.TallyBlock** _Arg) => _Arg;
-internal static dll.SpindleBlock** PassXlPointer(dll.SpindleBlock** _Arg) => _Arg;
-internal static dll.KnotBlock** PassXjPointer(dll.KnotBlock** _Arg) => _Arg;
+internal static dll.TallyBlock** PassTallyBlockPointer(dll.TallyBlock** _Arg) => _Arg;
+internal static dll.SpindleBlock** PassSpindleBlockPointer(dll.SpindleBlock** _Arg) => _Arg;
+internal static dll.KnotBlock** PassKnotBlockPointer(dll.KnotBlock** _Arg) => _Arg;
 internal static dll.Block80Layout27** PassXhPointer(dll.Block80Layout27** _Arg) => _Arg;
 internal static dll.Drive** PassDrivePointer(dll.Drive** _Arg) => _Arg;
 internal static std.ib* PassIbPointer(std.ib* _Arg) => _Arg;
 internal static dll.xf** PassXfPointer(dll.xf** _Arg) => _Arg;
 internal static dll.xd** PassXdPointer(dll.xd** _Arg) => _Arg;
 internal static dll.xb** PassXbPointer(dll.xb** _Arg) => _Arg;
-internal static dll.BeaconBlock** PassWzPointer(dll.BeaconBlock** _Arg) => _Arg;
-internal static dll.FilterBlock** PassWxPointer(dll.FilterBlock** _Arg) => _Arg;
-internal static dll.PulseBlock** PassWvPointer(dll.PulseBlock** _Arg) => _Arg;
-internal static dll.SpanBlock** PassWtPointer(dll.SpanBlock** _Arg) => _Arg;
-internal static dll.ReedBlock** PassWrPointer(dll.ReedBlock** _Arg) => _Arg;
+internal static dll.BeaconBlock** PassBeaconBlockPointer(dll.BeaconBlock** _Arg) => _Arg;
+internal static dll.FilterBlock** PassFilterBlockPointer(dll.FilterBlock** _Arg) => _Arg;
+internal static dll.PulseBlock** PassPulseBlockPointer(dll.PulseBlock** _Arg) => _Arg;
+internal static dll.SpanBlock** PassSpanBlockPointer(dll.SpanBlock** _Arg) => _Arg;
+internal static dll.ReedBlock** PassReedBlockPointer(dll.ReedBlock** _Arg) => _Arg;
 internal static dll.Block80Layout25** PassWpPointer(dll.Block80Layout25** _Arg) => _Arg;
 internal static dll.Controller** PassControllerPointer(dll.Controller** _Arg) => _Arg;
 internal static dll.Array** PassArrayPointer(dll.Array** _Arg) => _Arg;
@@ -122,21 +122,21 @@ internal static std.rk* ExchangeRkPointer(std.rk** _Val, void** _New_val)
     return _Old_val;
 }
 
-internal static dll.ThreadBlock* ExchangeAhoPointer(dll.ThreadBlock** _Val, void** _New_val)
+internal static dll.ThreadBlock* ExchangeThreadBlockPointer(dll.ThreadBlock** _Val, void** _New_val)
 {
     var _Old_val=*_Val;
     *_Val=(dll.ThreadBlock*)*_New_val;
     return _Old_val;
 }
 
-internal static dll.WindowBlock* ExchangeAhpPointer(dll.WindowBlock** _Val, void** _New_val)
+internal static dll.WindowBlock* ExchangeWindowBlockPointer(dll.WindowBlock** _Val, void** _New_val)
 {
     var _Old_val=*_Val;
     *_Val=(dll.WindowBlock*)*_New_val;
     return _Old_val;
 }
 
-internal static dll.MailboxBlock* ExchangeAhqPointer(dll.MailboxBlock** _Val, void** _New_val)
+internal static dll.MailboxBlock* ExchangeMailboxBlockPointer(dll.MailboxBlock** _Val, void** _New_val)
 {
     var _Old_val=*_Val;
     *_Val=(dll.MailboxBlock*)*_New_val;
@@ -194,7 +194,7 @@ internal static uint GetAwsSize(dll.aws* self)=>295012;
 
 internal static uint GetAwtSize(dll.awt* self)=>278572;
 
-internal static dll.PortBlock* TakeAucOwnership(std.auc* self)
+internal static dll.PortBlock* TakePortBlockOwnership(std.auc* self)
 {
     var __Tmp = *(dll.PortBlock**)self;
     *(long*)self=0;
@@ -203,7 +203,7 @@ internal static dll.PortBlock* TakeAucOwnership(std.auc* self)
 
 internal static std.avs* CastAucPointer(std.auc* self) => (std.avs*) self;
 
-internal static dll.RingBlock* TakeAueOwnership(std.aue* self)
+internal static dll.RingBlock* TakeRingBlockOwnership(std.aue* self)
 {
     var __Tmp = *(dll.RingBlock**)self;
     *(long*)self=0;
@@ -214,7 +214,7 @@ internal static std.avu* CastAuePointer(std.aue* self) => (std.avu*) self;
 
 internal static uint GetAwuSize(dll.awu* self)=>278532;
 
-internal static dll.LaneBlock* TakeAugOwnership(std.aug* self)
+internal static dll.LaneBlock* TakeLaneBlockOwnership(std.aug* self)
 {
     var __Tmp = *(dll.LaneBlock**)self;
     *(long*)self=0;
@@ -223,7 +223,7 @@ internal static dll.LaneBlock* TakeAugOwnership(std.aug* self)
 
 internal static std.avw* CastAugPointer(std.aug* self) => (std.avw*) self;
 
-internal static dll.SocketBlock* TakeAuiOwnership(std.aui* self)
+internal static dll.SocketBlock* TakeSocketBlockOwnership(std.aui* self)
 {
     var __Tmp = *(dll.SocketBlock**)self;
     *(long*)self=0;
@@ -244,7 +244,7 @@ internal static uint GetAwzSize(dll.awz* self)=>278548;
 
 internal static uint GetAxaSize(dll.axa* self)=>278560;
 
-internal static dll.MaskBlock* TakeAflOwnership(std.NativeRecord06* self)
+internal static dll.MaskBlock* TakeMaskBlockOwnership(std.NativeRecord06* self)
 {
     var __Tmp = *(dll.MaskBlock**)self;
     *(long*)self=0;
@@ -262,7 +262,7 @@ internal static dll.aig* TakeAfkOwnership(std.afk* self)
 
 internal static std.aif* CastAfkPointer(std.afk* self) => (std.aif*) self;
 
-internal static dll.CommandBlock* TakeAfjOwnership(std.afj* self)
+internal static dll.CommandBlock* TakeCommandBlockOwnership(std.afj* self)
 {
     var __Tmp = *(dll.CommandBlock**)self;
     *(long*)self=0;
@@ -271,7 +271,7 @@ internal static dll.CommandBlock* TakeAfjOwnership(std.afj* self)
 
 internal static std.aii* CastAfjPointer(std.afj* self) => (std.aii*) self;
 
-internal static dll.TokenBlock* TakeAfiOwnership(std.afi* self)
+internal static dll.TokenBlock* TakeTokenBlockOwnership(std.afi* self)
 {
     var __Tmp = *(dll.TokenBlock**)self;
     *(long*)self=0;
@@ -280,7 +280,7 @@ internal static dll.TokenBlock* TakeAfiOwnership(std.afi* self)
 
 internal static std.ail* CastAfiPointer(std.afi* self) => (std.ail*) self;
 
-internal static dll.SignalBlock* TakeAfhOwnership(std.afh* self)
+internal static dll.SignalBlock* TakeSignalBlockOwnership(std.afh* self)
 {
     var __Tmp = *(dll.SignalBlock**)self;
     *(long*)self=0;
@@ -289,7 +289,7 @@ internal static dll.SignalBlock* TakeAfhOwnership(std.afh* self)
 
 internal static std.aio* CastAfhPointer(std.afh* self) => (std.aio*) self;
 
-internal static dll.LedgerBlock* TakeAfgOwnership(std.NativeRecord14* self)
+internal static dll.LedgerBlock* TakeLedgerBlockOwnership(std.NativeRecord14* self)
 {
     var __Tmp = *(dll.LedgerBlock**)self;
     *(long*)self=0;
@@ -298,7 +298,7 @@ internal static dll.LedgerBlock* TakeAfgOwnership(std.NativeRecord14* self)
 
 internal static std.air* CastAfgPointer(std.NativeRecord14* self) => (std.air*) self;
 
-internal static dll.SectorBlock* TakeAffOwnership(std.aff* self)
+internal static dll.SectorBlock* TakeSectorBlockOwnership(std.aff* self)
 {
     var __Tmp = *(dll.SectorBlock**)self;
     *(long*)self=0;
@@ -316,7 +316,7 @@ internal static dll.Block80Layout24* TakeAfeOwnership(std.NativeRecord50* self)
 
 internal static std.aix* CastAfePointer(std.NativeRecord50* self) => (std.aix*) self;
 
-internal static dll.WickBlock* TakeAfdOwnership(std.NativeRecord44* self)
+internal static dll.WickBlock* TakeWickBlockOwnership(std.NativeRecord44* self)
 {
     var __Tmp = *(dll.WickBlock**)self;
     *(long*)self=0;
@@ -325,7 +325,7 @@ internal static dll.WickBlock* TakeAfdOwnership(std.NativeRecord44* self)
 
 internal static std.aja* CastAfdPointer(std.NativeRecord44* self) => (std.aja*) self;
 
-internal static dll.HatchBlock* TakeAfcOwnership(std.NativeRecord32* self)
+internal static dll.HatchBlock* TakeHatchBlockOwnership(std.NativeRecord32* self)
 {
     var __Tmp = *(dll.HatchBlock**)self;
     *(long*)self=0;
@@ -334,7 +334,7 @@ internal static dll.HatchBlock* TakeAfcOwnership(std.NativeRecord32* self)
 
 internal static std.ajd* CastAfcPointer(std.NativeRecord32* self) => (std.ajd*) self;
 
-internal static dll.SampleBlock* TakeAfbOwnership(std.NativeRecord28* self)
+internal static dll.SampleBlock* TakeSampleBlockOwnership(std.NativeRecord28* self)
 {
     var __Tmp = *(dll.SampleBlock**)self;
     *(long*)self=0;
@@ -343,7 +343,7 @@ internal static dll.SampleBlock* TakeAfbOwnership(std.NativeRecord28* self)
 
 internal static std.ajg* CastAfbPointer(std.NativeRecord28* self) => (std.ajg*) self;
 
-internal static dll.RelayBlock* TakeAfaOwnership(std.NativeRecord22* self)
+internal static dll.RelayBlock* TakeRelayBlockOwnership(std.NativeRecord22* self)
 {
     var __Tmp = *(dll.RelayBlock**)self;
     *(long*)self=0;
@@ -352,7 +352,7 @@ internal static dll.RelayBlock* TakeAfaOwnership(std.NativeRecord22* self)
 
 internal static std.ajj* CastAfaPointer(std.NativeRecord22* self) => (std.ajj*) self;
 
-internal static dll.SpoolBlock* TakeAezOwnership(std.NativeRecord20* self)
+internal static dll.SpoolBlock* TakeSpoolBlockOwnership(std.NativeRecord20* self)
 {
     var __Tmp = *(dll.SpoolBlock**)self;
     *(long*)self=0;
@@ -388,7 +388,7 @@ internal static dll.ajw* TakeAewOwnership(std.aew* self)
 
 internal static std.ajv* CastAewPointer(std.aew* self) => (std.ajv*) self;
 
-internal static dll.ProbeBlock* TakeAevOwnership(std.NativeRecord10* self)
+internal static dll.ProbeBlock* TakeProbeBlockOwnership(std.NativeRecord10* self)
 {
     var __Tmp = *(dll.ProbeBlock**)self;
     *(long*)self=0;
@@ -397,7 +397,7 @@ internal static dll.ProbeBlock* TakeAevOwnership(std.NativeRecord10* self)
 
 internal static std.ajy* CastAevPointer(std.NativeRecord10* self) => (std.ajy*) self;
 
-internal static dll.GateBlock* TakeAeuOwnership(std.aeu* self)
+internal static dll.GateBlock* TakeGateBlockOwnership(std.aeu* self)
 {
     var __Tmp = *(dll.GateBlock**)self;
     *(long*)self=0;
@@ -406,7 +406,7 @@ internal static dll.GateBlock* TakeAeuOwnership(std.aeu* self)
 
 internal static std.akb* CastAeuPointer(std.aeu* self) => (std.akb*) self;
 
-internal static dll.SlotBlock* TakeAetOwnership(std.NativeRecord02* self)
+internal static dll.SlotBlock* TakeSlotBlockOwnership(std.NativeRecord02* self)
 {
     var __Tmp = *(dll.SlotBlock**)self;
     *(long*)self=0;
@@ -415,7 +415,7 @@ internal static dll.SlotBlock* TakeAetOwnership(std.NativeRecord02* self)
 
 internal static std.ake* CastAetPointer(std.NativeRecord02* self) => (std.ake*) self;
 
-internal static dll.LatchBlock* TakeAesOwnership(std.NativeRecord04* self)
+internal static dll.LatchBlock* TakeLatchBlockOwnership(std.NativeRecord04* self)
 {
     var __Tmp = *(dll.LatchBlock**)self;
     *(long*)self=0;
@@ -433,7 +433,7 @@ internal static dll.Block80Layout26* TakeAerOwnership(std.NativeRecord52* self)
 
 internal static std.akk* CastAerPointer(std.NativeRecord52* self) => (std.akk*) self;
 
-internal static dll.ArcBlock* TakeAeqOwnership(std.NativeRecord42* self)
+internal static dll.ArcBlock* TakeArcBlockOwnership(std.NativeRecord42* self)
 {
     var __Tmp = *(dll.ArcBlock**)self;
     *(long*)self=0;
@@ -442,7 +442,7 @@ internal static dll.ArcBlock* TakeAeqOwnership(std.NativeRecord42* self)
 
 internal static std.akn* CastAeqPointer(std.NativeRecord42* self) => (std.akn*) self;
 
-internal static dll.PrismBlock* TakeAepOwnership(std.NativeRecord40* self)
+internal static dll.PrismBlock* TakePrismBlockOwnership(std.NativeRecord40* self)
 {
     var __Tmp = *(dll.PrismBlock**)self;
     *(long*)self=0;
@@ -451,7 +451,7 @@ internal static dll.PrismBlock* TakeAepOwnership(std.NativeRecord40* self)
 
 internal static std.akq* CastAepPointer(std.NativeRecord40* self) => (std.akq*) self;
 
-internal static dll.GlyphBlock* TakeAeoOwnership(std.NativeRecord30* self)
+internal static dll.GlyphBlock* TakeGlyphBlockOwnership(std.NativeRecord30* self)
 {
     var __Tmp = *(dll.GlyphBlock**)self;
     *(long*)self=0;
@@ -460,7 +460,7 @@ internal static dll.GlyphBlock* TakeAeoOwnership(std.NativeRecord30* self)
 
 internal static std.akt* CastAeoPointer(std.NativeRecord30* self) => (std.akt*) self;
 
-internal static dll.MeterBlock* TakeAenOwnership(std.NativeRecord26* self)
+internal static dll.MeterBlock* TakeMeterBlockOwnership(std.NativeRecord26* self)
 {
     var __Tmp = *(dll.MeterBlock**)self;
     *(long*)self=0;
@@ -469,7 +469,7 @@ internal static dll.MeterBlock* TakeAenOwnership(std.NativeRecord26* self)
 
 internal static std.akw* CastAenPointer(std.NativeRecord26* self) => (std.akw*) self;
 
-internal static dll.StreamBlock* TakeAemOwnership(std.NativeRecord24* self)
+internal static dll.StreamBlock* TakeStreamBlockOwnership(std.NativeRecord24* self)
 {
     var __Tmp = *(dll.StreamBlock**)self;
     *(long*)self=0;
@@ -478,7 +478,7 @@ internal static dll.StreamBlock* TakeAemOwnership(std.NativeRecord24* self)
 
 internal static std.akz* CastAemPointer(std.NativeRecord24* self) => (std.akz*) self;
 
-internal static dll.ZoneBlock* TakeAelOwnership(std.NativeRecord18* self)
+internal static dll.ZoneBlock* TakeZoneBlockOwnership(std.NativeRecord18* self)
 {
     var __Tmp = *(dll.ZoneBlock**)self;
     *(long*)self=0;
@@ -487,7 +487,7 @@ internal static dll.ZoneBlock* TakeAelOwnership(std.NativeRecord18* self)
 
 internal static std.alc* CastAelPointer(std.NativeRecord18* self) => (std.alc*) self;
 
-internal static dll.BridgeBlock* TakeAekOwnership(std.aek* self)
+internal static dll.BridgeBlock* TakeBridgeBlockOwnership(std.aek* self)
 {
     var __Tmp = *(dll.BridgeBlock**)self;
     *(long*)self=0;
@@ -496,7 +496,7 @@ internal static dll.BridgeBlock* TakeAekOwnership(std.aek* self)
 
 internal static std.alf* CastAekPointer(std.aek* self) => (std.alf*) self;
 
-internal static dll.StatusBlock* TakeAejOwnership(std.aej* self)
+internal static dll.StatusBlock* TakeStatusBlockOwnership(std.aej* self)
 {
     var __Tmp = *(dll.StatusBlock**)self;
     *(long*)self=0;
@@ -505,7 +505,7 @@ internal static dll.StatusBlock* TakeAejOwnership(std.aej* self)
 
 internal static std.ali* CastAejPointer(std.aej* self) => (std.ali*) self;
 
-internal static dll.EventBlock* TakeAeiOwnership(std.aei* self)
+internal static dll.EventBlock* TakeEventBlockOwnership(std.aei* self)
 {
     var __Tmp = *(dll.EventBlock**)self;
     *(long*)self=0;
@@ -541,7 +541,7 @@ internal static dll.alv* TakeAefOwnership(std.aef* self)
 
 internal static std.alu* CastAefPointer(std.aef* self) => (std.alu*) self;
 
-internal static dll.JournalBlock* TakeAeeOwnership(std.NativeRecord12* self)
+internal static dll.JournalBlock* TakeJournalBlockOwnership(std.NativeRecord12* self)
 {
     var __Tmp = *(dll.JournalBlock**)self;
     *(long*)self=0;
@@ -550,7 +550,7 @@ internal static dll.JournalBlock* TakeAeeOwnership(std.NativeRecord12* self)
 
 internal static std.alx* CastAeePointer(std.NativeRecord12* self) => (std.alx*) self;
 
-internal static dll.RegionBlock* TakeAedOwnership(std.NativeRecord16* self)
+internal static dll.RegionBlock* TakeRegionBlockOwnership(std.NativeRecord16* self)
 {
     var __Tmp = *(dll.RegionBlock**)self;
     *(long*)self=0;
@@ -559,7 +559,7 @@ internal static dll.RegionBlock* TakeAedOwnership(std.NativeRecord16* self)
 
 internal static std.ama* CastAedPointer(std.NativeRecord16* self) => (std.ama*) self;
 
-internal static dll.CradleBlock* TakeAecOwnership(std.NativeRecord34* self)
+internal static dll.CradleBlock* TakeCradleBlockOwnership(std.NativeRecord34* self)
 {
     var __Tmp = *(dll.CradleBlock**)self;
     *(long*)self=0;
@@ -568,7 +568,7 @@ internal static dll.CradleBlock* TakeAecOwnership(std.NativeRecord34* self)
 
 internal static std.amd* CastAecPointer(std.NativeRecord34* self) => (std.amd*) self;
 
-internal static dll.ScopeBlock* TakeAebOwnership(std.NativeRecord08* self)
+internal static dll.ScopeBlock* TakeScopeBlockOwnership(std.NativeRecord08* self)
 {
     var __Tmp = *(dll.ScopeBlock**)self;
     *(long*)self=0;
@@ -577,7 +577,7 @@ internal static dll.ScopeBlock* TakeAebOwnership(std.NativeRecord08* self)
 
 internal static std.amg* CastAebPointer(std.NativeRecord08* self) => (std.amg*) self;
 
-internal static dll.CursorBlock* TakeAeaOwnership(std.aea* self)
+internal static dll.CursorBlock* TakeCursorBlockOwnership(std.aea* self)
 {
     var __Tmp = *(dll.CursorBlock**)self;
     *(long*)self=0;
@@ -586,7 +586,7 @@ internal static dll.CursorBlock* TakeAeaOwnership(std.aea* self)
 
 internal static std.amj* CastAeaPointer(std.aea* self) => (std.amj*) self;
 
-internal static dll.NookBlock* TakeAdzOwnership(std.NativeRecord48* self)
+internal static dll.NookBlock* TakeNookBlockOwnership(std.NativeRecord48* self)
 {
     var __Tmp = *(dll.NookBlock**)self;
     *(long*)self=0;
@@ -595,7 +595,7 @@ internal static dll.NookBlock* TakeAdzOwnership(std.NativeRecord48* self)
 
 internal static std.amm* CastAdzPointer(std.NativeRecord48* self) => (std.amm*) self;
 
-internal static dll.QuillBlock* TakeAdyOwnership(std.NativeRecord38* self)
+internal static dll.QuillBlock* TakeQuillBlockOwnership(std.NativeRecord38* self)
 {
     var __Tmp = *(dll.QuillBlock**)self;
     *(long*)self=0;
@@ -604,7 +604,7 @@ internal static dll.QuillBlock* TakeAdyOwnership(std.NativeRecord38* self)
 
 internal static std.amp* CastAdyPointer(std.NativeRecord38* self) => (std.amp*) self;
 
-internal static dll.VaultBlock* TakeAdxOwnership(std.NativeRecord36* self)
+internal static dll.VaultBlock* TakeVaultBlockOwnership(std.NativeRecord36* self)
 {
     var __Tmp = *(dll.VaultBlock**)self;
     *(long*)self=0;
@@ -613,7 +613,7 @@ internal static dll.VaultBlock* TakeAdxOwnership(std.NativeRecord36* self)
 
 internal static std.ams* CastAdxPointer(std.NativeRecord36* self) => (std.ams*) self;
 
-internal static dll.FrameBlock* TakeAdvOwnership(std.adv* self)
+internal static dll.FrameBlock* TakeFrameBlockOwnership(std.adv* self)
 {
     var __Tmp = *(dll.FrameBlock**)self;
     *(long*)self=0;
@@ -622,7 +622,7 @@ internal static dll.FrameBlock* TakeAdvOwnership(std.adv* self)
 
 internal static std.amy* CastAdvPointer(std.adv* self) => (std.amy*) self;
 
-internal static dll.RouteBlock* TakeAduOwnership(std.NativeRecord07* self)
+internal static dll.RouteBlock* TakeRouteBlockOwnership(std.NativeRecord07* self)
 {
     var __Tmp = *(dll.RouteBlock**)self;
     *(long*)self=0;
@@ -640,7 +640,7 @@ internal static dll.ang* TakeAdtOwnership(std.adt* self)
 
 internal static std.anf* CastAdtPointer(std.adt* self) => (std.anf*) self;
 
-internal static dll.QueryBlock* TakeAdrOwnership(std.adr* self)
+internal static dll.QueryBlock* TakeQueryBlockOwnership(std.adr* self)
 {
     var __Tmp = *(dll.QueryBlock**)self;
     *(long*)self=0;
@@ -649,7 +649,7 @@ internal static dll.QueryBlock* TakeAdrOwnership(std.adr* self)
 
 internal static std.ani* CastAdrPointer(std.adr* self) => (std.ani*) self;
 
-internal static dll.PacketBlock* TakeAdqOwnership(std.adq* self)
+internal static dll.PacketBlock* TakePacketBlockOwnership(std.adq* self)
 {
     var __Tmp = *(dll.PacketBlock**)self;
     *(long*)self=0;
@@ -658,7 +658,7 @@ internal static dll.PacketBlock* TakeAdqOwnership(std.adq* self)
 
 internal static std.anl* CastAdqPointer(std.adq* self) => (std.anl*) self;
 
-internal static dll.BufferBlock* TakeAdpOwnership(std.adp* self)
+internal static dll.BufferBlock* TakeBufferBlockOwnership(std.adp* self)
 {
     var __Tmp = *(dll.BufferBlock**)self;
     *(long*)self=0;
@@ -667,7 +667,7 @@ internal static dll.BufferBlock* TakeAdpOwnership(std.adp* self)
 
 internal static std.ano* CastAdpPointer(std.adp* self) => (std.ano*) self;
 
-internal static dll.TicketBlock* TakeAdoOwnership(std.NativeRecord15* self)
+internal static dll.TicketBlock* TakeTicketBlockOwnership(std.NativeRecord15* self)
 {
     var __Tmp = *(dll.TicketBlock**)self;
     *(long*)self=0;
@@ -676,7 +676,7 @@ internal static dll.TicketBlock* TakeAdoOwnership(std.NativeRecord15* self)
 
 internal static std.anr* CastAdoPointer(std.NativeRecord15* self) => (std.anr*) self;
 
-internal static dll.ClusterBlock* TakeAdnOwnership(std.adn* self)
+internal static dll.ClusterBlock* TakeClusterBlockOwnership(std.adn* self)
 {
     var __Tmp = *(dll.ClusterBlock**)self;
     *(long*)self=0;
@@ -685,7 +685,7 @@ internal static dll.ClusterBlock* TakeAdnOwnership(std.adn* self)
 
 internal static std.anu* CastAdnPointer(std.adn* self) => (std.anu*) self;
 
-internal static dll.ClockBlock* TakeAdmOwnership(std.NativeRecord11* self)
+internal static dll.ClockBlock* TakeClockBlockOwnership(std.NativeRecord11* self)
 {
     var __Tmp = *(dll.ClockBlock**)self;
     *(long*)self=0;
@@ -694,7 +694,7 @@ internal static dll.ClockBlock* TakeAdmOwnership(std.NativeRecord11* self)
 
 internal static std.anx* CastAdmPointer(std.NativeRecord11* self) => (std.anx*) self;
 
-internal static dll.PoolBlock* TakeAdlOwnership(std.NativeRecord01* self)
+internal static dll.PoolBlock* TakePoolBlockOwnership(std.NativeRecord01* self)
 {
     var __Tmp = *(dll.PoolBlock**)self;
     *(long*)self=0;
@@ -703,7 +703,7 @@ internal static dll.PoolBlock* TakeAdlOwnership(std.NativeRecord01* self)
 
 internal static std.aoa* CastAdlPointer(std.NativeRecord01* self) => (std.aoa*) self;
 
-internal static dll.VectorBlock* TakeAdjOwnership(std.NativeRecord05* self)
+internal static dll.VectorBlock* TakeVectorBlockOwnership(std.NativeRecord05* self)
 {
     var __Tmp = *(dll.VectorBlock**)self;
     *(long*)self=0;
@@ -712,7 +712,7 @@ internal static dll.VectorBlock* TakeAdjOwnership(std.NativeRecord05* self)
 
 internal static std.aof* CastAdjPointer(std.NativeRecord05* self) => (std.aof*) self;
 
-internal static dll.ShardBlock* TakeAdiOwnership(std.NativeRecord13* self)
+internal static dll.ShardBlock* TakeShardBlockOwnership(std.NativeRecord13* self)
 {
     var __Tmp = *(dll.ShardBlock**)self;
     *(long*)self=0;
@@ -721,7 +721,7 @@ internal static dll.ShardBlock* TakeAdiOwnership(std.NativeRecord13* self)
 
 internal static std.aoi* CastAdiPointer(std.NativeRecord13* self) => (std.aoi*) self;
 
-internal static dll.GrantBlock* TakeAdgOwnership(std.NativeRecord09* self)
+internal static dll.GrantBlock* TakeGrantBlockOwnership(std.NativeRecord09* self)
 {
     var __Tmp = *(dll.GrantBlock**)self;
     *(long*)self=0;
@@ -730,7 +730,7 @@ internal static dll.GrantBlock* TakeAdgOwnership(std.NativeRecord09* self)
 
 internal static std.aon* CastAdgPointer(std.NativeRecord09* self) => (std.aon*) self;
 
-internal static dll.OasisBlock* TakeAdeOwnership(std.NativeRecord49* self)
+internal static dll.OasisBlock* TakeOasisBlockOwnership(std.NativeRecord49* self)
 {
     var __Tmp = *(dll.OasisBlock**)self;
     *(long*)self=0;
@@ -739,7 +739,7 @@ internal static dll.OasisBlock* TakeAdeOwnership(std.NativeRecord49* self)
 
 internal static std.aos* CastAdePointer(std.NativeRecord49* self) => (std.aos*) self;
 
-internal static dll.CanopyBlock* TakeAdcOwnership(std.NativeRecord47* self)
+internal static dll.CanopyBlock* TakeCanopyBlockOwnership(std.NativeRecord47* self)
 {
     var __Tmp = *(dll.CanopyBlock**)self;
     *(long*)self=0;
