@@ -27,7 +27,7 @@ using ErrorEventArgs = Microsoft.Tools.WindowsInstallerXml.Bootstrapper.ErrorEve
 
 namespace Bootstrapper.Core
 {
-    public class Bundle : NotifyBase, Intel.Deployment.Package.IBundle, IUnityImplementation
+    public class Bundle : NotifyBase, IBundle, IUnityImplementation
     {
         private const int ErrorSuccess = 0;
         private const int ErrorRestartPending = 350;
@@ -55,9 +55,9 @@ namespace Bootstrapper.Core
         private bool isDowngrade;
         private bool isUpgrade;
 
-        public Intel.Deployment.Package.BundleAction Action
+        public BundleAction Action
         {
-            get => (Intel.Deployment.Package.BundleAction) (engine.GetNumericVariable("SDPAction") ?? 0);
+            get => (BundleAction) (engine.GetNumericVariable("SDPAction") ?? 0);
             set
             {
                 if (value > Action)
@@ -105,8 +105,7 @@ namespace Bootstrapper.Core
 
         public string DisplayName => engine.GetStringVariable("DisplayName");
 
-        public Version FrameworkVersion => Assembly.GetExecutingAssembly().GetName()
-                   .Version;
+        public Version FrameworkVersion => Assembly.GetExecutingAssembly().GetName().Version;
 
         public Version InstalledVersion
         {
@@ -114,8 +113,7 @@ namespace Bootstrapper.Core
             private set => engine.SetVersionVariable("SDPInstalledVersion", value);
         }
 
-        public bool IsAlreadyInstalled => engine.GetBooleanVariable("WixBundleInstalled") ==
-                                          true;
+        public bool IsAlreadyInstalled => engine.GetBooleanVariable("WixBundleInstalled") == true;
 
         public bool CanCancel { get => canCancel; private set => SetProperty(ref canCancel, value); }
 
@@ -377,7 +375,7 @@ namespace Bootstrapper.Core
         protected void RaiseError(int error)
         {
             Status = OverrideError = error;
-            eventAggregator.GetEvent<ErrorEvent>().Publish((int) error);
+            eventAggregator.GetEvent<ErrorEvent>().Publish(error);
         }
 
         public void SetBoolean(string name, bool value)
@@ -432,7 +430,7 @@ namespace Bootstrapper.Core
 
             foreach (RegistryView view in Enum.GetValues(typeof(RegistryView))
                                               .Cast<RegistryView>()
-                                              .Where(view => view != RegistryView.Default).ToList())
+                                              .Where(view => view != RegistryView.Default))
             {
                 using (var hklm = RegistryKey
                    .OpenBaseKey(RegistryHive.LocalMachine, view))
@@ -471,7 +469,7 @@ namespace Bootstrapper.Core
                     if (!IsAlreadyInstalled)
                     {
                         Log.WriteException($"Cannot run the '{Action}' action when the bundle is not already installed.");
-                        throw (new Win32Exception(ErrorInvalidCommandLine));
+                        throw new Win32Exception(ErrorInvalidCommandLine);
                     }
 
                     break;
@@ -482,7 +480,7 @@ namespace Bootstrapper.Core
                 Action == BundleAction.Uninstall && !SupportedAction_Uninstall && !IsUninstallInTheContextOfAnUpgrade)
             {
                 Log.WriteException($"The '{Action}' action is not supported by this setup bundle.");
-                throw (new Win32Exception(ErrorInvalidCommandLine));
+                throw new Win32Exception(ErrorInvalidCommandLine);
             }
 
             if (Display == Display.None || Display == Display.Passive)
@@ -490,20 +488,20 @@ namespace Bootstrapper.Core
                 if (IsUIOnlyAction || IsInteractiveUIRequired)
                 {
                     Log.WriteException($"The '{Action}' action requires full display: '{Display}'");
-                    throw (new Win32Exception(ErrorInvalidCommandLine));
+                    throw new Win32Exception(ErrorInvalidCommandLine);
                 }
 
                 if (Action == BundleAction.Default && IsAlreadyInstalled)
                 {
                     Log.WriteException($"Full display is required when sidegrading. Display: {Display}");
-                    throw (new Win32Exception(ErrorInvalidCommandLine));
+                    throw new Win32Exception(ErrorInvalidCommandLine);
                 }
             }
 
             if (Display == Display.None && IsUIRequired)
             {
                 Log.WriteException($"The '{Action}' action requires UI. Display: '{Display}'");
-                throw (new Win32Exception(ErrorInvalidCommandLine));
+                throw new Win32Exception(ErrorInvalidCommandLine);
             }
         }
 
@@ -522,7 +520,7 @@ namespace Bootstrapper.Core
             if (!MsiProperties.IsPathValidAndRooted(path))
             {
                 Log.WriteException("The installation path is not valid: {0}", path);
-                throw (new Win32Exception(ErrorInvalidCommandLine));
+                throw new Win32Exception(ErrorInvalidCommandLine);
             }
         }
 
@@ -538,7 +536,7 @@ namespace Bootstrapper.Core
             if (!MsiProperties.IsPathValid(path))
             {
                 Log.WriteException("The extraction path is not valid: {0}", path);
-                throw (new Win32Exception(ErrorInvalidCommandLine));
+                throw new Win32Exception(ErrorInvalidCommandLine);
             }
 
             path = Path.GetFullPath(path);
@@ -561,13 +559,13 @@ namespace Bootstrapper.Core
                 case Restart.Prompt:
                     if (Display != Display.Full)
                     {
-                        throw (new Win32Exception(ErrorInvalidCommandLine));
+                        throw new Win32Exception(ErrorInvalidCommandLine);
                     }
 
                     break;
 
                 default:
-                    throw (new Win32Exception(ErrorInvalidCommandLine));
+                    throw new Win32Exception(ErrorInvalidCommandLine);
             }
         }
 
@@ -749,9 +747,7 @@ namespace Bootstrapper.Core
                             continue;
                         }
 
-                        var subKeys = parentKey.GetSubKeyNames();
-
-                        foreach (var subKey in subKeys)
+                        foreach (var subKey in parentKey.GetSubKeyNames())
                         {
                             var maxSubKeyValue = new Version();
 
@@ -802,8 +798,7 @@ namespace Bootstrapper.Core
 
         private void OnDetectComplete(DetectCompleteEventArgs args)
         {
-            var oSCheck = GetString("OSCheck");
-            if (!Evaluate(oSCheck))
+            if (!Evaluate(GetString("OSCheck")))
             {
                 RaiseError(ErrorOsNotSupported);
                 return;
@@ -962,10 +957,9 @@ namespace Bootstrapper.Core
                 CanCancel = false;
             }
 
-            int returnvalue;
-            if (CustomActionProperties.IsSDFCustomActionInfo(args.Data, out returnvalue))
+            if (CustomActionProperties.IsSDFCustomActionInfo(args.Data, out int returnValue))
             {
-                if (returnvalue == ErrorSuccessRebootRequired)
+                if (returnValue == ErrorSuccessRebootRequired)
                 {
                     OverrideRebootRequired = true;
                 }
@@ -994,7 +988,7 @@ namespace Bootstrapper.Core
 
             if (hr == ErrorSuccess)
             {
-                Status = (int) hr;
+                Status = hr;
 
                 var restart = args.Restart;
 
@@ -1031,7 +1025,7 @@ namespace Bootstrapper.Core
             }
             else
             {
-                RaiseError((int) hr);
+                RaiseError(hr);
             }
         }
 
