@@ -62,11 +62,11 @@ namespace Bootstrapper.Core
 
         public static int TranslateError(int errorCode)
         {
-            foreach (var exitCode in ReturnCodes)
+            foreach (var returnCode in ReturnCodes)
             {
-                foreach (var exitError in exitCode.Codes)
+                foreach (var code in returnCode.Codes)
                 {
-                    if (exitError == errorCode)
+                    if (code == errorCode)
                     {
                         return errorCode;
                     }
