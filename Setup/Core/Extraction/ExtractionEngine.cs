@@ -95,7 +95,7 @@ namespace Bootstrapper.Core.Extraction
                 using (TempFolder tempFolder = UnbindToTempFolder())
                 {
                     List<ExtractionMapping> allMappings =
-                        GetAllExtractionMappings(tempFolder.FullName, mupMappings, destination).ToList()
+                        GetAllExtractionMappings(tempFolder.FullName, mupMappings, destination)
                             .Where(mapping => _engine.Evaluate(mapping.Condition, false)).ToList();
                     List<ExtractionMapping> allMsiMappings =
                         allMappings.Where(mapping => mapping.SourceType == ExtractionMappingSource.MsiPackage)
@@ -110,7 +110,7 @@ namespace Bootstrapper.Core.Extraction
             catch (OperationCanceledException e)
             {
                 Log.WriteException(e);
-                return 1223;
+                return ErrorCodes.ERROR_CANCELLED;
             }
             catch (Exception e)
             {
