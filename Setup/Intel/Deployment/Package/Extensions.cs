@@ -29,8 +29,7 @@ namespace Intel.Deployment.Package
         {
             if (launchAction != 0)
             {
-                BundleAction[] array = Enum.GetValues(typeof(BundleAction)).Cast<BundleAction>().ToArray();
-                foreach (BundleAction bundleAction in array)
+                foreach (BundleAction bundleAction in Enum.GetValues(typeof(BundleAction)))
                 {
                     if (launchAction == bundleAction.ToLaunchAction())
                     {
