@@ -7,7 +7,7 @@ namespace Bootstrapper.Core
     using System.Reflection;
     using System.Windows;
     using Intel.Deployment.Framework;
-	using Intel.Deployment.Package;
+    using Intel.Deployment.Package;
     using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
     using Prism.Events;
     using Unity;

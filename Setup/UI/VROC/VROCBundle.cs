@@ -67,7 +67,7 @@ namespace Bootstrapper.UI.VROC
                 DetectUWPApp();                
             }
 
-            if (!IsAlreadyInstalled && (InstalledVersion == Version) && Action.HasBehavior(Intel.Deployment.Package.BundleActionBehavior.RejectSameVersion))
+            if (!IsAlreadyInstalled && (InstalledVersion == Version) && Action.HasBehavior(BundleActionBehavior.RejectSameVersion))
             {
                 RaiseError(0x662);
             }
