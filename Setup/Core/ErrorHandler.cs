@@ -86,7 +86,7 @@ namespace Bootstrapper.Core
             // When cancelling, avoid post-processing the errors
             if (IsCancellation(args.ErrorCode))
             {
-                ((ResultEventArgs)args).Result = Result.Cancel;
+                args.Result = Result.Cancel;
                 return nextErrorCode;
             }
 
@@ -100,7 +100,7 @@ namespace Bootstrapper.Core
             if (RetryAutomatically(modalInput))
             {
                 Thread.Sleep(250);
-                ((ResultEventArgs)args).Result = Result.Retry;
+                args.Result = Result.Retry;
                 Log.WriteLine($"Automatic retry: {args.ErrorMessage}");
             }
             else if (this.bundle.ShowUI)
@@ -110,7 +110,7 @@ namespace Bootstrapper.Core
 
                 if (modalInput.ReturnResult > Result.None)
                 {
-                    ((ResultEventArgs)args).Result = modalInput.ReturnResult;
+                    args.Result = modalInput.ReturnResult;
                 }
             }
 
