@@ -31,8 +31,7 @@ namespace Bootstrapper.Core
             this.DisplayIgnoreButton = false;
             this.DisplayCancelButton = false;
 
-            var uiHint = args.UIHint;
-            var buttonFlags = uiHint & 15;
+            var buttonFlags = args.UIHint & 15;
             switch (buttonFlags)
             {
                 case 1:
