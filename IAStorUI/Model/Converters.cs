@@ -30,7 +30,7 @@ namespace IAStorUI.Model
                       default:
                           return System.Windows.Application.Current.TryFindResource("IntelBlack").ToString();
                   }
-                case ssi_volume_state _ when value is ssi_volume_state ssiVolumeState:
+                case ssi_volume_state ssiVolumeState:
                   switch (ssiVolumeState)
                   {
                       case ssi_volume_state.volume_failed:
@@ -77,7 +77,7 @@ namespace IAStorUI.Model
                         default:
                             return string.Empty;
                     }
-                case ssi_volume_state _ when value is ssi_volume_state ssiVolumeState:
+                case ssi_volume_state ssiVolumeState:
                     switch (ssiVolumeState)
                     {
                         case ssi_volume_state.volume_failed:
@@ -135,26 +135,26 @@ namespace IAStorUI.Model
     {
         public static int BitPackBooleans(this bool[] source)
         {
-            var num1 = 0;
-            var num2 = 32 - source.Length;
+            var packed = 0;
+            var position = 32 - source.Length;
             if (source.Length > 32)
                 throw new ArgumentOutOfRangeException(nameof(source));
             foreach (var flag in source)
             {
                 if (flag)
-                    num1 |= 1 << 31 - num2;
-                ++num2;
+                    packed |= 1 << 31 - position;
+                ++position;
             }
 
-            return num1;
+            return packed;
         }
 
         public static bool[] BitUnpackBooleans(this int value)
         {
-            var flagArray = new bool[32];
+            var flags = new bool[32];
             for (var index = 0; index < 32; ++index)
-                flagArray[index] = (value & 1 << index) != 0;
-            return flagArray;
+                flags[index] = (value & 1 << index) != 0;
+            return flags;
         }
     }
 
@@ -167,19 +167,19 @@ namespace IAStorUI.Model
         {
             drive.IsDriveEnabled = true;
             drive.ActionDisabledReason = string.Empty;
-            if (!dataModel.CurrentVolume.AvailableDrivesForVolume.Any<DriveViewModel>())
+            if (!dataModel.CurrentVolume.AvailableDrivesForVolume.Any())
                 return;
             var stringBuilder = new System.Text.StringBuilder();
             stringBuilder.AppendLine(L10N.IAStorUI.U_8_0_81);
-            var minDriveSize = dataModel.CurrentVolume.AvailableDrivesForVolume.Select<DriveViewModel, ulong>((Func<DriveViewModel, ulong>) (memberDrive => memberDrive.Model.TotalSize)).Min();
+            var minDriveSize = dataModel.CurrentVolume.AvailableDrivesForVolume.Select(memberDrive => memberDrive.Model.TotalSize).Min();
             if (StorageQueries.IsVmdController(dataModel.CurrentController) && dataModel.CurrentVolume.Model.SystemVolume)
             {
-                if (dataModel.CurrentVolume.AvailableDrivesForVolume.First<DriveViewModel>().Model.ScsiAddress.Host != drive.Model.ScsiAddress.Host)
+                if (dataModel.CurrentVolume.AvailableDrivesForVolume.First().Model.ScsiAddress.Host != drive.Model.ScsiAddress.Host)
                 {
                     drive.IsDriveEnabled = false;
                     stringBuilder.AppendLine(L10N.IAStorUI.U_8_0_114);
                 }
-                if (((VmdController) (object) dataModel.CurrentController.Model).SkuMode == ssi_sku_mode.SSI_SKU_ES2_AUIO && ((VmdDrive) (object) drive.Model).VendorId != 32902)
+                if (((VmdController) dataModel.CurrentController.Model).SkuMode == ssi_sku_mode.SSI_SKU_ES2_AUIO && ((VmdDrive) drive.Model).VendorId != 0x8086)
                 {
                     drive.IsDriveEnabled = false;
                     stringBuilder.AppendLine(L10N.IAStorUI.UD_5_2_6);
@@ -209,16 +209,16 @@ namespace IAStorUI.Model
           SystemDataViewModel dataModel,
           ssi_raid_level targetRaidLevel)
         {
-            var array = StorageQueries.GetRaidLevelsSupportedForMigration(dataModel.CurrentVolume, dataModel, dataModel.SelectedDrives.Count).ToArray<RaidLevelViewModel>();
-            var raidLevelViewModel1 = ((IEnumerable<RaidLevelViewModel>) array).FirstOrDefault<RaidLevelViewModel>((Func<RaidLevelViewModel, bool>) (raidLevelViewModel => raidLevelViewModel.RaidLevel == targetRaidLevel));
-            if (raidLevelViewModel1 == null)
-                return Tuple.Create<bool, string>(false, string.Empty);
-            var migrationDescriptor = ((IEnumerable<MigrationDescriptor>) dataModel.CurrentController.Model.RaidLevelDescriptors[dataModel.CurrentVolume.Model.RaidLevel].MigrationDescriptors).FirstOrDefault<MigrationDescriptor>((Func<MigrationDescriptor, bool>) (descriptor => descriptor.TargetRaidLevel.Equals((object) targetRaidLevel)));
+            var raidLevels = StorageQueries.GetRaidLevelsSupportedForMigration(dataModel.CurrentVolume, dataModel, dataModel.SelectedDrives.Count).ToArray();
+            var raidLevel = raidLevels.FirstOrDefault(raidLevelViewModel => raidLevelViewModel.RaidLevel == targetRaidLevel);
+            if (raidLevel == null)
+                return Tuple.Create(false, string.Empty);
+            var migrationDescriptor = dataModel.CurrentController.Model.RaidLevelDescriptors[dataModel.CurrentVolume.Model.RaidLevel].MigrationDescriptors.FirstOrDefault(descriptor => descriptor.TargetRaidLevel.Equals(targetRaidLevel));
             if (migrationDescriptor == null)
-                return Tuple.Create<bool, string>(false, string.Empty);
-            if (dataModel.SelectedDrives.Count < (int) migrationDescriptor.MinAdditionalDriveCount)
-                return Tuple.Create<bool, string>(false, string.Format((IFormatProvider) System.Globalization.CultureInfo.CurrentCulture, L10N.IAStorUI.U_8_0_31, ((object) raidLevelViewModel1.RaidLevelDescriptor.MinDrivesCount).ToString()));
-            return dataModel.SelectedDrives.Count + dataModel.CurrentVolume.DriveCount > raidLevelViewModel1.RaidLevelDescriptor.MaxDrivesCount ? Tuple.Create<bool, string>(false, string.Format((IFormatProvider) System.Globalization.CultureInfo.CurrentCulture, L10N.IAStorUI.U_8_0_113, ((object) raidLevelViewModel1.RaidLevelDescriptor.MaxDrivesCount).ToString())) : Tuple.Create<bool, string>(true, string.Empty);
+                return Tuple.Create(false, string.Empty);
+            if (dataModel.SelectedDrives.Count < migrationDescriptor.MinAdditionalDriveCount)
+                return Tuple.Create(false, string.Format(CultureInfo.CurrentCulture, L10N.IAStorUI.U_8_0_31, raidLevel.RaidLevelDescriptor.MinDrivesCount.ToString()));
+            return dataModel.SelectedDrives.Count + dataModel.CurrentVolume.DriveCount > raidLevel.RaidLevelDescriptor.MaxDrivesCount ? Tuple.Create(false, string.Format(CultureInfo.CurrentCulture, L10N.IAStorUI.U_8_0_113, raidLevel.RaidLevelDescriptor.MaxDrivesCount.ToString())) : Tuple.Create(true, string.Empty);
         }
     }
 }
