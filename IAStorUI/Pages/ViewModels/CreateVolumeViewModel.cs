@@ -142,8 +142,8 @@ namespace IAStorUI.Pages.ViewModels
             get
             {
                 return DataModel.CurrentController.Model.Type != ssi_controller_type.SSI_CONTROLLER_TYPE_SSATA
-                    && System.Linq.Enumerable.All(DataModel.SelectedDrivesToCreateVolume, drive => drive.Model.ControllerId.Equals
-                    (System.Linq.Enumerable.First(DataModel.SelectedDrivesToCreateVolume).Model.ControllerId));
+                    && DataModel.SelectedDrivesToCreateVolume.All(drive => drive.Model.ControllerId.Equals
+                    (DataModel.SelectedDrivesToCreateVolume.First().Model.ControllerId));
             }
         }
 
@@ -182,7 +182,7 @@ namespace IAStorUI.Pages.ViewModels
         /// <summary>
         /// Property informing the UI that a pop-up with information about data loss should be displayed.
         /// </summary>
-        public bool DisplayDataLossConfirmation => SelectedDrivesWithDataLoss != null && System.Linq.Enumerable.Any(SelectedDrivesWithDataLoss);
+        public bool DisplayDataLossConfirmation => SelectedDrivesWithDataLoss != null && SelectedDrivesWithDataLoss.Any();
 
         public bool DisplayEnableSpanningVolume => DataModel.CurrentController.Model.Type == ssi_controller_type.SSI_CONTROLLER_TYPE_VMD;
 
@@ -204,8 +204,8 @@ namespace IAStorUI.Pages.ViewModels
         /// <summary>
         /// Property informing the UI that the Keep Data option should be displayed.
         /// </summary>
-        public bool DisplayKeepDataOption => (SelectedDrivesWithDataLoss != null && System.Linq.Enumerable.Any(SelectedDrivesWithDataLoss)) ||
-            KeepDataDrive != null || System.Linq.Enumerable.Any(DataModel.AvailableDrivesToCreate, drive => drive.IsDriveToKeepDataSelected);
+        public bool DisplayKeepDataOption => (SelectedDrivesWithDataLoss != null && SelectedDrivesWithDataLoss.Any()) ||
+            KeepDataDrive != null || DataModel.AvailableDrivesToCreate.Any(drive => drive.IsDriveToKeepDataSelected);
 
         public bool DisplayMediaWarning
         {
@@ -219,7 +219,7 @@ namespace IAStorUI.Pages.ViewModels
 
                 var firstDrive = (SataDriveViewModel)DataModel.SelectedDrivesToCreateVolume[0];
 
-                return System.Linq.Enumerable.Any(DataModel.SelectedDrivesToCreateVolume, drive => (((SataDriveViewModel)drive).SataModel.IsSsd != firstDrive.SataModel.IsSsd));
+                return DataModel.SelectedDrivesToCreateVolume.Any(drive => (((SataDriveViewModel)drive).SataModel.IsSsd != firstDrive.SataModel.IsSsd));
             }
         }
 
@@ -235,7 +235,7 @@ namespace IAStorUI.Pages.ViewModels
                 }
 
                 var minimum = MinimumSizeDrive;
-                var maximum = System.Linq.Enumerable.Max(System.Linq.Enumerable.Select(DataModel.SelectedDrivesToCreateVolume, drive => drive.Model.TotalSize));
+                var maximum = DataModel.SelectedDrivesToCreateVolume.Select(drive => drive.Model.TotalSize).Max();
 
                 return ((maximum - minimum) * 100d / maximum) > 10;
             }
@@ -304,9 +304,8 @@ namespace IAStorUI.Pages.ViewModels
 
                 var firstSelectedDriveControllerNumber = DataModel.SelectedDrivesToCreateVolume[0].Model.ScsiAddress.Host;
 
-                return !System.Linq.Enumerable.Any(System.Linq.Enumerable.Select(
-                    System.Linq.Enumerable.Where(System.Linq.Enumerable.Cast<DriveViewModel>(DataModel.SelectedDrivesToCreateVolume),
-                        selectedDrive => selectedDrive.Model.ScsiAddress.Host != firstSelectedDriveControllerNumber), selectedDrive => new { }));
+                return !DataModel.SelectedDrivesToCreateVolume.Cast<DriveViewModel>().Where(
+                        selectedDrive => selectedDrive.Model.ScsiAddress.Host != firstSelectedDriveControllerNumber).Select(selectedDrive => new { }).Any();
             }
         }
 
@@ -365,7 +364,7 @@ namespace IAStorUI.Pages.ViewModels
             }
         }
 
-        public bool KeepDataEnabled => System.Linq.Enumerable.All(DataModel.SelectedDrivesToCreateVolume, drive => drive.Model.SystemDrive == false);
+        public bool KeepDataEnabled => DataModel.SelectedDrivesToCreateVolume.All(drive => drive.Model.SystemDrive == false);
 
         public bool KeepDataSelected
         {
@@ -401,7 +400,7 @@ namespace IAStorUI.Pages.ViewModels
             }
         }
 
-        public ulong MinimumSizeDrive => DataModel.SelectedDrivesToCreateVolume.Count > 0 ? System.Linq.Enumerable.Min(DataModel.SelectedDrivesToCreateVolume, drive => drive.Model.TotalSize) : unchecked((ulong)-1);
+        public ulong MinimumSizeDrive => DataModel.SelectedDrivesToCreateVolume.Count > 0 ? DataModel.SelectedDrivesToCreateVolume.Min(drive => drive.Model.TotalSize) : unchecked((ulong)-1);
 
         public bool NextButtonFromSelectTypePageEnabled => SelectedRaidLevel != null &&
             ((SelectedRaidLevel.IsSupportedForRaidCreation &&
@@ -476,7 +475,7 @@ namespace IAStorUI.Pages.ViewModels
         }
 
         public int NumberOfMemberDrives => AddVolumeToExistingArray && SelectedArray != null ?
-            System.Linq.Enumerable.Count(DataModel.AvailableDrives, drive => drive.Model.ArrayId.Equals(selectedArray.Model.Id)) : DataModel.SelectedDrivesToCreateVolumeCount;
+            DataModel.AvailableDrives.Count(drive => drive.Model.ArrayId.Equals(selectedArray.Model.Id)) : DataModel.SelectedDrivesToCreateVolumeCount;
 
         public bool ProceedWithDeletingData
         {
@@ -521,7 +520,7 @@ namespace IAStorUI.Pages.ViewModels
 
         public ReadOnlyObservableCollection<DriveViewModel> SelectedDrivesWithDataLoss => selectedDrivesWithDataLoss;
 
-        public RaidLevelViewModel SelectedRaidLevel => System.Linq.Enumerable.FirstOrDefault(SupportedRaidLevels, raidLevel => raidLevel.IsSelected);
+        public RaidLevelViewModel SelectedRaidLevel => SupportedRaidLevels.FirstOrDefault(raidLevel => raidLevel.IsSelected);
 
         public RaidWriteHoleViewModel SelectedRaidWriteHoleMode
         {
@@ -549,7 +548,7 @@ namespace IAStorUI.Pages.ViewModels
             }
         }
 
-        public bool SystemVolume => System.Linq.Enumerable.Any(DataModel.SelectedDrivesToCreateVolume, drive => drive.Model.SystemDrive);
+        public bool SystemVolume => DataModel.SelectedDrivesToCreateVolume.Any(drive => drive.Model.SystemDrive);
 
         public string TotalSize
         {
@@ -758,13 +757,13 @@ namespace IAStorUI.Pages.ViewModels
             ProceedWithDeletingData = false;
             this.RaisePropertyChanged(nameof(DisplayKeepDataOption));
             DataModel.HelperViewModel.CleanAllSelectedItems();
-            ControllerViewModel controller = System.Linq.Enumerable.First(DataModel.AvailableControllers, temp =>
-            System.Linq.Enumerable.Any(temp.SupportedRaidLevels, level => level.IsSupported));
+            ControllerViewModel controller = DataModel.AvailableControllers.First(availableController =>
+            availableController.SupportedRaidLevels.Any(level => level.IsSupported));
             DataModel.CurrentController = controller;
             this.RaisePropertyChanged(nameof(DisplayEnableSpanningVolume));
             this.RaisePropertyChanged(nameof(DisplayAdvancedConfigurationPane));
             controller.IsSelected = true;
-            RaidLevelViewModel raidLevel = System.Linq.Enumerable.First(controller.SupportedRaidLevels, level => level.IsSupported);
+            RaidLevelViewModel raidLevel = controller.SupportedRaidLevels.First(level => level.IsSupported);
             raidLevel.IsSelected = true;
             this.RaisePropertyChanged(nameof(SupportedRaidLevels));
 
@@ -857,8 +856,8 @@ namespace IAStorUI.Pages.ViewModels
         {
             ssi_strip_size defaultStripSize = StorageHelpers.GetDefaultStripSize(SelectedRaidLevel, DataModel.SelectedDrivesToCreateVolumeCount,
                 DataModel.CurrentController).StripSize;
-            SelectedStripSize = System.Linq.Enumerable.FirstOrDefault(SelectedRaidLevel.SupportedStripSizes, stripSize => stripSize.StripSize == defaultStripSize) ??
-                System.Linq.Enumerable.FirstOrDefault(SelectedRaidLevel.SupportedStripSizes);
+            SelectedStripSize = SelectedRaidLevel.SupportedStripSizes.FirstOrDefault(stripSize => stripSize.StripSize == defaultStripSize) ??
+                SelectedRaidLevel.SupportedStripSizes.FirstOrDefault();
         }
 
         /// <summary>
@@ -877,17 +876,17 @@ namespace IAStorUI.Pages.ViewModels
 
             foreach (ArrayViewModel array in DataModel.ArraysUnderCurrentController)
             {
-                var volumesOnArray = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Where(DataModel.AvailableVolumes, volume => volume.Model.ArrayId.Equals(array.Model.Id)));
+                var volumesOnArray = DataModel.AvailableVolumes.Where(volume => volume.Model.ArrayId.Equals(array.Model.Id)).ToArray();
 
                 // Skip the array which has invalid volume configuration, has any locked volumes or it
                 // cannot have it's volumes' size increased.
-                if (volumesOnArray.Length > 1 || System.Linq.Enumerable.Any(volumesOnArray, volume => volume.Model.State != ssi_volume_state.SSI_VOLUME_STATE_NORMAL) ||
-                    System.Linq.Enumerable.Any(volumesOnArray, volume => volume.CanIncreaseSize() == false))
+                if (volumesOnArray.Length > 1 || volumesOnArray.Any(volume => volume.Model.State != ssi_volume_state.SSI_VOLUME_STATE_NORMAL) ||
+                    volumesOnArray.Any(volume => volume.CanIncreaseSize() == false))
                 {
                     continue;
                 }
 
-                int driveCountOnArray = System.Linq.Enumerable.Count(DataModel.AvailableDrives, drive => drive.Model.ArrayId.Equals(array.Model.Id));
+                int driveCountOnArray = DataModel.AvailableDrives.Count(drive => drive.Model.ArrayId.Equals(array.Model.Id));
 
                 if (driveCountOnArray >= SelectedRaidLevel.RaidLevelDescriptor?.MinDrivesCount && driveCountOnArray <= SelectedRaidLevel.RaidLevelDescriptor?.MaxDrivesCount)
                 {
@@ -985,7 +984,7 @@ namespace IAStorUI.Pages.ViewModels
                     }
 
                     if (KeepDataDrive == null && drive.Model.SystemDrive &&
-                        DataModel.SelectedDrivesToCreateVolume.Count > 0 && drive.Model.TotalSize > System.Linq.Enumerable.Min(System.Linq.Enumerable.Select(DataModel.SelectedDrivesToCreateVolume, selectedDrive => selectedDrive.Model.TotalSize)))
+                        DataModel.SelectedDrivesToCreateVolume.Count > 0 && drive.Model.TotalSize > DataModel.SelectedDrivesToCreateVolume.Select(selectedDrive => selectedDrive.Model.TotalSize).Min())
                     {
                         drive.IsDriveToCreateEnabled = false;
                         builder.AppendLine(UIResources.U_8_0_116);
@@ -1092,14 +1091,14 @@ namespace IAStorUI.Pages.ViewModels
         }
 
         private static bool AllDrivesPrebootVisible(ReadOnlyObservableCollection<DriveViewModel> driveList) =>
-                        !System.Linq.Enumerable.All(driveList, disk => disk.Model.PreBootVisible);
+                        !driveList.All(disk => disk.Model.PreBootVisible);
 
         /// <summary>
         /// Checks if a drive can be selected as a choice for the Keep Data option.
         /// </summary>
         /// <returns>True if drive can be selected. Otherwise false.</returns>
         private bool CanSelectDriveToKeepData() => DataModel.SelectedDrivesToCreateVolumeCount > 0 && KeepDataSelected &&
-                System.Linq.Enumerable.All(DataModel.SelectedDrivesToCreateVolume, drive => drive.Model.SystemDrive == false);
+                DataModel.SelectedDrivesToCreateVolume.All(drive => drive.Model.SystemDrive == false);
 
         /// <summary>
         /// Calculates the size of a volume to be created.
@@ -1224,18 +1223,18 @@ namespace IAStorUI.Pages.ViewModels
             {
                 //// Here we will select the raid level, which was previously selected
                 //// or choose first supported RAID level otherwise.
-                RaidLevelViewModel temp = updatedRaidLevelViewModels.FirstOrDefault(raidLevel => raidLevel.RaidLevel == previouslySelectedRaidLevel.RaidLevel);
+                RaidLevelViewModel raidLevelToSelect = updatedRaidLevelViewModels.FirstOrDefault(raidLevel => raidLevel.RaidLevel == previouslySelectedRaidLevel.RaidLevel);
 
-                if (temp != null)
+                if (raidLevelToSelect != null)
                 {
-                    if (temp.IsSupported == false)
+                    if (raidLevelToSelect.IsSupported == false)
                     {
-                        temp = updatedRaidLevelViewModels.FirstOrDefault(raidLevel => raidLevel.IsSupported);
+                        raidLevelToSelect = updatedRaidLevelViewModels.FirstOrDefault(raidLevel => raidLevel.IsSupported);
                     }
 
-                    if (temp != null)
+                    if (raidLevelToSelect != null)
                     {
-                        temp.IsSelected = true;
+                        raidLevelToSelect.IsSelected = true;
                     }
                 }
             }

@@ -51,7 +51,7 @@ namespace IAStorUI.Pages.ViewModels
         /// </summary>
         public SataDrive SataModel
         {
-            get => (SataDrive)(object)this.Model;
+            get => (SataDrive)this.Model;
         }
 
         /// <inheritdoc />
