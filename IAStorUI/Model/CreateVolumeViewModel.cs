@@ -465,7 +465,7 @@ namespace IAStorUI.Model
 
                 byte firstSelectedDriveControllerNumber = this.DataModel.SelectedDrivesToCreateVolume[0].Model.ScsiAddress.Host;
 
-                var differentControllers = from selectedDrive in this.DataModel.SelectedDrivesToCreateVolume.Cast<DriveViewModel>()
+                var differentControllers = from selectedDrive in this.DataModel.SelectedDrivesToCreateVolume
                                            where selectedDrive.Model.ScsiAddress.Host != firstSelectedDriveControllerNumber
                                            select new { };
 

@@ -41,7 +41,7 @@ namespace IAStorUI.Model
                 return;
             }
 
-            foreach (ssi_rwh_policy mode in Enum.GetValues(typeof(ssi_rwh_policy)).Cast<ssi_rwh_policy>())
+            foreach (ssi_rwh_policy mode in Enum.GetValues(typeof(ssi_rwh_policy)))
             {
                 SupportedRwhModes.Add(new RaidWriteHoleViewModel(mode));
             }

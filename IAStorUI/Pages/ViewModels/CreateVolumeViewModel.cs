@@ -400,7 +400,7 @@ namespace IAStorUI.Pages.ViewModels
             }
         }
 
-        public ulong MinimumSizeDrive => DataModel.SelectedDrivesToCreateVolume.Count > 0 ? DataModel.SelectedDrivesToCreateVolume.Min(drive => drive.Model.TotalSize) : unchecked((ulong)-1);
+        public ulong MinimumSizeDrive => DataModel.SelectedDrivesToCreateVolume.Count > 0 ? DataModel.SelectedDrivesToCreateVolume.Min(drive => drive.Model.TotalSize) : ulong.MaxValue;
 
         public bool NextButtonFromSelectTypePageEnabled => SelectedRaidLevel != null &&
             ((SelectedRaidLevel.IsSupportedForRaidCreation &&
