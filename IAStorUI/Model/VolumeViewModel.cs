@@ -497,7 +497,7 @@ namespace IAStorUI.Model
                         StorageQueries.IsNormal(volume) &&
                         DriveCount < StorageQueries.GetTargetController(DataModel.AvailableControllers, volume.Model.ControllerId,
                             DataModel).Model.RaidLevelDescriptors[volume.Model.RaidLevel].MaxDrivesCount
-                        && DataModel.AvailableDrives.Any(e => StorageQueries.IsMemberDrive(e, ParentController))));
+                        && DataModel.AvailableDrives.Any(availableDrive => StorageQueries.IsMemberDrive(availableDrive, ParentController))));
         }
 
         public bool CanCancel()
