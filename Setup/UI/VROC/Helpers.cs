@@ -11,13 +11,13 @@ namespace Bootstrapper.UI.VROC
             {
                 await Task.Run(() =>
                 {
-                    using (System.Diagnostics.Process myProcess = new System.Diagnostics.Process())
+                    using (System.Diagnostics.Process process = new System.Diagnostics.Process())
                     {
-                        myProcess.StartInfo.FileName = uri;
-                        myProcess.StartInfo.UseShellExecute = true;
-                        myProcess.StartInfo.Verb = "open";
+                        process.StartInfo.FileName = uri;
+                        process.StartInfo.UseShellExecute = true;
+                        process.StartInfo.Verb = "open";
                         Log.WriteLine($"Launching: {uri}");
-                        myProcess.Start();
+                        process.Start();
                     }
                 });
             }
