@@ -1,6 +1,5 @@
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 using System;
-using System.Linq;
 
 namespace Intel.Deployment.Package
 {
